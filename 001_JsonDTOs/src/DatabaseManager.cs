@@ -1,0 +1,6 @@
+/// <summary>
+/// Declares no members; the caching is done in Cache.
+/// </summary>
+public class DatabaseManager
+{
+}

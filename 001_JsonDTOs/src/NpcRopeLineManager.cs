@@ -1,0 +1,15 @@
+using Crest;
+using UnityEngine;
+
+public class NpcRopeLineManager : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}
