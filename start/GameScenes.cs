@@ -1,0 +1,14 @@
+// The scenes of the build, in build order, each built with the game's real classes as its scene file
+// would hold them.
+using StandIn;
+
+public static class GameScenes
+{
+    public static void Register()
+    {
+        Scenes.Register("MainMenu", MainMenuScene.Build);
+        Scenes.Register("Intro", () => { });
+        Scenes.Register("Base", () => { });
+        Scenes.Register("Outro", () => { });
+    }
+}

@@ -1,0 +1,10 @@
+// The MainMenu scene.
+using UnityEngine;
+
+public static class MainMenuScene
+{
+    public static void Build()
+    {
+        new GameObject("Main Camera");
+    }
+}

@@ -1,0 +1,120 @@
+// The input script: the player's hands, one command a line (# for comments):
+//   wait S | frames N | press C | release C | tap C | value C X [Y] | hover PATH | click PATH | show PATH
+// and what `show` prints: an object, its active state, and the texts, values and children under it.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+namespace StandIn
+{
+    /// <summary>A component that `show` describes (texts, values).</summary>
+    public interface IShown
+    {
+        string Shown { get; }
+    }
+
+    public static class Pointer
+    {
+        /// <summary>The UI object the pointer is over.</summary>
+        public static GameObject Hovered { get; internal set; }
+
+        /// <summary>Set by the UI stand-in: sends a pointer click to an object.</summary>
+        internal static Action<GameObject> Click;
+    }
+
+    public static class Script
+    {
+        public static void Run(TextReader reader)
+        {
+            string line;
+            int number = 0;
+            while ((line = reader.ReadLine()) != null && !Host.QuitRequested)
+            {
+                number++;
+                var text = line.Trim();
+                if (text.Length == 0 || text.StartsWith("#")) continue;
+                try { Execute(text); }
+                catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+                {
+                    Log.Print("[Script] line " + number + ": " + e.Message);
+                }
+            }
+        }
+
+        static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+        public static void Execute(string command)
+        {
+            var parts = command.Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
+            var verb = parts[0];
+            var rest = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (verb)
+            {
+                case "wait": Host.Frames((int)Math.Round(Number(rest) / Time.FrameTime)); break;
+                case "frames": Host.Frames(int.Parse(rest, CultureInfo.InvariantCulture)); break;
+                case "press": Devices.Press(rest); break;
+                case "release": Devices.Release(rest); break;
+                case "tap": Devices.Press(rest); Host.Frame(); Devices.Release(rest); break;
+                case "value":
+                    var v = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    Devices.Set(v[0], new Vector2(Number(v[1]), v.Length > 2 ? Number(v[2]) : 0f));
+                    break;
+                case "hover": Pointer.Hovered = Require(rest); break;
+                case "click":
+                    var target = Require(rest);
+                    Pointer.Hovered = target;
+                    if (Pointer.Click == null) throw new ArgumentException("no UI to click on");
+                    Pointer.Click(target);
+                    break;
+                case "show": Show(rest); break;
+                default: throw new ArgumentException("unknown command '" + verb + "'");
+            }
+        }
+
+        static GameObject Require(string path) => Resolve(path) ?? throw new ArgumentException("no object at '" + path + "'");
+
+        static IEnumerable<GameObject> Roots() =>
+            Host.objects.Where(g => !g.destroyed && g.transform.parent == null && !g.isAsset).ToList();
+
+        /// <summary>An object by its path of names from a root; the first name may also be any object's.</summary>
+        public static GameObject Resolve(string path)
+        {
+            var names = path.Trim('/').Split('/');
+            var rest = string.Join("/", names.Skip(1));
+            foreach (var start in Roots().Where(g => g.name == names[0])
+                         .Concat(Roots().SelectMany(r => r.SelfAndDescendants(true)).Where(g => g.name == names[0])))
+            {
+                var t = names.Length == 1 ? start.transform : start.transform.Find(rest);
+                if (t != null) return t.gameObject;
+            }
+            return null;
+        }
+
+        public static void Show(string path)
+        {
+            var sb = new StringBuilder();
+            if (path == "" || path == "/")
+                foreach (var root in Roots()) Describe(root, 0, sb);
+            else
+                Describe(Require(path), 0, sb);
+            foreach (var line in sb.ToString().TrimEnd('\n').Split('\n')) Log.Print(line);
+        }
+
+        static void Describe(GameObject go, int depth, StringBuilder sb)
+        {
+            sb.Append(' ', depth * 2).Append(go.name);
+            if (!go.activeSelf) sb.Append(" (inactive)");
+            foreach (var shown in go.components.OfType<IShown>())
+            {
+                var text = shown.Shown;
+                if (!string.IsNullOrEmpty(text)) sb.Append("  ").Append(shown.GetType().Name).Append(": ").Append(text.Replace("\n", "\\n"));
+            }
+            sb.Append('\n');
+            foreach (var child in go.transform.children.Where(c => !c.destroyed)) Describe(child.gameObject, depth + 1, sb);
+        }
+    }
+}
