@@ -1,0 +1,17 @@
+// Stand-in for the virtual-camera package: CinemachineVirtualCamera and its CinemachineCollider
+// extension. They keep their values; nothing moves a camera.
+using UnityEngine;
+
+namespace Cinemachine
+{
+    public class CinemachineVirtualCamera : MonoBehaviour
+    {
+        public Transform Follow { get; set; }
+        public Transform LookAt { get; set; }
+        public int Priority { get; set; } = 10;
+    }
+
+    public class CinemachineCollider : MonoBehaviour
+    {
+    }
+}

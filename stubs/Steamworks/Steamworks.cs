@@ -1,0 +1,64 @@
+// Stand-in for the Steam API wrapper: SteamUserStats (achievements) and SteamScreenshots (the screenshot
+// library), kept in memory and printed; and SteamManager, whose client is always initialized.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Steamworks
+{
+    public struct ScreenshotHandle
+    {
+        internal uint value;
+
+        internal ScreenshotHandle(uint value) { this.value = value; }
+
+        public override string ToString() => value.ToString();
+    }
+
+    public static class SteamUserStats
+    {
+        static readonly HashSet<string> achieved = new HashSet<string>();
+
+        public static bool GetAchievement(string pchName, out bool pbAchieved)
+        {
+            pbAchieved = achieved.Contains(pchName);
+            return true;
+        }
+
+        public static bool SetAchievement(string pchName)
+        {
+            if (achieved.Add(pchName)) Debug.Log("Steam: achievement " + pchName + " unlocked");
+            return true;
+        }
+
+        public static bool ClearAchievement(string pchName)
+        {
+            if (achieved.Remove(pchName)) Debug.Log("Steam: achievement " + pchName + " cleared");
+            return true;
+        }
+
+        public static bool StoreStats()
+        {
+            Debug.Log("Steam: stats stored (" + achieved.Count + " achievements)");
+            return true;
+        }
+    }
+
+    public static class SteamScreenshots
+    {
+        static readonly List<string> library = new List<string>();
+
+        /// <summary>Adds an image file to the library; the handle is its number there (from 1).</summary>
+        public static ScreenshotHandle AddScreenshotToLibrary(string pchFilename, string pchThumbnailFilename, int nWidth, int nHeight)
+        {
+            library.Add(pchFilename);
+            Debug.Log("Steam: screenshot " + pchFilename + " (" + nWidth + "x" + nHeight + ") added to the library");
+            return new ScreenshotHandle((uint)library.Count);
+        }
+    }
+}
+
+/// <summary>The Steam client's keeper: always initialized here.</summary>
+public class SteamManager : MonoBehaviour
+{
+    public static bool Initialized => true;
+}

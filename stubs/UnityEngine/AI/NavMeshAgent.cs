@@ -1,0 +1,227 @@
+// Stand-in for UnityEngine.AI.NavMeshAgent. The whole world is walkable: each frame, after Update, an
+// enabled agent goes in a straight line toward its destination at its speed (stopping at the stopping
+// distance), turning to face where it goes. It gets on an off-mesh link when it stands within its radius
+// of one end and the other end is nearer its destination; it then crosses by itself, or waits for
+// CompleteOffMeshLink when autoTraverseOffMeshLink is off.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using StandIn;
+
+namespace UnityEngine.AI
+{
+    public sealed class NavMeshAgent : Behaviour
+    {
+        static readonly List<NavMeshAgent> agents = new List<NavMeshAgent>();
+
+        static NavMeshAgent()
+        {
+            Host.AfterUpdate += StepAll;
+        }
+
+        Vector3 target;
+        bool moving;
+        Vector3 simulated;
+        Vector3 currentVelocity;
+        Vector3 wantedVelocity;
+        OffMeshLink link;
+        Vector3 linkFrom, linkTo;
+
+        public float speed { get; set; } = 3.5f;
+        public float angularSpeed { get; set; } = 120f;
+        public float acceleration { get; set; } = 8f;
+        public float stoppingDistance { get; set; }
+        public bool autoBraking { get; set; } = true;
+        public float baseOffset { get; set; }
+        public float radius { get; set; } = 0.5f;
+        public float height { get; set; } = 2f;
+        public int areaMask { get; set; } = NavMesh.AllAreas;
+        public bool updatePosition { get; set; } = true;
+        public bool updateRotation { get; set; } = true;
+        public bool autoTraverseOffMeshLink { get; set; } = true;
+        public bool isStopped { get; set; }
+
+        /// <summary>An enabled agent in an active object stands on the (everywhere) walkable area.</summary>
+        public bool isOnNavMesh => live && !destroyed;
+
+        public bool pathPending => false;
+
+        public bool hasPath => moving;
+
+        public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;
+
+        public Vector3 destination
+        {
+            get => moving ? target : Position;
+            set => SetDestination(value);
+        }
+
+        /// <summary>The straight-line distance left to the destination (0 without a path).</summary>
+        public float remainingDistance => moving ? Vector3.Distance(Position, target) : 0f;
+
+        public Vector3 velocity => currentVelocity;
+
+        public Vector3 desiredVelocity => wantedVelocity;
+
+        /// <summary>The agent's own position: the transform's while updatePosition is on.</summary>
+        public Vector3 nextPosition
+        {
+            get => Position;
+            set
+            {
+                simulated = value;
+                if (updatePosition) transform.position = value;
+            }
+        }
+
+        public bool isOnOffMeshLink => link != null;
+
+        public OffMeshLinkData currentOffMeshLinkData => link == null ? default :
+            new OffMeshLinkData { m_Valid = true, m_Activated = link.activated, m_StartPos = linkFrom, m_EndPos = linkTo };
+
+        /// <summary>The link the agent is on, or null.</summary>
+        public Object navMeshOwner => link;
+
+        public NavMeshPath path
+        {
+            get
+            {
+                var p = new NavMeshPath();
+                if (moving) p.SetStraight(Position, target);
+                return p;
+            }
+            set => SetPath(value);
+        }
+
+        Vector3 Position => updatePosition ? transform.position : simulated;
+
+        public bool SetDestination(Vector3 target)
+        {
+            if (!isOnNavMesh)
+            {
+                Debug.LogError("\"SetDestination\" can only be called on an active agent that has been placed on a NavMesh.");
+                return false;
+            }
+            this.target = target;
+            moving = true;
+            return true;
+        }
+
+        public bool SetPath(NavMeshPath path)
+        {
+            if (!isOnNavMesh || path == null || path.cornerList.Count == 0) return false;
+            return SetDestination(path.cornerList[path.cornerList.Count - 1]);
+        }
+
+        public bool CalculatePath(Vector3 targetPosition, NavMeshPath path) =>
+            NavMesh.CalculatePath(Position, targetPosition, areaMask, path);
+
+        public void ResetPath()
+        {
+            moving = false;
+            currentVelocity = wantedVelocity = Vector3.zero;
+        }
+
+        /// <summary>Puts the agent at a position; it goes on to its destination from there.</summary>
+        public bool Warp(Vector3 newPosition)
+        {
+            link = null;
+            simulated = newPosition;
+            transform.position = newPosition;
+            return true;
+        }
+
+        /// <summary>Moves the agent by an offset (root motion), the transform too while updatePosition is on.</summary>
+        public void Move(Vector3 offset)
+        {
+            simulated = Position + offset;
+            if (updatePosition) transform.position = simulated;
+        }
+
+        /// <summary>Ends the crossing of the current link: the agent walks on from where it stands.</summary>
+        public void CompleteOffMeshLink()
+        {
+            link = null;
+        }
+
+        internal override void OnAwakeInternal()
+        {
+            simulated = transform.position;
+            agents.Add(this);
+        }
+
+        internal override void OnDestroyInternal() => agents.Remove(this);
+
+        static void StepAll()
+        {
+            float dt = Time.deltaTime;
+            foreach (var agent in agents.ToList())
+                if (agent.isOnNavMesh) agent.Step(dt);
+        }
+
+        void Step(float dt)
+        {
+            currentVelocity = wantedVelocity = Vector3.zero;
+            if (updatePosition) simulated = transform.position;
+
+            if (link != null)
+            {
+                if (!link.Usable) { link = null; return; }
+                if (autoTraverseOffMeshLink && !isStopped && dt > 0f)
+                {
+                    if (Advance(linkTo, 0f, dt)) link = null;
+                }
+                return;
+            }
+
+            if (!moving || isStopped || dt <= 0f) return;
+            float distance = Vector3.Distance(simulated, target);
+            if (distance < 1e-4f) { moving = false; return; }
+            Advance(target, stoppingDistance, dt);
+            if (Vector3.Distance(simulated, target) < 1e-4f) moving = false;
+            TryGetOnLink();
+        }
+
+        /// <summary>Goes toward a point at the agent's speed, stopping `stopAt` short of it. True when there.</summary>
+        bool Advance(Vector3 goal, float stopAt, float dt)
+        {
+            var to = goal - simulated;
+            float distance = to.magnitude;
+            if (distance <= stopAt || distance < 1e-4f) return true;
+            var direction = to / distance;
+            float step = Math.Min(speed * dt, distance - stopAt);
+            simulated += direction * step;
+            currentVelocity = direction * (step / dt);
+            wantedVelocity = direction * speed;
+            if (updatePosition) transform.position = simulated;
+            var flat = new Vector3(direction.x, 0f, direction.z);
+            if (updateRotation && flat.sqrMagnitude > 1e-8f)
+                transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(flat), angularSpeed * dt);
+            return distance - step <= stopAt + 1e-4f;
+        }
+
+        void TryGetOnLink()
+        {
+            if (!moving) return;
+            foreach (var l in OffMeshLink.all)
+            {
+                if (!l.Usable) continue;
+                Vector3 start = l.startTransform.position, end = l.endTransform.position;
+                if (Near(start) && Closer(end, start)) { GetOn(l, start, end); return; }
+                if (l.biDirectional && Near(end) && Closer(start, end)) { GetOn(l, end, start); return; }
+            }
+        }
+
+        bool Near(Vector3 point) => Vector3.Distance(simulated, point) <= radius;
+
+        bool Closer(Vector3 other, Vector3 here) => Vector3.Distance(other, target) < Vector3.Distance(here, target);
+
+        void GetOn(OffMeshLink l, Vector3 from, Vector3 to)
+        {
+            link = l;
+            linkFrom = from;
+            linkTo = to;
+            currentVelocity = wantedVelocity = Vector3.zero;
+        }
+    }
+}
