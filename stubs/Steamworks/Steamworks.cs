@@ -1,5 +1,5 @@
-// Stand-in for the Steam API wrapper: SteamUserStats (achievements) and SteamScreenshots (the screenshot
-// library), kept in memory and printed; and SteamManager, whose client is always initialized.
+// Stand-in for the store platform's API wrapper: SteamUserStats (achievements) and SteamScreenshots
+// (the screenshot library), kept in memory and printed; and SteamManager, always initialized.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -26,19 +26,19 @@ namespace Steamworks
 
         public static bool SetAchievement(string pchName)
         {
-            if (achieved.Add(pchName)) Debug.Log("Steam: achievement " + pchName + " unlocked");
+            if (achieved.Add(pchName)) Debug.Log("SteamUserStats: achievement " + pchName + " unlocked");
             return true;
         }
 
         public static bool ClearAchievement(string pchName)
         {
-            if (achieved.Remove(pchName)) Debug.Log("Steam: achievement " + pchName + " cleared");
+            if (achieved.Remove(pchName)) Debug.Log("SteamUserStats: achievement " + pchName + " cleared");
             return true;
         }
 
         public static bool StoreStats()
         {
-            Debug.Log("Steam: stats stored (" + achieved.Count + " achievements)");
+            Debug.Log("SteamUserStats: stats stored (" + achieved.Count + " achievements)");
             return true;
         }
     }
@@ -51,13 +51,13 @@ namespace Steamworks
         public static ScreenshotHandle AddScreenshotToLibrary(string pchFilename, string pchThumbnailFilename, int nWidth, int nHeight)
         {
             library.Add(pchFilename);
-            Debug.Log("Steam: screenshot " + pchFilename + " (" + nWidth + "x" + nHeight + ") added to the library");
+            Debug.Log("SteamScreenshots: " + pchFilename + " (" + nWidth + "x" + nHeight + ") added to the library");
             return new ScreenshotHandle((uint)library.Count);
         }
     }
 }
 
-/// <summary>The Steam client's keeper: always initialized here.</summary>
+/// <summary>The platform client's keeper: always initialized here.</summary>
 public class SteamManager : MonoBehaviour
 {
     public static bool Initialized => true;
