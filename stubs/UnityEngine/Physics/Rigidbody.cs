@@ -1,0 +1,128 @@
+// Stand-in for UnityEngine.Rigidbody: a non-kinematic body moves by its velocity, gravity and the forces
+// added to it at each fixed step (PhysicsWorld runs it), with linear and angular drag and the frozen axes.
+// There is no collision response. A body sleeps only when told to, until woken, moved or pushed.
+using System;
+
+namespace UnityEngine
+{
+    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+
+    [Flags]
+    public enum RigidbodyConstraints
+    {
+        None = 0,
+        FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
+        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
+        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126,
+    }
+
+    public class Rigidbody : Component
+    {
+        Vector3 linearVelocity;
+        Vector3 spin;
+        internal Vector3 pendingVelocityChange;
+        internal Vector3? pendingPosition;
+        internal Quaternion? pendingRotation;
+        internal bool sleeping;
+
+        public bool isKinematic { get; set; }
+
+        public bool useGravity { get; set; } = true;
+
+        public float mass { get; set; } = 1f;
+
+        public float drag { get; set; }
+
+        public float angularDrag { get; set; } = 0.05f;
+
+        public RigidbodyConstraints constraints { get; set; }
+
+        public Vector3 velocity
+        {
+            get => linearVelocity;
+            set { linearVelocity = value; if (value != Vector3.zero) sleeping = false; }
+        }
+
+        /// <summary>In radians a second, about the world axes.</summary>
+        public Vector3 angularVelocity
+        {
+            get => spin;
+            set { spin = value; if (value != Vector3.zero) sleeping = false; }
+        }
+
+        public Vector3 position { get => transform.position; set => transform.position = value; }
+
+        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
+
+        /// <summary>Moves the body to the position at the next fixed step.</summary>
+        public void MovePosition(Vector3 position) { pendingPosition = position; sleeping = false; }
+
+        /// <summary>Turns the body to the rotation at the next fixed step.</summary>
+        public void MoveRotation(Quaternion rot) { pendingRotation = rot; sleeping = false; }
+
+        public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
+
+        /// <summary>The force acts at the next fixed step: a force or an acceleration over that step, an impulse
+        /// or a velocity change at once.</summary>
+        public void AddForce(Vector3 force, ForceMode mode)
+        {
+            float m = mass > 0f ? mass : 1f;
+            switch (mode)
+            {
+                case ForceMode.Force: pendingVelocityChange += force * (Time.fixedDeltaTime / m); break;
+                case ForceMode.Acceleration: pendingVelocityChange += force * Time.fixedDeltaTime; break;
+                case ForceMode.Impulse: pendingVelocityChange += force / m; break;
+                case ForceMode.VelocityChange: pendingVelocityChange += force; break;
+            }
+            sleeping = false;
+        }
+
+        public bool IsSleeping() => sleeping;
+
+        /// <summary>Puts the body to sleep: it stops and stays still until woken.</summary>
+        public void Sleep()
+        {
+            sleeping = true;
+            linearVelocity = Vector3.zero;
+            spin = Vector3.zero;
+        }
+
+        public void WakeUp() => sleeping = false;
+
+        internal override void OnAwakeInternal() => PhysicsWorld.Add(this);
+
+        internal override void OnDestroyInternal() => PhysicsWorld.Remove(this);
+
+        /// <summary>One fixed step of the body's motion.</summary>
+        internal void Step(float dt)
+        {
+            var t = transform;
+            if (pendingPosition.HasValue) t.position = pendingPosition.Value;
+            if (pendingRotation.HasValue) t.rotation = pendingRotation.Value;
+            pendingPosition = null;
+            pendingRotation = null;
+            if (isKinematic || sleeping)
+            {
+                pendingVelocityChange = Vector3.zero;
+                return;
+            }
+
+            var v = linearVelocity + pendingVelocityChange;
+            pendingVelocityChange = Vector3.zero;
+            if (useGravity) v += Physics.gravity * dt;
+            v *= 1f / (1f + dt * Mathf.Max(0f, drag));
+            v = Freeze(v, RigidbodyConstraints.FreezePositionX, RigidbodyConstraints.FreezePositionY, RigidbodyConstraints.FreezePositionZ);
+            linearVelocity = v;
+            if (v != Vector3.zero) t.position += v * dt;
+
+            var w = spin * (1f / (1f + dt * Mathf.Max(0f, angularDrag)));
+            w = Freeze(w, RigidbodyConstraints.FreezeRotationX, RigidbodyConstraints.FreezeRotationY, RigidbodyConstraints.FreezeRotationZ);
+            spin = w;
+            float angle = w.magnitude * dt * Mathf.Rad2Deg;
+            if (angle > 1e-6f) t.rotation = Quaternion.AngleAxis(angle, w.normalized) * t.rotation;
+        }
+
+        Vector3 Freeze(Vector3 v, RigidbodyConstraints x, RigidbodyConstraints y, RigidbodyConstraints z) =>
+            new Vector3((constraints & x) != 0 ? 0f : v.x, (constraints & y) != 0 ? 0f : v.y, (constraints & z) != 0 ? 0f : v.z);
+    }
+}
