@@ -289,7 +289,7 @@ public class CraftingManager : MonoBehaviour
                 break;
             case CraftingTabs.FoodsAndWaters:
                 itemList = _itemListRaw.Where(x => x.parentItemTypeId.Equals(ItemType.Food) ||
-                                            x.parentItemTypeId.Equals(ItemType.Drink)).ToList();
+                                            x.parentItemTypeId.Equals(ItemType.Water)).ToList();
                 break;
         }
         // Grouping by product gives one list entry per product. Its first row supplies shared

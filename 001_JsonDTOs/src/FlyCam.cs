@@ -96,7 +96,7 @@ public class FlyCam : MonoBehaviour
             {
                 // When not flying, the camera turns 10% per call toward the player's head. While
                 // driving, FixedUpdate does this instead.
-                if (Player.instance.drivingVehicleType == Vehicle.Type.None)
+                if (Player.instance.drivingVehicleType == Common.VehicleType.None)
                     Camera.main.transform.rotation = Quaternion.Slerp(Camera.main.transform.rotation, Quaternion.LookRotation(Player.instance.Head.position - Camera.main.transform.position, Vector3.up), 0.1f);
             }
 
@@ -110,7 +110,7 @@ public class FlyCam : MonoBehaviour
 
     private void FixedUpdate()
     {
-        if (isActive && !Input.GetMouseButton(1) && Player.instance.drivingVehicleType != Vehicle.Type.None)
+        if (isActive && !Input.GetMouseButton(1) && Player.instance.drivingVehicleType != Common.VehicleType.None)
             Camera.main.transform.rotation = Quaternion.Slerp(Camera.main.transform.rotation, Quaternion.LookRotation(Player.instance.Head.position - Camera.main.transform.position, Vector3.up), 0.1f);
     }
 

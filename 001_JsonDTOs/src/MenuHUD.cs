@@ -234,7 +234,7 @@ public class MenuHUD : MonoBehaviour
     private void LoadFullscreen()
     {
         Screen.fullScreen = SettingsManager.instance.gameSetting.isFullscreen;
-        txtFullscreen.text = string.Format("{0}: {1}", Helper.Translate(Keyword.Fullscreen), Helper.Translate(SettingsManager.instance.gameSetting.isFullscreen.Equals(true) ? Keyword.ON : Keyword.OFF));
+        txtFullscreen.text = string.Format("{0}: {1}", Helper.Translate(Keyword.Fullscreen), Helper.Translate(SettingsManager.instance.gameSetting.isFullscreen.Equals(true) ? Keyword.On : Keyword.Off));
     }
 
     private void LoadLanguage()
@@ -249,17 +249,17 @@ public class MenuHUD : MonoBehaviour
 
     private void LoadVsync()
     {
-        txtVsync.text = string.Format("{0}: {1}", Helper.Translate(Keyword.MainMenuVsync), SettingsManager.instance.gameSetting.vSyncCount == 0 ? Helper.Translate(Keyword.OFF) : Helper.Translate(Keyword.ON));
+        txtVsync.text = string.Format("{0}: {1}", Helper.Translate(Keyword.MainMenuVsync), SettingsManager.instance.gameSetting.vSyncCount == 0 ? Helper.Translate(Keyword.Off) : Helper.Translate(Keyword.On));
     }
 
     private void LoadCameraViewSide()
     {
-        txtCameraViewSide.text = string.Format("{0}: {1}", Helper.Translate(Keyword.MainMenuCameraViewSide), SettingsManager.instance.gameSetting.isCameraLeftSide.Equals(true) ? Helper.Translate(Keyword.LeftSide) : Helper.Translate(Keyword.RightSide));
+        txtCameraViewSide.text = string.Format("{0}: {1}", Helper.Translate(Keyword.MainMenuCameraViewSide), SettingsManager.instance.gameSetting.isCameraLeftSide.Equals(true) ? Helper.Translate(Keyword.Left) : Helper.Translate(Keyword.Right));
     }
 
     private void LoadVibration()
     {
-        txtVibration.text = string.Format("{0}: {1}", Helper.Translate(Keyword.MainMenuVibration), SettingsManager.instance.gameSetting.vibration.Equals(true) ? Helper.Translate(Keyword.ON) : Helper.Translate(Keyword.OFF));
+        txtVibration.text = string.Format("{0}: {1}", Helper.Translate(Keyword.MainMenuVibration), SettingsManager.instance.gameSetting.vibration.Equals(true) ? Helper.Translate(Keyword.On) : Helper.Translate(Keyword.Off));
     }
 
     private void LoadCameraHorizontal()
@@ -274,12 +274,12 @@ public class MenuHUD : MonoBehaviour
 
     private void LoadAutoOptimization()
     {
-        txtAutoOptimization.text = string.Format("{0}: {1}", Helper.Translate(Keyword.MenuAutomaticOptimization), SettingsManager.instance.gameSetting.autoOptimization.Equals(true) ? Helper.Translate(Keyword.ON) : Helper.Translate(Keyword.OFF));
+        txtAutoOptimization.text = string.Format("{0}: {1}", Helper.Translate(Keyword.MenuAutomaticOptimization), SettingsManager.instance.gameSetting.autoOptimization.Equals(true) ? Helper.Translate(Keyword.On) : Helper.Translate(Keyword.Off));
     }
 
     private void LoadHUD()
     {
-        txtHUD.text = string.Format("{0}: {1}", Helper.Translate(Keyword.MainMenuHUD), SettingsManager.instance.gameSetting.HUD.Equals(true) ? Helper.Translate(Keyword.ON) : Helper.Translate(Keyword.OFF));
+        txtHUD.text = string.Format("{0}: {1}", Helper.Translate(Keyword.MainMenuHUD), SettingsManager.instance.gameSetting.HUD.Equals(true) ? Helper.Translate(Keyword.On) : Helper.Translate(Keyword.Off));
     }
 
     private void LoadResolution()
@@ -417,7 +417,7 @@ public class MenuHUD : MonoBehaviour
         // The label is only updated when PlayerData exists. Otherwise it keeps whatever text it
         // had.
         if (PlayerData.instance != null)
-            txtCharacterGender.text = string.Format("{0}: {1}", Helper.Translate(Keyword.MenuCharacterGender), Helper.Translate(SettingsManager.instance.gameSetting.IsFemale == true ? Keyword.MenuCharacterGenderFemale : Keyword.MenuCharacterGenderMale));
+            txtCharacterGender.text = string.Format("{0}: {1}", Helper.Translate(Keyword.MenuCharacterGender), Helper.Translate(SettingsManager.instance.gameSetting.IsFemale == true ? Keyword.Female : Keyword.Male));
     }
 
     private void LoadGameModeTexts()
@@ -460,7 +460,7 @@ public class MenuHUD : MonoBehaviour
     /// </summary>
     private void LoadSubtitleVisibility()
     {
-        txtSubtitle.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.MainMenuSubtitles), SettingsManager.instance.gameSetting.subtitleVisibility.Equals(OnOffNull.On) ? Helper.Translate(Keyword.ON) : Helper.Translate(Keyword.OFF)));
+        txtSubtitle.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.MainMenuSubtitles), SettingsManager.instance.gameSetting.subtitleVisibility.Equals(OnOffNull.On) ? Helper.Translate(Keyword.On) : Helper.Translate(Keyword.Off)));
     }
 
     private void LoadSubtitleTextSize()
@@ -481,7 +481,7 @@ public class MenuHUD : MonoBehaviour
 
     private void LoadSubtitleBackground()
     {
-        txtSubtitleBackground.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.MainMenuSubtitleBackground), SettingsManager.instance.gameSetting.subtitleBackground.Equals(OnOffNull.On) ? Helper.Translate(Keyword.ON) : Helper.Translate(Keyword.OFF)));
+        txtSubtitleBackground.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.MainMenuSubtitleBackground), SettingsManager.instance.gameSetting.subtitleBackground.Equals(OnOffNull.On) ? Helper.Translate(Keyword.On) : Helper.Translate(Keyword.Off)));
     }
 
     /// <summary>
@@ -490,32 +490,32 @@ public class MenuHUD : MonoBehaviour
     /// </summary>
     private void LoadSnakeAvaible()
     {
-        txtSnakeAvaible.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.Snake), Helper.Translate(SettingsManager.instance.gameSetting.snakes.Equals(OnOffNull.On) ? Keyword.ON : Keyword.OFF)));
-        txtSnakeAvaible2.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.Snake), Helper.Translate(SettingsManager.instance.gameSetting.snakes.Equals(OnOffNull.On) ? Keyword.ON : Keyword.OFF)));
+        txtSnakeAvaible.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.Snake), Helper.Translate(SettingsManager.instance.gameSetting.snakes.Equals(OnOffNull.On) ? Keyword.On : Keyword.Off)));
+        txtSnakeAvaible2.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.Snake), Helper.Translate(SettingsManager.instance.gameSetting.snakes.Equals(OnOffNull.On) ? Keyword.On : Keyword.Off)));
     }
 
     private void LoadSharkAvaible()
     {
-        txtSharkAvaible.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.Shark), Helper.Translate(SettingsManager.instance.gameSetting.sharks.Equals(OnOffNull.On) ? Keyword.ON : Keyword.OFF)));
-        txtSharkAvaible2.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.Shark), Helper.Translate(SettingsManager.instance.gameSetting.sharks.Equals(OnOffNull.On) ? Keyword.ON : Keyword.OFF)));
+        txtSharkAvaible.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.Shark), Helper.Translate(SettingsManager.instance.gameSetting.sharks.Equals(OnOffNull.On) ? Keyword.On : Keyword.Off)));
+        txtSharkAvaible2.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.Shark), Helper.Translate(SettingsManager.instance.gameSetting.sharks.Equals(OnOffNull.On) ? Keyword.On : Keyword.Off)));
     }
 
     private void LoadPlayerDamage()
     {
-        txtPlayerDamage.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.GameplaySettingPlayerDamage), Helper.Translate(SettingsManager.instance.gameSetting.playerDamage.Equals(OnOffNull.On) ? Keyword.ON : Keyword.OFF)));
-        txtPlayerDamage2.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.GameplaySettingPlayerDamage), Helper.Translate(SettingsManager.instance.gameSetting.playerDamage.Equals(OnOffNull.On) ? Keyword.ON : Keyword.OFF)));
+        txtPlayerDamage.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.GameplaySettingPlayerDamage), Helper.Translate(SettingsManager.instance.gameSetting.playerDamage.Equals(OnOffNull.On) ? Keyword.On : Keyword.Off)));
+        txtPlayerDamage2.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.GameplaySettingPlayerDamage), Helper.Translate(SettingsManager.instance.gameSetting.playerDamage.Equals(OnOffNull.On) ? Keyword.On : Keyword.Off)));
     }
 
     private void LoadHungerThirst()
     {
-        txtHungerThirst.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.GameplaySettingPlayerHungerThirst), Helper.Translate(SettingsManager.instance.gameSetting.hungerThirst.Equals(OnOffNull.On) ? Keyword.ON : Keyword.OFF)));
-        txtHungerThirst2.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.GameplaySettingPlayerHungerThirst), Helper.Translate(SettingsManager.instance.gameSetting.hungerThirst.Equals(OnOffNull.On) ? Keyword.ON : Keyword.OFF)));  
+        txtHungerThirst.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.GameplaySettingPlayerHungerThirst), Helper.Translate(SettingsManager.instance.gameSetting.hungerThirst.Equals(OnOffNull.On) ? Keyword.On : Keyword.Off)));
+        txtHungerThirst2.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.GameplaySettingPlayerHungerThirst), Helper.Translate(SettingsManager.instance.gameSetting.hungerThirst.Equals(OnOffNull.On) ? Keyword.On : Keyword.Off)));  
     }
 
     private void LoadObjectLifetime()
     {
-        txtObjectLifetime.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.GameplaySettingObejctLifeTime), Helper.Translate(SettingsManager.instance.gameSetting.objectLifetime.Equals(OnOffNull.On) ? Keyword.ON : Keyword.OFF)));
-        txtObjectLifetime2.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.GameplaySettingObejctLifeTime), Helper.Translate(SettingsManager.instance.gameSetting.objectLifetime.Equals(OnOffNull.On) ? Keyword.ON : Keyword.OFF)));
+        txtObjectLifetime.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.GameplaySettingObejctLifeTime), Helper.Translate(SettingsManager.instance.gameSetting.objectLifetime.Equals(OnOffNull.On) ? Keyword.On : Keyword.Off)));
+        txtObjectLifetime2.SetText(string.Format("{0}: {1}", Helper.Translate(Keyword.GameplaySettingObejctLifeTime), Helper.Translate(SettingsManager.instance.gameSetting.objectLifetime.Equals(OnOffNull.On) ? Keyword.On : Keyword.Off)));
     }
 
     public void ContinueCurrentGame()

@@ -363,7 +363,7 @@ public class PlayerForGame : MonoBehaviour
             // Reads PlayerShipsManager's current ship controller for the open/close sail label, so
             // one must be set while a ship is driven.
             HintManager.instance.Show(HintType.Left,
-                $"{Helper.GetInteractionText(Keyword.OnlyButtonAndAction, Keyword.RotateSailInteraction, Buttons.HorizontalScroll)}    {Helper.GetInteractionText(Keyword.OnlyButtonAndAction, PlayerShipsManager.instance.currentShipController.isMastsOpen ? Keyword.CloseSailInteraction : Keyword.OpenSailInteraction, Buttons.Roll)}\n" +
+                $"{Helper.GetInteractionText(Keyword.OnlyButtonAndAction, Keyword.RotateSailInteraction, Buttons.HorizontalScroll)}    {Helper.GetInteractionText(Keyword.OnlyButtonAndAction, PlayerShipsManager.instance.currentShipController.isMastsOpen ? Keyword.RollupSailsInteraction : Keyword.OpenSailsInteraction, Buttons.Roll)}\n" +
                 $"{Helper.GetInteractionText(Keyword.OnlyButtonAndAction, Keyword.AimInteraction, Buttons.Aim)}    {Helper.GetInteractionText(Keyword.OnlyButtonAndAction, Keyword.AttackInteraction, Buttons.Attack)}");
             return;
         }

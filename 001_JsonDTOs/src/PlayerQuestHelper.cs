@@ -130,7 +130,7 @@ public class PlayerQuestHelper : MonoBehaviour
         _itemBase = collider.GetComponent<ItemBase>();
         if (_itemBase != null)
         {
-            if (!_itemBase.itemId.Equals(ItemId.Null) && QuestManager.instance.IsMissingTrackingQuestItem(_itemBase.itemId))
+            if (!_itemBase.itemId.Equals(ItemId.None) && QuestManager.instance.IsMissingTrackingQuestItem(_itemBase.itemId))
             {
                 if (GetHighlighter(out _highlighter))
                 {

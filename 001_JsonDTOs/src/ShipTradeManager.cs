@@ -170,7 +170,7 @@ public class ShipTradeManager : MonoBehaviour
     {
         // The main action reads Buy when hovering a merchant slot and Sell otherwise.
         Common.Helper.SetTextMeshProUGUI(string.Format("{0}   {1}   {2}   {3}",
-            Common.Helper.GetInteractionText(Common.Keyword.OnlyButtonAndAction, _type == Common.TradeItemType.Trader ? Common.Keyword.Buy : Common.Keyword.Sell, Common.Buttons.UIMainAction),
+            Common.Helper.GetInteractionText(Common.Keyword.OnlyButtonAndAction, _type == Common.TradeItemType.Trader ? Common.Keyword.BuyInteraction : Common.Keyword.SellInteraction, Common.Buttons.UIMainAction),
             Common.Helper.GetInteractionText(Common.Keyword.OnlyButtonAndAction, Common.Keyword.QuickActionInteraction, Common.Buttons.UISideAction),
             Common.Helper.GetInteractionText(Common.Keyword.OnlyButtonAndAction, Common.Keyword.ScrollInteraction, Common.Buttons.VerticalScroll),
             Common.Helper.GetInteractionText(Common.Keyword.OnlyButtonAndAction, Common.Keyword.CloseInteraction, Common.Buttons.UIBack)

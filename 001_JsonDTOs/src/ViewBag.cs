@@ -73,7 +73,7 @@ public class ViewBag : MonoBehaviour
         if (CursorController.instance.GetButton() != null)
         {
             activeItem = CursorController.instance.GetButtonComponent<ViewBagItem>();
-            if (activeItem && activeItem.item.Id != ItemId.NotDefine)
+            if (activeItem && activeItem.item.Id != ItemId.None)
             {
                 if (QuestManager.instance.IsQuestItem(activeItem.item.Id) == true)
                 {
@@ -115,7 +115,7 @@ public class ViewBag : MonoBehaviour
     }
     public void Take(bool isAll)
     {
-        if (activeItem == null || activeItem.item.Id == ItemId.NotDefine)
+        if (activeItem == null || activeItem.item.Id == ItemId.None)
             return;
 
         // With isAll false this moves one unit, except gold, which always moves the whole stack.

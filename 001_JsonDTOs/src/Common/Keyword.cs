@@ -974,6 +974,8 @@ namespace Common
         /// values.
         /// </summary>
         ThankYouText = 1091,
+        // The models' initial value for a keyword not yet read from the data.
+        invalid = 1092,
 
     }
 }

@@ -1,0 +1,10 @@
+namespace Common
+{
+    /// <summary>
+    /// An NPC model's gender.
+    /// </summary>
+    public enum Gender
+    {
+        Female,
+    }
+}

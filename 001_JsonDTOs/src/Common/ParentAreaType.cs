@@ -1,0 +1,11 @@
+namespace Common
+{
+    /// <summary>
+    /// The moving platform a parent trigger area belongs to.
+    /// </summary>
+    public enum ParentAreaType
+    {
+        Raft,
+        PlayerShip,
+    }
+}

@@ -1,0 +1,14 @@
+namespace Common
+{
+    /// <summary>
+    /// What a shark is doing.
+    /// </summary>
+    public enum SharkState
+    {
+        Patroling,
+        AttackingPlayer,
+        AttackingRaft,
+        AttackingTrap,
+        Dead,
+    }
+}

@@ -1,0 +1,12 @@
+namespace Common
+{
+    /// <summary>
+    /// Subtitle sizes, from the smallest.
+    /// </summary>
+    public enum SubtitleTextSize
+    {
+        Small,
+        Medium,
+        Large,
+    }
+}
