@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Transform and RectTransform: the hierarchy, local and world position,
-// rotation and scale.
+// Stand-in for UnityEngine.Transform, RectTransform and RectTransformUtility: the hierarchy, local and
+// world position, rotation and scale.
 using System.Collections;
 using System.Collections.Generic;
 using StandIn;
@@ -226,6 +226,16 @@ namespace UnityEngine
         {
             if (axis == Axis.Horizontal) sizeDelta = new Vector2(size, sizeDelta.y);
             else sizeDelta = new Vector2(sizeDelta.x, size);
+        }
+    }
+
+    public static class RectTransformUtility
+    {
+        /// <summary>A screen point in the rectangle's local space (a screen-space canvas: no camera).</summary>
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            localPoint = rect.InverseTransformPoint(new Vector3(screenPoint.x, screenPoint.y, 0f));
+            return true;
         }
     }
 }
