@@ -5,9 +5,8 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using static Common;
+using Common;
 using static Common.Helper;
-using static QuestModel;
 
 /// <summary>
 /// Crafting panel: lists craftable items for the active tab, validates a craft and drives the

@@ -1,5 +1,5 @@
 using UnityEngine;
-using static Common;
+using Common;
 
 public class GameMode
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Common;
 using MelraTo.ThirdPersonSystem;
-using Managers;
 using Models;
 using UnityEngine;
 using UnityEngine.AI;

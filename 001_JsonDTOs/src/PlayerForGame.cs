@@ -1,7 +1,6 @@
 using UnityEngine;
 using MelraTo.ThirdPersonSystem;
 using MelraTo.ThirdPersonSystem.ClimbingSystem;
-using Keys.Animator;
 using Common;
 
 /// <summary>

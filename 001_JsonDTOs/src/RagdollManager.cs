@@ -1,5 +1,4 @@
 using Common;
-using Controllers;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Common;
-using Managers;
 using UnityEngine;
 using UnityEngine.Events;
 

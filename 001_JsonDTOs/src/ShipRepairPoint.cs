@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.InputSystem;
-using Audio;
 
 /// <summary>
 /// Repair point for the player ship or a raft. It is shown by Activate and hidden again five
