@@ -28,7 +28,7 @@ public static class JsonHelper
     }
 
     [Serializable]
-    private class Wrapper<T>
+    public class Wrapper<T>
     {
         public T[] Items;
     }

@@ -14,7 +14,7 @@ public class SaveSystem
 
     private static FileInfo[]               _fileInfoArray;
 
-    private static Wrapper<SaveDataItem>    _wrapper;
+    private static JsonHelper.Wrapper<SaveDataItem>    _wrapper;
 
     private static string                   _dataJson;
 
@@ -51,7 +51,7 @@ public class SaveSystem
             saveDataItems[i] = saveDataObjectArray[i].saveDataItem;
         }
 
-        _wrapper = new Wrapper<SaveDataItem>
+        _wrapper = new JsonHelper.Wrapper<SaveDataItem>
         {
             Items = saveDataItems
         };
@@ -61,7 +61,7 @@ public class SaveSystem
 
     public static SaveDataItem[] LoadEnvironment(ZoneId _zoneName)
     {
-        _wrapper = Load<Wrapper<SaveDataItem>>(GetEnvironmentFileName(_zoneName));
+        _wrapper = Load<JsonHelper.Wrapper<SaveDataItem>>(GetEnvironmentFileName(_zoneName));
 
         if (_wrapper != null) return _wrapper.Items;
         
