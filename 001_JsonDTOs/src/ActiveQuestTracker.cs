@@ -162,7 +162,7 @@ public class ActiveQuestTracker : MonoBehaviour
 
 
                 title.text = QuestManager.instance.GetString_Title(this.cachedQuestItem, isCompleted);
-                objectives.text = QuestManager.instance.GetString_AllObjectives(this.cachedQuestItem, this.cachedObjectives, isDemo: false, showAll: isCompleted);
+                objectives.text = QuestManager.instance.GetString_AllObjectives(this.cachedQuestItem, this.cachedObjectives, false, isCompleted);
             }
             else
             {
@@ -432,7 +432,7 @@ public class ActiveQuestTracker : MonoBehaviour
                         {
                             if (Inventory.instance.AddItem(actionList[i].itemId, actionList[i].desiredAmount - _totalAmount) is 0)
                             {
-                                Player.instance.DropItemNow(new Item(actionList[i].itemId, actionList[i].desiredAmount - _totalAmount), null, false, showMessage: true);
+                                Player.instance.DropItemNow(new Item(actionList[i].itemId, actionList[i].desiredAmount - _totalAmount), null, false);
                             }
                         }
                         else

@@ -231,7 +231,7 @@ public class CampFire : MonoBehaviour
             {
                 // The first frame only shows the bar, with a total of 100, and resets the light.
                 // Filling starts on the next frame.
-                GameLoadingBar.instance.SetVisible(true, 100);
+                GameLoadingBar.instance.SetVisible(true, 100, 0);
 
                 fireLight.range = 0;
                 fireParticleSystem.Stop();

@@ -189,7 +189,7 @@ public class CannonItem : MonoBehaviour
 
         fireStartPoint.localEulerAngles = new Vector3(fireStartPoint.localEulerAngles.x, _limitedY, fireStartPoint.localEulerAngles.z);
 
-        TrajectoryManager.instance.UpdateTrajectory(Common.TrajectorType.Cannon, fireStartPoint.forward * PlayerData.instance.Ship.Stats.CannonRange, fireStartPoint.position, duration: 1, trajectoryWidth: trajectoryWidth, endWidthMultype: trajectoryWidth);
+        TrajectoryManager.instance.UpdateTrajectory(Common.TrajectorType.Cannon, fireStartPoint.forward * PlayerData.instance.Ship.Stats.CannonRange, fireStartPoint.position, 1, false, trajectoryWidth, trajectoryWidth);
     }
 
 

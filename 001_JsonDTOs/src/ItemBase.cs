@@ -315,7 +315,7 @@ public class ItemBase : MonoBehaviour
             switch (itemId)
             {
                 case ItemId.Player:
-                    GetComponent<Player>().GetDamaged(damage, isOnWater: true, isPenetrate: true, isCounted: true);
+                    GetComponent<Player>().GetDamaged(damage);
                     break;
                 case ItemId.Shark:
                     GetComponent<SharkBehaviour>().GetDamaged(damage);

@@ -291,7 +291,7 @@ public class PlayerForGame : MonoBehaviour
         else if (Player.instance.selectedItem.Id != ItemId.None)
         {
             Player.instance.selectedItem = new();
-            Player.instance.EmptyHand(forceOff: false);
+            Player.instance.EmptyHand();
         }
 
         if (InteractionPointer.instace.IsPointerVisible().Equals(false) && Player.instance.drivingVehicleType.Equals(VehicleType.None))

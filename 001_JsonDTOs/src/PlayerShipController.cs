@@ -711,7 +711,7 @@ public class PlayerShipController : MonoBehaviour
                         // ammo message.
                         if (_isNpcFound && _crewNpc.referances.combatAI.IsCrewAbleToFight() && _crewNpc.handIkWeight > 0 && IsAbleToFireCannons())
                         {
-                            if (PlayerData.instance.Ship.UseItem(Common.ItemId.CannonBall))
+                            if (PlayerData.instance.Ship.UseItem(Common.ItemId.CannonBall, 1))
                             {
                                 cannon.Fire(aimingSide.Equals(Common.DirectionSide.Right) ? refs.rightTrajectoryPoint.forward : refs.leftTrajectoryPoint.forward,PlayerData.instance.Ship.Stats.CannonRange, PlayerData.instance.Ship.Stats.CannonDamage);
                                 _isFired = true;
@@ -764,7 +764,7 @@ public class PlayerShipController : MonoBehaviour
             {
                 // The target ship is taken from the parents of the collider the dock manager
                 // found.
-                StartCoroutine(refs.plunderSystem.StartPlunderAsync(refs.dockManager.GetFoundCollider().GetComponentInParent<NpcShipController>()));
+                StartCoroutine(refs.plunderSystem.StartPlunderAsync(refs.dockManager.GetFoundCollider().GetComponentInParent<NpcShipController>(), 0f));
                 refs.dockManager.StartDocking();
                 StopShipForDocking();
                 // Same order as in StandartDocking: close the masts before the lockout is raised,

@@ -198,7 +198,7 @@ public class TradeManager : MonoBehaviour
                     {
                         _traderItem.amount--;
 
-                        Inventory.instance.AddItem(activeItem.Id);
+                        Inventory.instance.AddItem(activeItem.Id, 1);
                         SoundManager.instance.GameAudioPlayer.Play(SoundType.GrabItem);
 
                         PlayerData.instance.Gold -= activeItem.tradePrice;

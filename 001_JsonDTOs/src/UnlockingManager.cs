@@ -182,7 +182,7 @@ public class UnlockingManager : MonoBehaviour
         // Blocks Attempt until this frame's LateUpdate.
         interactionLockForOneFrame = true;
 
-        Player.instance.LookAt(_info.transform.position, disableHeadAi: !Player.instance.isSwimming);
+        Player.instance.LookAt(_info.transform.position);
 
         bindedInfo = _info;
         Player.instance.SetActionType(_actionType);

@@ -262,7 +262,7 @@ namespace MelraTo.ThirdPersonSystem.ClimbingSystem
                     if (PlayerForGame.instance.IsAbleToDig())
                     {
                         SetState(Dig);
-                        Player.instance.FixItemPositionRotation(Player.instance.selectedItem, Player.instance.RightHandObject);
+                        Player.instance.FixItemPositionRotation(Player.instance.selectedItem, Player.instance.RightHandObject, true);
                     }
                     else Player.instance.SetActionType(Common.ActionType.None);
                     break;
