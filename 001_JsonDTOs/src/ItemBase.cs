@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Common;
 using MelraTo.ThirdPersonSystem;
-using Managers;
 using Models;
 using UnityEngine;
 using UnityEngine.AI;
@@ -316,7 +315,7 @@ public class ItemBase : MonoBehaviour
             switch (itemId)
             {
                 case ItemId.Player:
-                    GetComponent<Player>().GetDamaged(damage, isOnWater: true, isPenetrate: true, isCounted: true);
+                    GetComponent<Player>().GetDamaged(damage);
                     break;
                 case ItemId.Shark:
                     GetComponent<SharkBehaviour>().GetDamaged(damage);
