@@ -1,0 +1,90 @@
+// Stand-in for the post-processing package: a volume holds a profile, a profile holds effect settings
+// (Vignette, LensDistortion) whose parameters keep their values, and the camera's layer keeps its
+// anti-aliasing mode. No image is processed.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.Rendering.PostProcessing
+{
+    [Serializable]
+    public abstract class ParameterOverride
+    {
+        public bool overrideState;
+    }
+
+    [Serializable]
+    public class ParameterOverride<T> : ParameterOverride
+    {
+        public T value;
+
+        public ParameterOverride() : this(default) { }
+
+        public ParameterOverride(T value) { this.value = value; }
+
+        public void Override(T x)
+        {
+            overrideState = true;
+            value = x;
+        }
+
+        public static implicit operator T(ParameterOverride<T> prop) => prop.value;
+    }
+
+    [Serializable]
+    public sealed class FloatParameter : ParameterOverride<float> { }
+
+    [Serializable]
+    public sealed class ColorParameter : ParameterOverride<Color> { }
+
+    public class PostProcessEffectSettings : Object { }
+
+    public sealed class Vignette : PostProcessEffectSettings
+    {
+        public ColorParameter color = new ColorParameter { value = Color.black };
+        public FloatParameter intensity = new FloatParameter { value = 0f };
+    }
+
+    public sealed class LensDistortion : PostProcessEffectSettings
+    {
+        public FloatParameter intensity = new FloatParameter { value = 0f };
+        public FloatParameter intensityX = new FloatParameter { value = 1f };
+        public FloatParameter intensityY = new FloatParameter { value = 1f };
+    }
+
+    public sealed class PostProcessProfile : Object
+    {
+        public List<PostProcessEffectSettings> settings = new List<PostProcessEffectSettings>();
+
+        /// <summary>The profile's settings of type T, if it has them.</summary>
+        public bool TryGetSettings<T>(out T outSetting) where T : PostProcessEffectSettings
+        {
+            outSetting = settings.OfType<T>().FirstOrDefault();
+            return outSetting != null;
+        }
+
+        public T AddSettings<T>() where T : PostProcessEffectSettings, new() => (T)AddSettings(new T { name = typeof(T).Name });
+
+        public PostProcessEffectSettings AddSettings(PostProcessEffectSettings effect)
+        {
+            if (settings.Any(s => s.GetType() == effect.GetType()))
+                throw new InvalidOperationException("An effect of type " + effect.GetType().Name + " is already in the profile");
+            settings.Add(effect);
+            return effect;
+        }
+    }
+
+    public sealed class PostProcessVolume : MonoBehaviour
+    {
+        public PostProcessProfile profile { get; set; }
+
+        public float weight { get; set; } = 1f;
+    }
+
+    public sealed class PostProcessLayer : MonoBehaviour
+    {
+        public enum Antialiasing { None, FastApproximateAntialiasing, SubpixelMorphologicalAntialiasing, TemporalAntialiasing }
+
+        public Antialiasing antialiasingMode = Antialiasing.None;
+    }
+}
