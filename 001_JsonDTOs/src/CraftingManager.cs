@@ -5,9 +5,8 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using static Common;
+using Common;
 using static Common.Helper;
-using static QuestModel;
 
 /// <summary>
 /// Crafting panel: lists craftable items for the active tab, validates a craft and drives the
@@ -289,7 +288,7 @@ public class CraftingManager : MonoBehaviour
                 break;
             case CraftingTabs.FoodsAndWaters:
                 itemList = _itemListRaw.Where(x => x.parentItemTypeId.Equals(ItemType.Food) ||
-                                            x.parentItemTypeId.Equals(ItemType.Drink)).ToList();
+                                            x.parentItemTypeId.Equals(ItemType.Water)).ToList();
                 break;
         }
         // Grouping by product gives one list entry per product. Its first row supplies shared
