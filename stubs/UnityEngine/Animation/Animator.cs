@@ -258,6 +258,7 @@ namespace UnityEngine
         void Fade(int layerIndex, string state, float duration, float seconds)
         {
             var layer = LayerAt(layerIndex);
+            if (layer.next != null && layer.next == state) return;
             if (duration <= 0f || string.IsNullOrEmpty(layer.state))
             {
                 Enter(layerIndex, state, seconds);
