@@ -6,9 +6,9 @@ public static class GameScenes
 {
     public static void Register()
     {
-        Scenes.Register("MainMenu", MainMenuScene.Build);
-        Scenes.Register("Intro", () => { });
-        Scenes.Register("Base", () => { });
-        Scenes.Register("Outro", () => { });
+        Scenes.Register(Keys.Scenes.MainMenu, MainMenuScene.Build);
+        Scenes.Register(Keys.Scenes.Intro, () => { });
+        Scenes.Register(Keys.Scenes.Base, () => { });
+        Scenes.Register(Keys.Scenes.Outro, () => { });
     }
 }

@@ -31,6 +31,6 @@ public static class Program
     {
         Host.Start(data);
         GameScenes.Register();
-        Scenes.LoadNow("MainMenu");
+        Scenes.LoadNow(Keys.Scenes.MainMenu);
     }
 }
