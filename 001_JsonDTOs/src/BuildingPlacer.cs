@@ -197,7 +197,6 @@ public class BuildingPlacer : MonoBehaviour
             _info.isDisabled = false;
         }
 
-        modelItemBase.isBuilded = false;
         modelItemBase.UpdateSaveDataObject(ItemDataType.Insert);
         SoundManager.instance.GameAudioPlayer.Play(SoundType.StructurePlaced, true, false, false, 0, 0, 25);
 

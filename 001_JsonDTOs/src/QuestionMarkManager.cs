@@ -22,9 +22,7 @@ public class QuestionMarkManager : MonoBehaviour
 
     private void OnDisable()
     {
-        avaibleMark.SetActive(false);
-        inCompletedMark.SetActive(false);
-        completedMark.SetActive(false);
+        RefreshMarks();
     }
 
     /// <summary>
@@ -41,10 +39,21 @@ public class QuestionMarkManager : MonoBehaviour
         RefreshMarks();
     }
 
+    /// <summary>
+    /// While disabled every mark is hidden. A mark already destroyed (the scene ending) is skipped.
+    /// </summary>
     private void RefreshMarks()
     {
-        avaibleMark.SetActive(enabled && statusType == QuestionMarkStatusType.Avaible);
-        inCompletedMark.SetActive(enabled && statusType == QuestionMarkStatusType.InCompleted);
-        completedMark.SetActive(enabled && statusType == QuestionMarkStatusType.Completed);
+        SetMark(avaibleMark, enabled && statusType == QuestionMarkStatusType.Avaible);
+        SetMark(inCompletedMark, enabled && statusType == QuestionMarkStatusType.InCompleted);
+        SetMark(completedMark, enabled && statusType == QuestionMarkStatusType.Completed);
+    }
+
+    private void SetMark(GameObject mark, bool isVisible)
+    {
+        if (mark != null)
+        {
+            mark.SetActive(isVisible);
+        }
     }
 }
