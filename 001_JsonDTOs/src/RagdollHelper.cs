@@ -202,7 +202,7 @@ public class RagdollHelper : MonoBehaviour
         }
     }
 
-    private class BodyPart
+    public class BodyPart
     {
         public Transform transform;
         public Vector3 storedPosition;

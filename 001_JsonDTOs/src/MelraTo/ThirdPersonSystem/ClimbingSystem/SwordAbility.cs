@@ -62,7 +62,7 @@ namespace MelraTo.ThirdPersonSystem.ClimbingSystem
 		List<NpcCombatAI> _targets;
 		NpcCombatAI _foundTarget;
 		Collider _activeCollider2;
-		BodyPart _bodyPart;
+		RagdollHelper.BodyPart _bodyPart;
 		BodyType _bodyType;
 		DirectionSide _direction;
 		Vector3 _targetPos;
