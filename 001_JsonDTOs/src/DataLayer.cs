@@ -348,7 +348,7 @@ public class DataLayer
                            // Level filter is inclusive: at level 5, recipes of levels 1 to 5 are
                            // returned. OrderBy is stable, so entries keep table order within one
                            // item type.
-                           parentItemTypeId = Converter.ToInt32(parentItem.ItemTypeId),
+                           parentItemTypeId = (ItemType)Converter.ToInt32(parentItem.ItemTypeId),
                            ParentItemId = (ItemId)Converter.ToInt32(parentItem.Id),
                            Level = craftItem.Level,
                            ChildItemId = (ItemId)Converter.ToInt32(childItem.Id),

@@ -5,14 +5,14 @@ namespace Models
 {
     /// <summary>
     /// One ingredient row of a recipe, joined with the product's craft settings. parentItemTypeId
-    /// is the product's ItemType table id as DataLayer assigns it (an int). RequiredItemId is the
+    /// is the product's item type, which CraftingManager compares with ItemType. RequiredItemId is the
     /// tool the craft needs (ItemId.None for none); RequiredItemTypeId stays null when the setting
     /// has none.
     /// </summary>
     [Serializable]
     public class CraftListModel
     {
-        public int parentItemTypeId;
+        public ItemType parentItemTypeId;
         public ItemId ParentItemId;
         public int Level;
         public ItemId ChildItemId;
