@@ -20,12 +20,13 @@ namespace StandIn
 
         internal static bool IsScript(Type t) => t.Assembly != engine;
 
-        /// <summary>The serialized fields of a type and its bases, up to the engine's own classes.</summary>
+        /// <summary>The serialized fields of a script and its bases (an asset's base classes among them), up to
+        /// the engine's own MonoBehaviour.</summary>
         internal static FieldInfo[] Fields(Type type)
         {
             if (cache.TryGetValue(type, out var fields)) return fields;
             var list = new List<FieldInfo>();
-            for (var t = type; t != null && t != typeof(object) && IsScript(t); t = t.BaseType)
+            for (var t = type; t != null && t != typeof(object) && t != typeof(MonoBehaviour) && (IsScript(t) || !(t.Namespace ?? "").StartsWith("UnityEngine")); t = t.BaseType)
                 list.AddRange(t.GetFields(Flags).Where(f => !f.IsInitOnly && !f.IsNotSerialized && !f.IsLiteral
                     && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && IsSerializable(f.FieldType)));
             return cache[type] = list.ToArray();
