@@ -38,6 +38,7 @@ public class BuildingManager : MonoBehaviour
     private bool isRunning;
     private bool interactionLockForOneFrame;
     private Item _item;
+    private Renderer[] _modelRenderers, _renderers;
 
     private void Awake()
     {
@@ -218,9 +219,7 @@ public class BuildingManager : MonoBehaviour
 
         Inventory.instance.UseItems(requiredItems);
 
-        // The transparent placing look is replaced by the model's own materials and shadows.
-        Helper.SetMaterials(buildingGameObject, Cache.GetItem(itemBase.itemId).Model.GetComponent<Renderer>().sharedMaterials);
-        Helper.SetShadowCastingMode(buildingGameObject, UnityEngine.Rendering.ShadowCastingMode.On);
+        RestoreModelLook();
 
         // isBuilded is saved before the structure's own actions run. A placed structure keeps its
         // Insert record; one without a record gets an Update record, as StaticItemBuilder does.
@@ -239,6 +238,21 @@ public class BuildingManager : MonoBehaviour
 
         HidePanel(false);
         afterCompleteBuildingEvent.Invoke();
+    }
+
+    /// <summary>
+    /// The transparent unbuilt look is replaced by the item model's own materials, renderer by
+    /// renderer (a placed structure is a copy of that model), and shadows are cast again.
+    /// </summary>
+    private void RestoreModelLook()
+    {
+        _modelRenderers = Cache.GetItem(itemBase.itemId).Model.GetComponentsInChildren<Renderer>(true);
+        _renderers = buildingGameObject.GetComponentsInChildren<Renderer>(true);
+        for (int i = 0; i < _renderers.Length && i < _modelRenderers.Length; i++)
+        {
+            _renderers[i].sharedMaterials = _modelRenderers[i].sharedMaterials;
+        }
+        Helper.SetShadowCastingMode(buildingGameObject, UnityEngine.Rendering.ShadowCastingMode.On);
     }
 
     private void LoadInstructions()
