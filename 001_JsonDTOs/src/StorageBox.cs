@@ -1,10 +1,12 @@
+using Common;
+using Models;
 using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The cargo chest aboard an NPC ship. What it holds is its ItemBase's loot (DropItemList, taken
-/// through the ViewBag) and its stored items; when the ship sinks, whatever is still in it goes into
-/// the floating barrel.
+/// The cargo chest aboard an NPC ship. What it holds is kept on its ItemBase: the loot taken through
+/// the ViewBag (DropItemList) and the stored items (storageItems, storageItemDatas); when the ship
+/// sinks, whatever is still in it goes into the floating barrel.
 /// </summary>
 public class StorageBox : MonoBehaviour
 {
@@ -14,7 +16,7 @@ public class StorageBox : MonoBehaviour
     private List<Item> _sunkItems;
 
     /// <summary>
-    /// Copies of the stacks still in the chest, empty stacks left out. The chest itself is emptied,
+    /// Copies of the stacks still in the chest, empty ones left out. The chest itself is emptied,
     /// since its content went down with the ship; StorageBoxRenewer refills it when the ship comes
     /// back. An empty result means no barrel.
     /// </summary>
@@ -22,8 +24,23 @@ public class StorageBox : MonoBehaviour
     {
         _sunkItems = new List<Item>();
 
-        AddRemaining(itemBase.DropItemList);
-        AddRemaining(itemBase.storageItems);
+        foreach (Item item in itemBase.DropItemList)
+        {
+            AddRemaining(item.Id, item.Amount, item.CurrentLifeTime);
+        }
+        foreach (Item item in itemBase.storageItems)
+        {
+            AddRemaining(item.Id, item.Amount, item.CurrentLifeTime);
+        }
+        for (int i = 0; i < itemBase.storageItemDatas.Count; i++)
+        {
+            if (itemBase.storageItemDatas[i] != null)
+            {
+                AddRemaining(itemBase.storageItemDatas[i].Id, itemBase.storageItemDatas[i].Amount, itemBase.storageItemDatas[i].Life);
+            }
+            // Stored slots keep their places, emptied.
+            itemBase.storageItemDatas[i] = new ItemData();
+        }
 
         itemBase.DropItemList.Clear();
         itemBase.storageItems.Clear();
@@ -31,14 +48,11 @@ public class StorageBox : MonoBehaviour
         return _sunkItems;
     }
 
-    private void AddRemaining(List<Item> items)
+    private void AddRemaining(ItemId itemId, int amount, float life)
     {
-        foreach (Item item in items)
+        if (itemId != ItemId.None && amount > 0)
         {
-            if (item.Amount > 0)
-            {
-                _sunkItems.Add(new Item(item.Id, item.Amount, item.CurrentLifeTime));
-            }
+            _sunkItems.Add(new Item(itemId, amount, life));
         }
     }
 }

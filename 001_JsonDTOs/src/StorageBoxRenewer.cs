@@ -1,4 +1,5 @@
 using Common;
+using Models;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -19,13 +20,18 @@ public class StorageBoxRenewer : MonoBehaviour
     }
 
     /// <summary>
-    /// New loot replaces what was left, and the chest that the ViewBag hid once emptied is shown and
-    /// offered to the pointer again.
+    /// New loot from the chest item's drop table replaces whatever was left (stored slots keep
+    /// their places, emptied), and the chest that the ViewBag hid once emptied is shown and offered
+    /// to the pointer again.
     /// </summary>
     public void RestoreChest()
     {
         itemBase.DropItemList = Helper.GetDroppedItemList(itemBase.itemId);
         itemBase.storageItems = new List<Item>();
+        for (int i = 0; i < itemBase.storageItemDatas.Count; i++)
+        {
+            itemBase.storageItemDatas[i] = new ItemData();
+        }
 
         itemBase.hidenForPointer = false;
         _info = itemBase.GetComponent<InteractionInfo>();
