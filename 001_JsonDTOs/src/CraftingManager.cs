@@ -610,13 +610,13 @@ public class CraftingManager : MonoBehaviour
     {
         if (Player.instance.isCrafting)
         {
-            SetTextMeshProUGUI(string.Format("{0}",
+            Helper.SetTextMeshProUGUI(string.Format("{0}",
                 GetInteractionText(Keyword.OnlyButtonAndAction, Keyword.StopInteraction,
                 Buttons.UIBack)), ref InstructionsBgImage, ref InstructionsText);
         }
         else
         {
-            SetTextMeshProUGUI(string.Format("{0}   {1}   {2}   {3}",
+            Helper.SetTextMeshProUGUI(string.Format("{0}   {1}   {2}   {3}",
                 GetInteractionText(Keyword.OnlyButtonAndAction, Keyword.Create,
                     Buttons.UIMainAction),
                 GetInteractionText(Keyword.OnlyButtonAndAction, Keyword.CreateAll,

@@ -2,6 +2,7 @@ using Common;
 using MelraTo.ThirdPersonSystem;
 using MelraTo.ThirdPersonSystem.ClimbingSystem;
 using Models;
+using RootMotion.FinalIK;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
