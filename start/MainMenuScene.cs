@@ -1,10 +1,120 @@
-// The MainMenu scene.
+// The MainMenu scene: the services the menu needs, and the MenuHUD with its panels and buttons wired to
+// its handlers. Fields left unset get blank objects when the scene wakes.
+using Common;
+using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Rendering.PostProcessing;
+using static SceneKit;
 
 public static class MainMenuScene
 {
     public static void Build()
     {
-        new GameObject("Main Camera");
+        var camera = Node("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        camera.AddComponent<PostProcessLayer>();
+
+        var uiAudio = Services();
+        Node("EventSystem").AddComponent<EventSystem>();
+
+        var canvas = UINode("Canvas", null);
+        var hud = UINode("MenuHUD", canvas.transform).AddComponent<MenuHUD>();
+        hud.isMainMenu = true;
+        var root = hud.transform;
+
+        var menuPanel = UINode("MenuPanel", root);
+        Set(hud, "menuPanel", menuPanel);
+        Set(hud, "Logo", UINode("Logo", menuPanel.transform));
+        var main = UINode("MainPanel", menuPanel.transform);
+        Set(hud, "MainPanel", main);
+        Set(hud, "btnContinueFromLastSaved", Button("Continue", main.transform, Keyword.MainMenuContinue, hud.ContinueFromLastSaved).gameObject);
+        Set(hud, "btnContinueCurrentGame", Button("Resume", main.transform, Keyword.InGameMenuContinue, hud.ContinueCurrentGame).gameObject);
+        Set(hud, "btnStartNewGame", Button("NewGame", main.transform, Keyword.MainMenuNewGame, () => hud.StartNewGame_ShowGameModeSelector()).gameObject);
+        Set(hud, "btnLoadFromLastSaved", Button("LoadGame", main.transform, Keyword.MainMenuLoadGame, hud.LoadFromLastSaved).gameObject);
+        Set(hud, "btnSettings", Button("Settings", main.transform, Keyword.MainMenuSettings, hud.ShowSettings).gameObject);
+        Set(hud, "btnCredits", Button("Credits", main.transform, Keyword.MainMenuCredits, hud.ShowCredits).gameObject);
+        Set(hud, "btnBackToMainMenu", Button("BackToMainMenu", main.transform, Keyword.InGameMenuQuitToMainMenu, hud.BackToMainMenu).gameObject);
+        Set(hud, "btnRescueMe", Button("RescueMe", main.transform, Keyword.MenuRescueMe, hud.RescueMe).gameObject);
+        Set(hud, "btnExit", Button("Exit", main.transform, Keyword.MainMenuExit, hud.ExitGame).gameObject);
+        var version = UINode("Version", menuPanel.transform);
+        Set(hud, "VersionTextPanel", version);
+        Set(version.AddComponent<VersionLabel>(), "label", version.AddComponent<TextMeshProUGUI>());
+
+        var demo = UINode("DemoPanel", menuPanel.transform);
+        Set(hud, "DemoPanel", demo);
+        Label("Title", demo.transform, Keyword.SteamFullGameWishlistTitle);
+        Button("Wishlist", demo.transform, Keyword.AddWishlist, hud.OpenSteam);
+
+        var preview = UINode("PreviewMessage", root, false);
+        Set(hud, "previewMessagePanel", preview);
+        Label("Title", preview.transform, Keyword.EarlyAccess);
+        Label("Message", preview.transform, Keyword.SteamEarlyAccessPart01);
+        Button("Continue", preview.transform, Keyword.MainMenuContinue, hud.HidePreviewPanel);
+
+        var warning = UINode("NewGameWarning", root, false);
+        Set(hud, "NewGameWarning", warning);
+        Label("Message", warning.transform, Keyword.NewGameWarning);
+        Button("Yes", warning.transform, Keyword.MainMenuNewGame, () => hud.StartNewGame_ShowGameModeSelector(true));
+        Button("Back", warning.transform, Keyword.MainMenuBack, hud.HideNewGameWarning);
+
+        var gameMode = UINode("GameModeNewGamePanel", root, false);
+        Set(hud, "GameModeNewGamePanel", gameMode);
+        Set(hud, "txtGameModeNewGamePanelTitle", UINode("Title", gameMode.transform).AddComponent<TextMeshProUGUI>());
+        Set(hud, "txtGameModeNewGamePanelDesc", UINode("Description", gameMode.transform).AddComponent<TextMeshProUGUI>());
+        Button("Previous", gameMode.transform, Keyword.Left, () => hud.ChangeGameMode(-1));
+        Button("Next", gameMode.transform, Keyword.Right, () => hud.ChangeGameMode(1));
+        Button("Start", gameMode.transform, Keyword.MainMenuNewGame, hud.StartNewGame_ShowCharSelector);
+        Button("Back", gameMode.transform, Keyword.MainMenuBack, hud.HideGameModeNewGamePanel);
+
+        var character = UINode("CharacterCustomizationPanel", root, false);
+        Set(hud, "CharacterCustomizationPanel", character);
+        Set(hud, "txtCharacterGender", UINode("Gender", character.transform).AddComponent<TextMeshProUGUI>());
+        Button("Start", character.transform, Keyword.MainMenuNewGame, hud.StartNewGame_ShowIntro);
+        Button("Back", character.transform, Keyword.MainMenuBack, hud.HideCharacterSelectorPanel);
+        Set(hud, "btnGenderItem", Button("ChangeGender", character.transform, Keyword.MenuCharacterGender, hud.ChangeCharacterGender).gameObject);
+        Set(hud, "CharacterCamera", Node("CharacterCamera", null, false));
+
+        var settings = UINode("SettingsPanel", root, false);
+        Set(hud, "SettingsPanel", settings);
+        Button("Display", settings.transform, Keyword.MainMenuDisplaySettings, hud.ShowDisplaySettings);
+        Button("Sound", settings.transform, Keyword.MainMenuSoundSettings, hud.ShowSoundSettings);
+        Button("Controls", settings.transform, Keyword.MainMenuControlSettings, hud.ShowControlSettings);
+        Button("Camera", settings.transform, Keyword.MainMenuCameraSettings, hud.ShowCameraSettings);
+        Button("Gameplay", settings.transform, Keyword.MainMenuGameplaySettings, hud.ShowGameplaySettings);
+        Button("Accessibility", settings.transform, Keyword.MainMenuAccessibility, hud.ShowAccessibilitySettings);
+        Button("Back", settings.transform, Keyword.MainMenuBack, hud.HideSettings);
+        foreach (var panel in new[] { "DisplaySettingsPanel", "SoundSettingsPanel", "ControlSettingsPanel", "CameraSettingsPanel",
+                     "GameplaySettingsPanel", "AccessibilitySettingsPanel", "GamepadControls", "GamepadControls_Xbox",
+                     "GamepadControls_PlayStation", "KeyboardControls", "CreditsPanel", "GameModeMenuPanel", "BlackgroundImage" })
+            Set(hud, panel, UINode(panel, root, false));
+        // The settings' labels, which MenuHUD writes, stand in the settings panel.
+        foreach (var field in typeof(MenuHUD).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
+            if (field.FieldType == typeof(TextMeshProUGUI) && field.GetValue(hud) == null)
+                field.SetValue(hud, UINode(field.Name, settings.transform).AddComponent<TextMeshProUGUI>());
+
+        var inputInfo = UINode("InputInfo", root);
+        Set(hud, "InputInfoBackground", inputInfo.AddComponent<UnityEngine.UI.Image>());
+        Set(hud, "InputInfoText", UINode("Text", inputInfo.transform).AddComponent<TextMeshProUGUI>());
+        Set(hud, "audioPlayer", uiAudio);
+    }
+
+    /// <summary>The services the menu holds, in the order they wake; returns the UI's audio player. The
+    /// MusicManager is not among them: it follows the game's state (GameManager, Player), which the menu
+    /// does not have.</summary>
+    public static RandomAudioPlayer Services()
+    {
+        Node("SettingsManager").AddComponent<SettingsManager>();
+        Node("InputListener").AddComponent<InputListener>();
+        Node("SceneLoader").AddComponent<SceneLoader>();
+        Node("TimeManager").AddComponent<TimeManager>();
+        Node("CursorController").AddComponent<CursorController>();
+        var sound = Node("SoundManager");
+        sound.AddComponent<SoundManager>();
+        var uiAudio = Node("UIAudioPlayer", sound.transform).AddComponent<RandomAudioPlayer>();
+        Node("EventsManager").AddComponent<EventsManager>();
+        Node("LoadingIcon").AddComponent<LoadingIcon>();
+        return uiAudio;
     }
 }

@@ -1,6 +1,7 @@
 // The input script: the player's hands, one command a line (# for comments):
 //   wait S | frames N | press C | release C | tap C | value C X [Y] | hover PATH | click PATH | show PATH
-// and what `show` prints: an object, its active state, and the texts, values and children under it.
+// and what `show` prints: an object, its active state, and the texts, values and children under it (an
+// inactive object's children are not shown).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -104,8 +105,13 @@ namespace StandIn
             foreach (var line in sb.ToString().TrimEnd('\n').Split('\n')) Log.Print(line);
         }
 
+        static string Texts(GameObject go) =>
+            string.Concat(go.components.OfType<IShown>().Select(c => c.Shown)) + string.Concat(go.transform.children.Select(c => Texts(c.gameObject)));
+
         static void Describe(GameObject go, int depth, StringBuilder sb)
         {
+            // A blank object that the host made for an unset reference is shown only when it holds text.
+            if (go.isBlank && string.IsNullOrEmpty(Texts(go))) return;
             sb.Append(' ', depth * 2).Append(go.name);
             if (!go.activeSelf) sb.Append(" (inactive)");
             foreach (var shown in go.components.OfType<IShown>())
@@ -114,6 +120,7 @@ namespace StandIn
                 if (!string.IsNullOrEmpty(text)) sb.Append("  ").Append(shown.GetType().Name).Append(": ").Append(text.Replace("\n", "\\n"));
             }
             sb.Append('\n');
+            if (!go.activeSelf) return;
             foreach (var child in go.transform.children.Where(c => !c.destroyed)) Describe(child.gameObject, depth + 1, sb);
         }
     }

@@ -83,7 +83,7 @@ namespace StandIn
             }
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
-                var child = new GameObject(name, t == typeof(RectTransform) || owner.transform is RectTransform) { fillOnAwake = true };
+                var child = new GameObject(name, t == typeof(RectTransform) || owner.transform is RectTransform) { fillOnAwake = true, isBlank = true };
                 child.transform.SetParent(owner.transform, false);
                 if (t == typeof(GameObject)) return child;
                 if (typeof(Transform).IsAssignableFrom(t)) return child.transform;

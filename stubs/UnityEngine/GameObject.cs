@@ -15,6 +15,7 @@ namespace UnityEngine
         internal bool selfActive = true;
         internal bool isAsset;
         internal bool fillOnAwake;
+        internal bool isBlank;
         internal Scene sceneOf;
         Transform trans;
 
@@ -25,7 +26,7 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, false) { }
 
-        public GameObject(string name, params Type[] components) : this(name, false)
+        public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0)
         {
             foreach (var type in components) AddComponent(type);
         }
@@ -57,7 +58,7 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
-            if (componentType == typeof(RectTransform) && !(trans is RectTransform)) return trans;
+            if (componentType == typeof(RectTransform)) return trans as RectTransform ?? throw new ArgumentException(name + " has a Transform; make it with a RectTransform");
             var component = Host.NewComponent(this, componentType);
             Host.Added(component);
             return component;
