@@ -1,0 +1,36 @@
+// Starts the game once for the tests, as the start does, with its data in a folder of its own; the tests
+// run one at a time, since the engine's state is one.
+using System.IO;
+using StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class TestGame
+{
+    static bool started;
+
+    public static string Data { get; } = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Environment.ProcessId);
+
+    /// <summary>The MainMenu scene, freshly loaded, with no save on disk.</summary>
+    public static void MainMenu()
+    {
+        if (!started)
+        {
+            Log.Quiet = true;
+            Program.Boot(Data);
+            started = true;
+        }
+        SaveSystem.DeleteExistingGameDatas();
+        Scenes.LoadNow(Keys.Scenes.MainMenu);
+        Host.Frames(5);
+    }
+
+    /// <summary>What `show` prints of an object.</summary>
+    public static string Show(string path)
+    {
+        int from = Log.Lines.Count;
+        Script.Show(path);
+        return string.Join("\n", Log.Lines.GetRange(from, Log.Lines.Count - from));
+    }
+}
