@@ -85,19 +85,95 @@ public static class MainMenuScene
         Button("Gameplay", settings.transform, Keyword.MainMenuGameplaySettings, hud.ShowGameplaySettings);
         Button("Accessibility", settings.transform, Keyword.MainMenuAccessibility, hud.ShowAccessibilitySettings);
         Button("Back", settings.transform, Keyword.MainMenuBack, hud.HideSettings);
-        foreach (var panel in new[] { "DisplaySettingsPanel", "SoundSettingsPanel", "ControlSettingsPanel", "CameraSettingsPanel",
-                     "GameplaySettingsPanel", "AccessibilitySettingsPanel", "GamepadControls", "GamepadControls_Xbox",
-                     "GamepadControls_PlayStation", "KeyboardControls", "CreditsPanel", "GameModeMenuPanel", "BlackgroundImage" })
-            Set(hud, panel, UINode(panel, root, false));
-        // The settings' labels, which MenuHUD writes, stand in the settings panel.
-        foreach (var field in typeof(MenuHUD).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
-            if (field.FieldType == typeof(TextMeshProUGUI) && field.GetValue(hud) == null)
-                field.SetValue(hud, UINode(field.Name, settings.transform).AddComponent<TextMeshProUGUI>());
+
+        var display = Panel(hud, "DisplaySettingsPanel", root, hud.HideDisplaySettings);
+        Toggle(hud, display, "txtFullscreen", hud.ChangeFullscreen);
+        Stepper(hud, display, "txtLanguage", hud.ChangeLanguage);
+        Toggle(hud, display, "txtVsync", hud.ChangeVsync);
+        Stepper(hud, display, "txtResolution", hud.ChangeResolution);
+        Stepper(hud, display, "txtQuality", hud.ChangeQuality);
+        Stepper(hud, display, "txtTerrainQuality", hud.ChangeTerrainQuality);
+        Stepper(hud, display, "txtFpsLimit", hud.ChangeFpsLimit);
+        Stepper(hud, display, "txtAntiAliasling", hud.ChangeAntiAliasing);
+        Toggle(hud, display, "txtAutoOptimization", hud.ChangeAutoOptimization);
+        Toggle(hud, display, "txtHUD", hud.ChangeHUD);
+
+        var sound = Panel(hud, "SoundSettingsPanel", root, hud.HideSoundSettings);
+        Stepper(hud, sound, "txtSoundVolume", hud.ChangeSoundVolume);
+        Stepper(hud, sound, "txtMusicVolume", hud.ChangeMusicVolume);
+        Stepper(hud, sound, "txtAmbianceVolume", hud.ChangeAmbianceVolume);
+        Stepper(hud, sound, "txtUiVolume", hud.ChangeUiVolume);
+
+        var controls = Panel(hud, "ControlSettingsPanel", root, hud.HideControlSettings);
+        Stepper(hud, controls, "txtCursorSensitivity", hud.ChangeCursorSensitivity);
+        Toggle(hud, controls, "txtVibration", hud.ChangeVibration);
+        Button("GamepadControls", controls, Keyword.InputMapMenu, hud.ShowGamepadControls);
+        Button("KeyboardControls", controls, Keyword.InputMapMenu, hud.ShowKeyboardControls);
+        Button("ResetBindings", controls, Keyword.MenuRestoreDefaults, hud.ResetBindings);
+
+        var cameraSettings = Panel(hud, "CameraSettingsPanel", root, hud.HideCameraSettings);
+        Stepper(hud, cameraSettings, "txtCameraSensitivity", hud.ChangeCameraSensitivity);
+        Stepper(hud, cameraSettings, "txtCameraRotationSpeed", hud.ChangeCameraRotationSpeed);
+        Toggle(hud, cameraSettings, "txtCamHorizontal", hud.ChangeCameraHorizontal);
+        Toggle(hud, cameraSettings, "txtCamVertical", hud.ChangeCameraVertical);
+        Toggle(hud, cameraSettings, "txtCameraViewSide", hud.ChangeCameraViewSide);
+        Toggle(hud, cameraSettings, "txtFocusLockType", hud.ChangeFocusLockType);
+
+        var gameplay = Panel(hud, "GameplaySettingsPanel", root, hud.HideGameplaySettings);
+        Toggle(hud, gameplay, "txtGameMode", hud.ShowGameModeMenuPanel);
+        Toggle(hud, gameplay, "txtSnakeAvaible", hud.ChangeSnakeAvaible);
+        Toggle(hud, gameplay, "txtSharkAvaible", hud.ChangeSharkAvaible);
+        Toggle(hud, gameplay, "txtPlayerDamage", hud.ChangePlayerDamage);
+        Toggle(hud, gameplay, "txtHungerThirst", hud.ChangeHungerThirst);
+        Toggle(hud, gameplay, "txtObjectLifetime", hud.ChangeObjectLifetime);
+
+        var gameModeMenu = Panel(hud, "GameModeMenuPanel", root, hud.HideGameModeMenuPanel);
+        Stepper(hud, gameModeMenu, "txtGameModeMenuPanelTitle", hud.ChangeGameMode);
+        foreach (var label in new[] { "txtGameModeMenuPanelDesc", "txtSnakeAvaible2", "txtSharkAvaible2", "txtPlayerDamage2", "txtHungerThirst2", "txtObjectLifetime2" })
+            Set(hud, label, UINode(label.Substring(3), gameModeMenu).AddComponent<TextMeshProUGUI>());
+
+        var accessibility = Panel(hud, "AccessibilitySettingsPanel", root, hud.HideAccessibilitySettings);
+        Toggle(hud, accessibility, "txtSubtitle", hud.ChangeSubtitleVisibility);
+        Stepper(hud, accessibility, "txtSubtitleTextSize", hud.ChangeSubtitleTextSize);
+        Toggle(hud, accessibility, "txtSubtitleBackground", hud.ChangeSubtitleBackground);
+
+        var gamepad = Panel(hud, "GamepadControls", root, hud.HideGamepadControls);
+        Set(hud, "GamepadControls_Xbox", UINode("Xbox", gamepad));
+        Set(hud, "GamepadControls_PlayStation", UINode("PlayStation", gamepad));
+        Panel(hud, "KeyboardControls", root, hud.HideKeyboardControls);
+        Label("Text", Panel(hud, "CreditsPanel", root, hud.HideCreditsPanel), Keyword.CreditPanelThanksToAllText);
+        Set(hud, "BlackgroundImage", UINode("BlackgroundImage", root, false));
 
         var inputInfo = UINode("InputInfo", root);
         Set(hud, "InputInfoBackground", inputInfo.AddComponent<UnityEngine.UI.Image>());
         Set(hud, "InputInfoText", UINode("Text", inputInfo.transform).AddComponent<TextMeshProUGUI>());
         Set(hud, "audioPlayer", uiAudio);
+    }
+
+    /// <summary>A settings panel, hidden, with its back button.</summary>
+    static Transform Panel(MenuHUD hud, string name, Transform root, UnityEngine.Events.UnityAction back)
+    {
+        var panel = UINode(name, root, false);
+        Set(hud, name, panel);
+        Button("Back", panel.transform, Keyword.MainMenuBack, back);
+        return panel.transform;
+    }
+
+    /// <summary>A setting's label that is clicked to change it.</summary>
+    static void Toggle(MenuHUD hud, Transform panel, string label, UnityEngine.Events.UnityAction change)
+    {
+        var row = UINode(label.Substring(3), panel);
+        Set(hud, label, row.AddComponent<TextMeshProUGUI>());
+        row.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(change);
+    }
+
+    /// <summary>A setting's label with buttons that step it down and up.</summary>
+    static void Stepper(MenuHUD hud, Transform panel, string label, UnityEngine.Events.UnityAction<int> change)
+    {
+        var row = UINode(label.Substring(3), panel);
+        Set(hud, label, row.AddComponent<TextMeshProUGUI>());
+        UINode("Previous", row.transform).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => change(-1));
+        UINode("Next", row.transform).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => change(1));
     }
 
     /// <summary>The services the menu holds, in the order they wake; returns the UI's audio player. The

@@ -12,8 +12,8 @@ public static class TestGame
 
     public static string Data { get; } = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Environment.ProcessId);
 
-    /// <summary>The MainMenu scene, freshly loaded, with no save on disk.</summary>
-    public static void MainMenu()
+    /// <summary>The MainMenu scene, freshly loaded, with no save on disk unless asked to keep it.</summary>
+    public static void MainMenu(bool keepSave = false)
     {
         if (!started)
         {
@@ -21,9 +21,22 @@ public static class TestGame
             Program.Boot(Data);
             started = true;
         }
-        SaveSystem.DeleteExistingGameDatas();
+        if (!keepSave) SaveSystem.DeleteExistingGameDatas();
         Scenes.LoadNow(Keys.Scenes.MainMenu);
         Host.Frames(5);
+    }
+
+    public static void Click(string path)
+    {
+        Script.Execute("click " + path);
+        Host.Frames(2);
+    }
+
+    /// <summary>Runs frames until the named scene is loaded (ten seconds at the most).</summary>
+    public static void WaitForScene(string name)
+    {
+        for (int i = 0; i < 600 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != name; i++) Host.Frame();
+        Assert.Equal(name, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 
     /// <summary>What `show` prints of an object.</summary>
