@@ -6,9 +6,7 @@ namespace Cinemachine
 {
     public class CinemachineVirtualCamera : MonoBehaviour
     {
-        public Transform Follow { get; set; }
         public Transform LookAt { get; set; }
-        public int Priority { get; set; } = 10;
     }
 
     public class CinemachineCollider : MonoBehaviour

@@ -18,8 +18,6 @@ namespace RootMotion.FinalIK
     public class IKEffector
     {
         public Transform target;
-        public Vector3 position;
-        public Quaternion rotation = Quaternion.identity;
         public float positionWeight;
         public float rotationWeight;
     }
@@ -27,7 +25,6 @@ namespace RootMotion.FinalIK
     [Serializable]
     public class IKSolver
     {
-        public float IKPositionWeight = 1f;
     }
 
     [Serializable]
@@ -65,7 +62,6 @@ namespace RootMotion.FinalIK
     {
         public Transform target;
         public Transform transform;
-        public Vector3 axis = Vector3.forward;
     }
 
     public class FullBodyBipedIK : MonoBehaviour

@@ -108,11 +108,7 @@ namespace StandIn
             foreach (var r in routines.Where(match).ToList()) Finish(r);
         }
 
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine) => StopWhere(r => r.owner == (object)owner && r.root == routine);
-
         internal static void Stop(MonoBehaviour owner, Coroutine handle) => StopWhere(r => r.owner == (object)owner && r.handle == handle);
-
-        internal static void StopNamed(MonoBehaviour owner, string methodName) => StopWhere(r => r.owner == (object)owner && r.methodName == methodName);
 
         internal static void StopAll(MonoBehaviour owner) => StopWhere(r => r.owner == (object)owner);
     }

@@ -44,13 +44,6 @@ namespace StandIn
                 Messages.Invoke(method, null, null);
         }
 
-        /// <summary>A prefab asset: its objects never wake; Instantiate copies them into the scene.</summary>
-        public static GameObject Prefab(string name)
-        {
-            var go = new GameObject(name) { isAsset = true };
-            return go;
-        }
-
         internal static bool IsAsset(GameObject go) => go.transform.root.gameObject.isAsset;
 
         internal static void Register(GameObject go)
@@ -211,14 +204,6 @@ namespace StandIn
             c.destroyed = true;
         }
 
-        internal static void DontDestroyOnLoad(Object target)
-        {
-            var go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.sceneOf = Scenes.DontDestroy;
-        }
-
-        internal static Scene SceneOf(GameObject go) => go.transform.root.gameObject.sceneOf;
-
         /// <summary>The scene's objects (not prefab assets), active ones only unless asked.</summary>
         internal static IEnumerable<GameObject> AllObjects(bool includeInactive) =>
             objects.Where(g => !g.destroyed && !IsAsset(g) && (includeInactive || g.activeInHierarchy)).ToList();
@@ -227,18 +212,6 @@ namespace StandIn
         {
             if (type == typeof(GameObject)) return AllObjects(includeInactive);
             return AllObjects(includeInactive).SelectMany(g => g.components).Where(c => !c.destroyed && type.IsInstanceOfType(c));
-        }
-
-        internal static GameObject Find(string name)
-        {
-            var parts = name.Trim('/').Split('/');
-            foreach (var g in AllObjects(false))
-            {
-                if (g.name != parts[0]) continue;
-                var t = parts.Length == 1 ? g.transform : g.transform.Find(string.Join("/", parts.Skip(1)));
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-            }
-            return null;
         }
 
         internal static void UnloadScene(Scene scene)

@@ -24,9 +24,6 @@ namespace StandIn
         internal static void Cancel(MonoBehaviour owner, string method) =>
             pending.RemoveAll(p => p.owner == (object)owner && (method == null || p.method == method));
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            pending.Any(p => p.owner == (object)owner && (method == null || p.method == method));
-
         internal static void Run()
         {
             foreach (var p in pending.ToList())

@@ -1,6 +1,6 @@
 // The scenes the engine would load: the start registers a builder for each scene name, in build order;
-// SceneManager.LoadScene and LoadSceneAsync end the current scene's objects at the end of the frame and run
-// the named builder, whose objects wake when it is done.
+// SceneManager.LoadSceneAsync ends the current scene's objects at the end of the frame and runs the named
+// builder, whose objects wake when it is done.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,9 +28,6 @@ namespace StandIn
         internal static int IndexOf(string name) => registry.FindIndex(r => r.name == name);
 
         internal static bool IsLoaded(Scene scene) => scene.handle == Active.handle || scene.handle == DontDestroy.handle;
-
-        internal static GameObject[] Roots(Scene scene) =>
-            Host.objects.Where(g => g.transform.parent == null && g.sceneOf == scene && !g.isAsset && !g.destroyed).ToArray();
 
         internal static void Load(int index, AsyncOperation op)
         {

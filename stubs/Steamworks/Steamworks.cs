@@ -30,12 +30,6 @@ namespace Steamworks
             return true;
         }
 
-        public static bool ClearAchievement(string pchName)
-        {
-            if (achieved.Remove(pchName)) Debug.Log("SteamUserStats: achievement " + pchName + " cleared");
-            return true;
-        }
-
         public static bool StoreStats()
         {
             Debug.Log("SteamUserStats: stats stored (" + achieved.Count + " achievements)");

@@ -4,25 +4,18 @@ using System;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { WindowsPlayer = 2, LinuxPlayer = 13 }
-
     public static class Application
     {
         public static string persistentDataPath { get; internal set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-data");
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isFocused => true;
         public static int targetFrameRate { get; set; } = -1;
-        public static string version => "1.0";
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static event Action quitting;
 
         public static void OpenURL(string url) => Debug.Log("[OpenURL] " + url);
 
         public static void Quit() { Debug.Log("[Quit]"); StandIn.Host.QuitRequested = true; quitting?.Invoke(); }
     }
-
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
 
     public struct Resolution
     {
@@ -36,7 +29,6 @@ namespace UnityEngine
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         public static bool fullScreen { get; set; } = true;
-        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static Resolution[] resolutions { get; } =
         {
@@ -46,11 +38,9 @@ namespace UnityEngine
         };
 
         public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
-
-        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; fullScreen = mode != FullScreenMode.Windowed; }
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { None, Locked }
 
     public static class Cursor
     {

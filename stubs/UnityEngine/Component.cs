@@ -23,13 +23,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => owner.GetComponent<T>();
 
-        public Component GetComponent(Type type) => owner.GetComponent(type);
-
-        public T[] GetComponents<T>() => owner.GetComponents<T>();
-
         public void GetComponents<T>(List<T> results) => owner.GetComponents(results);
-
-        public bool TryGetComponent<T>(out T component) => owner.TryGetComponent(out component);
 
         public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
 
@@ -42,21 +36,6 @@ namespace UnityEngine
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => owner.GetComponentsInChildren(type, includeInactive);
 
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
-
-        public T GetComponentInParent<T>(bool includeInactive) => owner.GetComponentInParent<T>(includeInactive);
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => owner.GetComponentsInParent<T>(includeInactive);
-
-        public void SendMessage(string methodName) => owner.SendMessage(methodName);
-
-        public void SendMessage(string methodName, object value) => owner.SendMessage(methodName, value);
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => owner.SendMessage(methodName, value, options);
-
-        public void SendMessage(string methodName, SendMessageOptions options) => owner.SendMessage(methodName, options);
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            owner.BroadcastMessage(methodName, value, options);
 
         /// <summary>Called by the host once, when the component first comes alive in an active object.</summary>
         internal virtual void OnAwakeInternal() { }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.GameObject: active state, tags, layers, components, Find and messages.
+// Stand-in for UnityEngine.GameObject: active state, tags, layers, components and SendMessage.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,13 +42,9 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
 
-        public Scene scene => sceneOf;
-
         public bool activeSelf => selfActive;
 
         public bool activeInHierarchy => !destroyed && selfActive && (trans.parent == null || trans.parent.gameObject.activeInHierarchy);
-
-        public bool isStatic { get; set; }
 
         public void SetActive(bool value) => Host.SetActive(this, value);
 
@@ -93,9 +89,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive) =>
             SelfAndDescendants(includeInactive).SelectMany(g => g.Live.OfType<T>()).FirstOrDefault();
 
-        public Component GetComponentInChildren(Type type) =>
-            SelfAndDescendants(false).SelectMany(g => g.Live).FirstOrDefault(type.IsInstanceOfType);
-
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) =>
@@ -114,15 +107,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>(bool includeInactive) =>
             SelfAndAncestors().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.Live.OfType<T>()).FirstOrDefault();
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) =>
-            SelfAndAncestors().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.Live.OfType<T>()).ToArray();
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = false;
@@ -131,23 +115,5 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var g in SelfAndAncestors().ToList()) g.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var g in SelfAndDescendants(false).ToList()) g.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
-
-        public static GameObject Find(string name) => Host.Find(name);
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag) => Host.AllObjects(false).FirstOrDefault(g => g.tag == tag);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Host.AllObjects(false).Where(g => g.tag == tag).ToArray();
     }
 }

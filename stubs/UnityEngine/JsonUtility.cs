@@ -43,9 +43,5 @@ namespace UnityEngine
             obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
 
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, settings);
-
-        public static object FromJson(string json, Type type) => JsonConvert.DeserializeObject(json, type, settings);
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, settings);
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.MonoBehaviour: coroutines and Invoke, InvokeRepeating, CancelInvoke and
-// IsInvoking by method name. StandIn.Host runs them in its player loop.
+// Stand-in for UnityEngine.MonoBehaviour: coroutines and Invoke, InvokeRepeating and CancelInvoke by
+// method name. StandIn.Host runs them in its player loop.
 using System.Collections;
 using StandIn;
 
@@ -9,20 +9,9 @@ namespace UnityEngine
     {
         internal bool started;
 
-        public bool useGUILayout = true;
-
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
 
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-
-        public Coroutine StartCoroutine(string methodName, object value) =>
-            Messages.Call(this, methodName, value) is IEnumerator routine ? Coroutines.Start(this, routine, methodName) : null;
-
-        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, routine);
-
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, routine);
-
-        public void StopCoroutine(string methodName) => Coroutines.StopNamed(this, methodName);
 
         public void StopAllCoroutines() => Coroutines.StopAll(this);
 
@@ -33,11 +22,5 @@ namespace UnityEngine
         public void CancelInvoke() => Invokes.Cancel(this, null);
 
         public void CancelInvoke(string methodName) => Invokes.Cancel(this, methodName);
-
-        public bool IsInvoking() => Invokes.IsInvoking(this, null);
-
-        public bool IsInvoking(string methodName) => Invokes.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -7,8 +7,6 @@ using StandIn;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
-
     public class Object
     {
         static int nextId = 1;
@@ -17,8 +15,6 @@ namespace UnityEngine
         string objectName = "";
 
         internal static int NextId() => nextId++;
-
-        public HideFlags hideFlags;
 
         public virtual string name { get => objectName; set => objectName = value ?? ""; }
 
@@ -47,26 +43,10 @@ namespace UnityEngine
 
         public static void Destroy(Object obj, float t) => Host.Destroy(obj, t);
 
-        public static void DestroyImmediate(Object obj) => Host.DestroyNow(obj);
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Host.DestroyNow(obj);
-
-        public static void DontDestroyOnLoad(Object target) => Host.DontDestroyOnLoad(target);
-
-        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false, null);
-
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false, null);
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            Cloner.Instantiate(original, null, true, (position, rotation));
-
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, false, null);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object =>
             (T)Cloner.Instantiate(original, parent, false, null);
-
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object =>
-            (T)Cloner.Instantiate(original, parent, instantiateInWorldSpace, null);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Cloner.Instantiate(original, null, true, (position, rotation));
@@ -76,15 +56,9 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>(false).FirstOrDefault();
 
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType<T>(includeInactive).FirstOrDefault();
-
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
 
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object =>
             Host.FindObjects(typeof(T), includeInactive).Cast<T>().ToArray();
-
-        public static Object FindObjectOfType(Type type) => Host.FindObjects(type, false).FirstOrDefault();
-
-        public static Object[] FindObjectsOfType(Type type) => Host.FindObjects(type, false).ToArray();
     }
 }

@@ -35,15 +35,9 @@ namespace UnityEngine
             File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values));
         }
 
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void SetString(string key, string value) => Set(key, value);
-        public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out var v) ? v?.ToString() : defaultValue;
-        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) ? System.Convert.ToInt32(v) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) ? System.Convert.ToSingle(v) : defaultValue;
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
         public TextAsset(string text) { content = text; }
 
         public string text => content;
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(content);
         public override string ToString() => content;
     }
 
@@ -31,8 +30,6 @@ namespace UnityEngine
         }
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-
-        public static Object Load(string path) => Load(path, typeof(Object));
 
         public static Object Load(string path, Type type)
         {

@@ -11,17 +11,13 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - levelLoadTime;
         internal static float levelLoadTime;
         public static float fixedTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int frameCount { get; internal set; }
 
         public static float deltaTime { get => inFixedStep ? fixedDeltaTime : scaledDelta; internal set => scaledDelta = value; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float smoothDeltaTime => deltaTime;
     }
 }

@@ -58,8 +58,6 @@ namespace UnityEngine
             return parentTransform == null ? local : parentTransform.TransformPoint(local);
         }
 
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
-
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             var inParent = parentTransform == null ? p : parentTransform.InverseTransformPoint(p);
@@ -70,12 +68,6 @@ namespace UnityEngine
             new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
 
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-
-        public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
-
-        public Vector3 InverseTransformVector(Vector3 v) => Divide(Quaternion.Inverse(rotation) * v, lossyScale);
 
         public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
         {
@@ -90,9 +82,6 @@ namespace UnityEngine
 
         public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
 
-        public void Translate(Vector3 translation, Transform relativeTo) =>
-            position += relativeTo != null ? relativeTo.TransformDirection(translation) : translation;
-
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
 
         public void Rotate(Vector3 eulers, Space relativeTo)
@@ -106,24 +95,11 @@ namespace UnityEngine
 
         public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z), relativeTo);
 
-        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-
         public void Rotate(Vector3 axis, float angle, Space relativeTo)
         {
             if (relativeTo == Space.Self) localRotation = localRot * Quaternion.AngleAxis(angle, axis);
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
         }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
 
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 
@@ -169,25 +145,6 @@ namespace UnityEngine
             return t;
         }
 
-        public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentTransform == null) return;
-            var list = parentTransform.children;
-            list.Remove(this);
-            list.Insert(Mathf.Clamp(index, 0, list.Count), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (var c in children.ToArray()) c.SetParent(null, true);
-        }
-
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }
 
@@ -204,28 +161,12 @@ namespace UnityEngine
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
 
-        public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
-
         public Rect rect => new Rect(-Vector2.Scale(pivot, sizeDelta), sizeDelta);
-
-        public Vector2 offsetMin
-        {
-            get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
-            set { var d = value - offsetMin; sizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - pivot); }
-        }
 
         public Vector2 offsetMax
         {
             get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
             set { var d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
-        }
-
-        public enum Axis { Horizontal, Vertical }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal) sizeDelta = new Vector2(size, sizeDelta.y);
-            else sizeDelta = new Vector2(sizeDelta.x, size);
         }
     }
 

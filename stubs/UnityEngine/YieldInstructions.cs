@@ -34,18 +34,4 @@ namespace UnityEngine
         public WaitForSecondsRealtime(float time) { until = Time.unscaledTime + time; }
         public override bool keepWaiting => Time.unscaledTime < until;
     }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
 }

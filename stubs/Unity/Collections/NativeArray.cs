@@ -4,7 +4,7 @@ using System;
 
 namespace Unity.Collections
 {
-    public enum Allocator { Invalid = 0, None = 1, Temp = 2, TempJob = 3, Persistent = 4 }
+    public enum Allocator { Persistent = 4 }
 
     public struct NativeArray<T> : IDisposable where T : struct
     {
@@ -15,8 +15,6 @@ namespace Unity.Collections
             if (length < 0) throw new ArgumentOutOfRangeException(nameof(length), "Length must be >= 0");
             buffer = new T[length];
         }
-
-        public bool IsCreated => buffer != null;
 
         public int Length => Buffer.Length;
 

@@ -8,7 +8,6 @@ namespace UnityEngine.AI
     public enum NavMeshPathStatus
     {
         PathComplete = 0,
-        PathPartial = 1,
         PathInvalid = 2,
     }
 
@@ -21,10 +20,6 @@ namespace UnityEngine.AI
         internal bool m_Hit;
 
         public Vector3 position { get => m_Position; set => m_Position = value; }
-        public Vector3 normal { get => m_Normal; set => m_Normal = value; }
-        public float distance { get => m_Distance; set => m_Distance = value; }
-        public int mask { get => m_Mask; set => m_Mask = value; }
-        public bool hit { get => m_Hit; set => m_Hit = value; }
 
         internal static NavMeshHit At(Vector3 position, int areaMask) =>
             new NavMeshHit { m_Position = position, m_Normal = Vector3.up, m_Distance = 0f, m_Mask = areaMask, m_Hit = true };
@@ -40,12 +35,6 @@ namespace UnityEngine.AI
         public Vector3[] corners => cornerList.ToArray();
 
         public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
-
-        public void ClearCorners()
-        {
-            cornerList.Clear();
-            status = NavMeshPathStatus.PathInvalid;
-        }
 
         internal void SetStraight(Vector3 from, Vector3 to)
         {

@@ -29,13 +29,9 @@ namespace UnityEngine.AI
 
         public float speed { get; set; } = 3.5f;
         public float angularSpeed { get; set; } = 120f;
-        public float acceleration { get; set; } = 8f;
         public float stoppingDistance { get; set; }
-        public bool autoBraking { get; set; } = true;
         public float baseOffset { get; set; }
         public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        public int areaMask { get; set; } = NavMesh.AllAreas;
         public bool updatePosition { get; set; } = true;
         public bool updateRotation { get; set; } = true;
         public bool autoTraverseOffMeshLink { get; set; } = true;
@@ -46,52 +42,13 @@ namespace UnityEngine.AI
 
         public bool pathPending => false;
 
-        public bool hasPath => moving;
-
-        public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;
-
-        public Vector3 destination
-        {
-            get => moving ? target : Position;
-            set => SetDestination(value);
-        }
-
         /// <summary>The straight-line distance left to the destination (0 without a path).</summary>
         public float remainingDistance => moving ? Vector3.Distance(Position, target) : 0f;
 
-        public Vector3 velocity => currentVelocity;
-
-        public Vector3 desiredVelocity => wantedVelocity;
-
-        /// <summary>The agent's own position: the transform's while updatePosition is on.</summary>
-        public Vector3 nextPosition
-        {
-            get => Position;
-            set
-            {
-                simulated = value;
-                if (updatePosition) transform.position = value;
-            }
-        }
-
         public bool isOnOffMeshLink => link != null;
-
-        public OffMeshLinkData currentOffMeshLinkData => link == null ? default :
-            new OffMeshLinkData { m_Valid = true, m_Activated = link.activated, m_StartPos = linkFrom, m_EndPos = linkTo };
 
         /// <summary>The link the agent is on, or null.</summary>
         public Object navMeshOwner => link;
-
-        public NavMeshPath path
-        {
-            get
-            {
-                var p = new NavMeshPath();
-                if (moving) p.SetStraight(Position, target);
-                return p;
-            }
-            set => SetPath(value);
-        }
 
         Vector3 Position => updatePosition ? transform.position : simulated;
 
@@ -105,21 +62,6 @@ namespace UnityEngine.AI
             this.target = target;
             moving = true;
             return true;
-        }
-
-        public bool SetPath(NavMeshPath path)
-        {
-            if (!isOnNavMesh || path == null || path.cornerList.Count == 0) return false;
-            return SetDestination(path.cornerList[path.cornerList.Count - 1]);
-        }
-
-        public bool CalculatePath(Vector3 targetPosition, NavMeshPath path) =>
-            NavMesh.CalculatePath(Position, targetPosition, areaMask, path);
-
-        public void ResetPath()
-        {
-            moving = false;
-            currentVelocity = wantedVelocity = Vector3.zero;
         }
 
         /// <summary>Puts the agent at a position; it goes on to its destination from there.</summary>

@@ -5,9 +5,6 @@ namespace UnityEngine.AI
 {
     public sealed class NavMeshObstacle : Behaviour
     {
-        public bool carving { get; set; }
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
     }
 
     public class NavMeshSurface : MonoBehaviour
@@ -17,9 +14,6 @@ namespace UnityEngine.AI
 
     public class NavMeshLink : MonoBehaviour
     {
-        public Vector3 startPoint { get; set; }
-        public Vector3 endPoint { get; set; }
-
         public void UpdateLink() { }
     }
 }

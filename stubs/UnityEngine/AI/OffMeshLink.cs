@@ -1,23 +1,10 @@
-// Stand-in for UnityEngine.AI.OffMeshLink and OffMeshLinkData: a link between two transforms that an
+// Stand-in for UnityEngine.AI.OffMeshLink: a link between two transforms that an
 // agent crosses (NavMeshAgent says when an agent gets on one). The ends are read from the transforms
 // when needed, so UpdatePositions has nothing to do.
 using System.Collections.Generic;
 
 namespace UnityEngine.AI
 {
-    public struct OffMeshLinkData
-    {
-        internal bool m_Valid;
-        internal bool m_Activated;
-        internal Vector3 m_StartPos;
-        internal Vector3 m_EndPos;
-
-        public bool valid => m_Valid;
-        public bool activated => m_Activated;
-        public Vector3 startPos => m_StartPos;
-        public Vector3 endPos => m_EndPos;
-    }
-
     public sealed class OffMeshLink : Behaviour
     {
         /// <summary>The links of the scene that have woken, for the agents to find.</summary>
@@ -27,7 +14,6 @@ namespace UnityEngine.AI
         public Transform endTransform { get; set; }
         public bool activated { get; set; } = true;
         public bool biDirectional { get; set; } = true;
-        public bool autoUpdatePositions { get; set; }
 
         public void UpdatePositions() { }
 

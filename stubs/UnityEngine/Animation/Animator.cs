@@ -1,11 +1,11 @@
 // Stand-in for UnityEngine.Animator and its value types (AnimatorStateInfo, AnimatorClipInfo,
 // AnimationClip, AvatarIKGoal, HumanBodyBones). An Animator keeps its parameters and, for each layer, the
-// state it plays and for how long: a state's clip lasts 1 s unless the scene builder says otherwise
-// (StandIn.Animations), normalized time grows with time × speed, and the transitions and animation events
-// the builder registered are taken and sent as the states pass them. It is driven once a frame after
-// Update, when it also sends OnAnimatorMove and OnAnimatorIK(layer) to its object's scripts. No pose is
-// computed: root motion is zero, IK goals and the look-at target are kept values, and bones are the
-// transforms the builder names (or those named after the bone).
+// state it plays and for how long: normalized time grows with time × speed, and the states' clips, the
+// transitions and the animation events that the scene file and the clips would hold are kept in its setup
+// (no scene builder sets it now, so each state's clip lasts 1 s) and taken and sent as the states pass
+// them. It is driven once a frame after Update, when it also sends OnAnimatorMove and OnAnimatorIK(layer)
+// to its object's scripts. No pose is computed: root motion is zero, IK goals and the look-at target are
+// kept values, and a bone is the transform under the Animator named after it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,16 +20,13 @@ namespace UnityEngine
 
     public enum HumanBodyBones
     {
-        Hips, LeftUpperLeg, RightUpperLeg, LeftLowerLeg, RightLowerLeg, LeftFoot, RightFoot, Spine, Chest, Neck, Head,
-        LeftShoulder, RightShoulder, LeftUpperArm, RightUpperArm, LeftLowerArm, RightLowerArm, LeftHand, RightHand,
+        Hips, LeftFoot, RightFoot, Chest, Head, LeftHand, RightHand,
         LeftToes, RightToes,
     }
 
     public class AnimationClip : Object
     {
         internal float clipLength = 1f;
-
-        public float length => clipLength;
     }
 
     public struct AnimatorClipInfo
@@ -40,8 +37,6 @@ namespace UnityEngine
         internal AnimatorClipInfo(AnimationClip clip, float weight) { clipValue = clip; weightValue = weight; }
 
         public AnimationClip clip => clipValue;
-
-        public float weight => weightValue;
     }
 
     public struct AnimatorStateInfo
@@ -70,20 +65,12 @@ namespace UnityEngine
 
         public float normalizedTime => stateLength > 0f ? time / stateLength : 0f;
 
-        public float length => stateLength;
-
         public bool loop => looping;
-
-        public int shortNameHash => string.IsNullOrEmpty(stateName) ? 0 : Animator.StringToHash(Short(stateName));
-
-        public int fullPathHash => string.IsNullOrEmpty(stateName) ? 0 : Animator.StringToHash(layerName + "." + stateName);
-
-        public int tagHash => Animator.StringToHash(stateTag ?? "");
     }
 
     public class Animator : Behaviour
     {
-        // What the scene builder says of a state (StandIn.Animations).
+        // What the scene file and the clips would say of a state (no scene builder sets it now).
         [Serializable]
         internal class StateSetup
         {
@@ -120,7 +107,6 @@ namespace UnityEngine
             public string name;
             public string defaultState;
             public bool ikPass;
-            public float weight = 1f;
             public string state = "";
             public float time;
             public bool fresh;
@@ -167,8 +153,6 @@ namespace UnityEngine
             return hash;
         }
 
-        static string NameOf(int hash) => names.TryGetValue(hash, out var name) ? name : null;
-
         // ---- settings ----
 
         public float speed { get => animatorSpeed; set => animatorSpeed = value; }
@@ -184,20 +168,13 @@ namespace UnityEngine
 
         float Value(int id) => parameters.TryGetValue(id, out var v) ? v : 0f;
 
-        public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
         public void SetFloat(int id, float value) => parameters[id] = value;
-        public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => Value(id);
 
-        public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
-        public void SetInteger(int id, int value) => parameters[id] = value;
-        public int GetInteger(string name) => GetInteger(StringToHash(name));
         public int GetInteger(int id) => (int)Value(id);
 
         public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
         public void SetBool(int id, bool value) => parameters[id] = value ? 1f : 0f;
-        public bool GetBool(string name) => GetBool(StringToHash(name));
-        public bool GetBool(int id) => Value(id) != 0f;
 
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void SetTrigger(int id)
@@ -235,16 +212,6 @@ namespace UnityEngine
 
         int LayerOf(string state, int layer) => layer >= 0 ? layer : Math.Max(0, Find(state)?.layer ?? 0);
 
-        public int layerCount => layers.Count;
-
-        public int GetLayerIndex(string layerName) => layers.FindIndex(l => l.name == layerName);
-
-        public string GetLayerName(int layerIndex) => layerIndex >= 0 && layerIndex < layers.Count ? layers[layerIndex].name : null;
-
-        public float GetLayerWeight(int layerIndex) => LayerAt(layerIndex).weight;
-
-        public void SetLayerWeight(int layerIndex, float weight) => LayerAt(layerIndex).weight = weight;
-
         internal void Enter(int layerIndex, string state, float seconds)
         {
             var layer = LayerAt(layerIndex);
@@ -272,53 +239,8 @@ namespace UnityEngine
             layer.epoch++;
         }
 
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            int index = LayerOf(stateName, layer);
-            var l = LayerAt(index);
-            if (float.IsNegativeInfinity(normalizedTime))
-            {
-                if (l.state == stateName && l.next == null) return;
-                normalizedTime = 0f;
-            }
-            Enter(index, stateName, normalizedTime * LengthOf(stateName));
-        }
-
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            var name = NameOf(stateNameHash);
-            if (name == null) Debug.LogWarning("Animator.GotoState: State could not be found");
-            else Play(name, layer, normalizedTime);
-        }
-
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
-        {
-            int index = LayerOf(stateName, layer);
-            var l = LayerAt(index);
-            if (float.IsNegativeInfinity(normalizedTimeOffset))
-            {
-                if ((l.next ?? l.state) == stateName) return;
-                normalizedTimeOffset = 0f;
-            }
-            Fade(index, stateName, normalizedTransitionDuration * LengthOf(l.state), normalizedTimeOffset * LengthOf(stateName));
-        }
-
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
-        {
-            var name = NameOf(stateHashName);
-            if (name == null) Debug.LogWarning("Animator.GotoState: State could not be found");
-            else CrossFade(name, normalizedTransitionDuration, layer, normalizedTimeOffset);
-        }
-
         public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f) =>
             Fade(LayerOf(stateName, layer), stateName, fixedTransitionDuration, fixedTimeOffset);
-
-        public void CrossFadeInFixedTime(int stateHashName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f)
-        {
-            var name = NameOf(stateHashName);
-            if (name == null) Debug.LogWarning("Animator.GotoState: State could not be found");
-            else CrossFadeInFixedTime(name, fixedTransitionDuration, layer, fixedTimeOffset);
-        }
 
         AnimatorStateInfo Info(Layer layer, string state, float time)
         {
@@ -332,14 +254,6 @@ namespace UnityEngine
             var layer = LayerAt(layerIndex);
             return Info(layer, layer.state, layer.time);
         }
-
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
-        {
-            var layer = LayerAt(layerIndex);
-            return layer.next == null ? default : Info(layer, layer.next, layer.nextTime);
-        }
-
-        public bool IsInTransition(int layerIndex) => LayerAt(layerIndex).next != null;
 
         AnimationClip ClipOf(string state)
         {
@@ -373,10 +287,6 @@ namespace UnityEngine
         {
             if (gameObject.activeInHierarchy) Step(deltaTime);
         }
-
-        // ---- bones, IK and look-at ----
-
-        internal void SetBone(HumanBodyBones bone, Transform t) => bones[bone] = t;
 
         public Transform GetBoneTransform(HumanBodyBones humanBoneId)
         {
@@ -448,8 +358,6 @@ namespace UnityEngine
 
         public float GetIKPositionWeight(AvatarIKGoal goal) => ikPositionWeight[(int)goal];
 
-        public float GetIKRotationWeight(AvatarIKGoal goal) => ikRotationWeight[(int)goal];
-
         public void SetIKPositionWeight(AvatarIKGoal goal, float value) => ikPositionWeight[(int)goal] = Mathf.Clamp01(value);
 
         public void SetIKRotationWeight(AvatarIKGoal goal, float value) => ikRotationWeight[(int)goal] = Mathf.Clamp01(value);
@@ -457,10 +365,6 @@ namespace UnityEngine
         public void SetLookAtPosition(Vector3 lookAtPosition) => this.lookAtPosition = lookAtPosition;
 
         public void SetLookAtWeight(float weight) => lookAtWeight = Mathf.Clamp01(weight);
-
-        internal Vector3 LookAtPosition => lookAtPosition;
-
-        internal float LookAtWeight => lookAtWeight;
 
         /// <summary>Each step starts from the animated pose: goals and body where the bones are.</summary>
         void ResetPose()
@@ -636,24 +540,6 @@ namespace UnityEngine
                 list.AddRange(t.GetMethods(flags).Where(m => m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition
                                                              && !list.Any(o => o.GetBaseDefinition() == m.GetBaseDefinition())));
             return eventMethods[(type, name)] = list.ToArray();
-        }
-
-        // ---- for StandIn.Animations ----
-
-        internal void AddTransition(TransitionSetup t)
-        {
-            transitions.Add(t);
-            LayerAt(t.layer);
-            if (t.from != null) Setup(t.from).layer = t.layer;
-            Setup(t.to).layer = t.layer;
-        }
-
-        internal void SetDefaultState(int layerIndex, string state)
-        {
-            var layer = LayerAt(layerIndex);
-            layer.defaultState = state;
-            if (state != null) Setup(state).layer = layerIndex;
-            if (string.IsNullOrEmpty(layer.state) && layer.next == null) Enter(layerIndex, state, 0f);
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the engine's sound: AudioClip (a name and a length), AudioSource (its settings, and whether
 // it is playing: from Play for the clip's length at its pitch, unless it loops, on the audio clock, which
-// runs in real time and stops while AudioListener.pause is set), AudioListener and AudioLowPassFilter.
-// Nothing is heard.
+// runs in real time) and AudioListener. Nothing is heard.
 using System;
 
 namespace UnityEngine
@@ -11,10 +10,6 @@ namespace UnityEngine
         float clipLength;
 
         public float length => clipLength;
-
-        /// <summary>A clip of lengthSamples samples at frequency samples a second (its sound is silence).</summary>
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, clipLength = frequency > 0 ? (float)lengthSamples / frequency : 0f };
     }
 
     public class AudioListener : Behaviour
@@ -22,29 +17,8 @@ namespace UnityEngine
         static bool paused;
         static float pausedAt, pausedTotal;
 
-        public static float volume { get; set; } = 1f;
-
-        public static bool pause
-        {
-            get => paused;
-            set
-            {
-                if (paused == value) return;
-                paused = value;
-                if (value) pausedAt = Time.unscaledTime;
-                else pausedTotal += Time.unscaledTime - pausedAt;
-            }
-        }
-
         /// <summary>Seconds of sound played so far: real time less the time the listener was paused.</summary>
         internal static float Clock => (paused ? pausedAt : Time.unscaledTime) - pausedTotal;
-    }
-
-    public class AudioLowPassFilter : Behaviour
-    {
-        public float cutoffFrequency { get; set; } = 5000f;
-
-        public float lowpassResonanceQ { get; set; } = 1f;
     }
 
     public class AudioSource : Behaviour
@@ -60,21 +34,13 @@ namespace UnityEngine
 
         public float volume { get => sourceVolume; set => sourceVolume = Mathf.Clamp01(value); }
 
-        public float pitch { get => sourcePitch; set => sourcePitch = value; }
-
         public bool loop { get; set; }
-
-        public bool mute { get; set; }
 
         public bool playOnAwake { get; set; } = true;
 
         public float spatialBlend { get; set; }
 
-        public float minDistance { get; set; } = 1f;
-
         public float maxDistance { get; set; } = 500f;
-
-        public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
 
         float Rate => Math.Max(sourcePitch, 0f);
 
@@ -91,23 +57,6 @@ namespace UnityEngine
                 if (AudioListener.Clock < oneShotsUntil) return true;
                 if (!playing || sourceClip == null) return false;
                 return loop ? Length > 0f : Position < Length;
-            }
-        }
-
-        /// <summary>The playing position in seconds.</summary>
-        public float time
-        {
-            get
-            {
-                if (!playing || Length <= 0f) return 0f;
-                float p = Math.Max(0f, Position);
-                return loop ? p % Length : Math.Min(p, Length);
-            }
-            set
-            {
-                float p = Mathf.Clamp(value, 0f, Length);
-                if (paused) pausedPosition = p;
-                else startedAt = AudioListener.Clock - (Rate > 0f ? p / Rate : 0f);
             }
         }
 
@@ -147,20 +96,6 @@ namespace UnityEngine
             playing = false;
             paused = false;
             oneShotsUntil = float.NegativeInfinity;
-        }
-
-        public void Pause()
-        {
-            if (!playing || paused) return;
-            pausedPosition = Position;
-            paused = true;
-        }
-
-        public void UnPause()
-        {
-            if (!paused) return;
-            paused = false;
-            startedAt = AudioListener.Clock - (Rate > 0f ? pausedPosition / Rate : 0f);
         }
     }
 }

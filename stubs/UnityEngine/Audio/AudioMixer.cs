@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Audio's mixer: an AudioMixer keeps the values set on its exposed parameters by
-// name, and an AudioMixerGroup names a group of it that a source plays into. Nothing is mixed.
+// name. Nothing is mixed.
 using System.Collections.Generic;
 
 namespace UnityEngine.Audio
@@ -17,12 +17,5 @@ namespace UnityEngine.Audio
 
         /// <summary>The value last set on a parameter; false if none was set.</summary>
         public bool GetFloat(string name, out float value) => parameters.TryGetValue(name, out value);
-
-        public bool ClearFloat(string name) => parameters.Remove(name);
-    }
-
-    public class AudioMixerGroup : Object
-    {
-        public AudioMixer audioMixer { get; internal set; }
     }
 }

@@ -14,7 +14,7 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public enum InputButton { Left = 0 }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
@@ -32,11 +32,8 @@ namespace UnityEngine.EventSystems
     public struct RaycastResult
     {
         public GameObject gameObject;
-        public float distance;
         public int depth;
         public int index;
-
-        public bool isValid => gameObject != null;
 
         public override string ToString() => "Name: " + (gameObject != null ? gameObject.name : "none") + ", index: " + index + ", depth: " + depth;
     }

@@ -31,11 +31,9 @@ namespace UnityEngine.EventSystems
 
     public interface ISelectHandler : IEventSystemHandler
     {
-        void OnSelect(BaseEventData eventData);
     }
 
     public interface IDeselectHandler : IEventSystemHandler
     {
-        void OnDeselect(BaseEventData eventData);
     }
 }

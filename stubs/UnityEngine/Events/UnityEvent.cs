@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent with up to two arguments. The
+// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent with up to one argument. The
 // listeners an inspector would wire are added by the scene builders with AddListener.
 using System;
 using System.Collections.Generic;
@@ -13,10 +13,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         [NonSerialized] internal readonly List<Delegate> listeners = new List<Delegate>();
-
-        public void RemoveAllListeners() => listeners.Clear();
-
-        public int GetPersistentEventCount() => 0;
 
         protected void Call(params object[] args)
         {
@@ -40,15 +36,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
         public void Invoke(T0 arg0) => Call(arg0);
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => listeners.Remove(call);
-        public void Invoke(T0 arg0, T1 arg1) => Call(arg0, arg1);
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.ParticleSystem: Play and Stop (with the systems under it, as the engine does),
 // isPlaying (from Play until Stop, or until the duration has passed for a system that does not loop), and
-// the main and emission modules' values. No particles are made.
+// the emission module's values. No particles are made.
 namespace UnityEngine
 {
     public class ParticleSystem : Component
@@ -13,8 +13,6 @@ namespace UnityEngine
 
         public bool isPlaying =>
             playing && gameObject.activeInHierarchy && (looping || Time.time - playedAt < systemDuration);
-
-        public MainModule main => new MainModule(this);
 
         public EmissionModule emission => new EmissionModule(this);
 
@@ -36,18 +34,6 @@ namespace UnityEngine
         {
             foreach (var system in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this })
                 system.playing = false;
-        }
-
-        /// <summary>The system's main settings: how long one cycle lasts and whether it loops.</summary>
-        public struct MainModule
-        {
-            readonly ParticleSystem system;
-
-            internal MainModule(ParticleSystem system) { this.system = system; }
-
-            public float duration { get => system.systemDuration; set => system.systemDuration = value; }
-
-            public bool loop { get => system.looping; set => system.looping = value; }
         }
 
         public struct EmissionModule

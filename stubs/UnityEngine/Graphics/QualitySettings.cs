@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.QualitySettings: the six quality levels by name, the current level and the
+// Stand-in for UnityEngine.QualitySettings: the six quality levels, the current level and the
 // vertical sync count. They keep their values; nothing is rendered.
 namespace UnityEngine
 {
@@ -7,15 +7,11 @@ namespace UnityEngine
         static readonly string[] levels = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
         static int current = levels.Length - 1;
 
-        public static string[] names => (string[])levels.Clone();
-
         public static int vSyncCount { get; set; } = 1;
 
         public static int GetQualityLevel() => current;
 
         /// <summary>Sets the level, kept within the levels there are.</summary>
         public static void SetQualityLevel(int index) => current = Mathf.Clamp(index, 0, levels.Length - 1);
-
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => SetQualityLevel(index);
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the engine's renderers: Renderer (enabled, materials, shadow casting, world bounds),
+// Stand-in for the engine's renderers: Renderer (enabled, materials, shadow casting),
 // MeshRenderer, SkinnedMeshRenderer (mesh and blend shape weights), MeshFilter, LineRenderer (its points
 // and widths) and TrailRenderer. They keep their values; nothing is drawn.
 using System;
@@ -18,17 +18,6 @@ namespace UnityEngine
 
         public ShadowCastingMode shadowCastingMode { get => castMode; set => castMode = value; }
 
-        public Material sharedMaterial
-        {
-            get => slots.Length > 0 ? slots[0] : null;
-            set
-            {
-                if (slots.Length == 0) Resize(1);
-                slots[0] = value;
-                ownCopy[0] = false;
-            }
-        }
-
         public Material[] sharedMaterials
         {
             get => (Material[])slots.Clone();
@@ -37,65 +26,6 @@ namespace UnityEngine
                 slots = value == null ? new Material[0] : (Material[])value.Clone();
                 ownCopy = new bool[slots.Length];
             }
-        }
-
-        /// <summary>The renderer's own copy of its first material, made from the shared one on first use.</summary>
-        public Material material
-        {
-            get => slots.Length > 0 ? OwnCopy(0) : null;
-            set => sharedMaterial = value;
-        }
-
-        /// <summary>The renderer's own copies of all its materials.</summary>
-        public Material[] materials
-        {
-            get
-            {
-                for (int i = 0; i < slots.Length; i++) OwnCopy(i);
-                return (Material[])slots.Clone();
-            }
-            set => sharedMaterials = value;
-        }
-
-        /// <summary>The world box around the mesh (or around the point where the renderer is, without one).</summary>
-        public Bounds bounds
-        {
-            get
-            {
-                var local = LocalBounds();
-                var t = transform;
-                var box = new Bounds(t.TransformPoint(local.center), Vector3.zero);
-                for (int i = 0; i < 8; i++)
-                {
-                    var corner = new Vector3((i & 1) == 0 ? local.min.x : local.max.x, (i & 2) == 0 ? local.min.y : local.max.y,
-                                             (i & 4) == 0 ? local.min.z : local.max.z);
-                    box.Encapsulate(t.TransformPoint(corner));
-                }
-                return box;
-            }
-        }
-
-        internal virtual Bounds LocalBounds()
-        {
-            var filter = gameObject.GetComponent<MeshFilter>();
-            return filter != null && filter.sharedMesh != null ? filter.sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.zero);
-        }
-
-        void Resize(int count)
-        {
-            Array.Resize(ref slots, count);
-            Array.Resize(ref ownCopy, count);
-        }
-
-        Material OwnCopy(int i)
-        {
-            if (!ownCopy[i] && slots[i] != null)
-            {
-                var source = slots[i];
-                slots[i] = new Material(source) { name = source.name + " (Instance)" };
-            }
-            ownCopy[i] = true;
-            return slots[i];
         }
     }
 
@@ -114,10 +44,6 @@ namespace UnityEngine
             while (blendShapeWeights.Count <= index) blendShapeWeights.Add(0f);
             blendShapeWeights[index] = value;
         }
-
-        public float GetBlendShapeWeight(int index) => index >= 0 && index < blendShapeWeights.Count ? blendShapeWeights[index] : 0f;
-
-        internal override Bounds LocalBounds() => mesh != null ? mesh.bounds : base.LocalBounds();
     }
 
     public class MeshFilter : Component

@@ -14,7 +14,6 @@ namespace UnityEngine
     public class TerrainData : Object
     {
         int resolution = 64;
-        int resolutionPerPatch = 8;
         Vector3 terrainSize = new Vector3(64f, 20f, 64f);
         List<int[,]> detailLayers = new List<int[,]>();
 
@@ -22,19 +21,9 @@ namespace UnityEngine
 
         public int detailResolution => resolution;
 
-        public int detailResolutionPerPatch => resolutionPerPatch;
-
         public int detailWidth => resolution;
 
         public int detailHeight => resolution;
-
-        /// <summary>Sets the number of detail samples along each side; the detail maps start empty again.</summary>
-        public void SetDetailResolution(int detailResolution, int resolutionPerPatch)
-        {
-            resolution = Math.Max(0, detailResolution);
-            this.resolutionPerPatch = Math.Max(1, resolutionPerPatch);
-            detailLayers.Clear();
-        }
 
         int[,] Layer(int layer)
         {

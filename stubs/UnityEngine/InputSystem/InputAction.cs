@@ -20,7 +20,6 @@ namespace UnityEngine.InputSystem
 
     public enum InputActionPhase
     {
-        Disabled,
         Waiting,
         Started,
         Performed,
@@ -60,8 +59,6 @@ namespace UnityEngine.InputSystem
         public ReadOnlyArray<InputBinding> bindings => new ReadOnlyArray<InputBinding>(bindingList.ToArray());
 
         public bool enabled { get; private set; }
-
-        public InputActionPhase phase => enabled ? m_Phase : InputActionPhase.Disabled;
 
         public event Action<CallbackContext> started;
         public event Action<CallbackContext> performed;
@@ -228,13 +225,7 @@ namespace UnityEngine.InputSystem
                 m_Control = control;
             }
 
-            public InputAction action => m_Action;
-
-            public InputActionPhase phase => m_Phase;
-
             public bool started => m_Phase == InputActionPhase.Started;
-
-            public bool performed => m_Phase == InputActionPhase.Performed;
 
             public bool canceled => m_Phase == InputActionPhase.Canceled;
 

@@ -11,18 +11,10 @@ namespace UnityEngine.InputSystem
 {
     public interface IInputActionCollection : IEnumerable<InputAction>
     {
-        bool Contains(InputAction action);
-
-        void Enable();
-
-        void Disable();
     }
 
     public interface IInputActionCollection2 : IInputActionCollection
     {
-        IEnumerable<InputBinding> bindings { get; }
-
-        InputAction FindAction(string actionNameOrId, bool throwIfNotFound = false);
     }
 
     public sealed class InputActionMap : IInputActionCollection2
@@ -37,19 +29,11 @@ namespace UnityEngine.InputSystem
 
         public Guid id => Ids.Make("map:" + m_Name);
 
-        public InputActionAsset asset => m_Asset;
-
         public bool enabled { get; private set; }
-
-        public ReadOnlyArray<InputAction> actions => new ReadOnlyArray<InputAction>(actionList.ToArray());
 
         /// <summary>All its actions' bindings, action by action.</summary>
         public ReadOnlyArray<InputBinding> bindings =>
             new ReadOnlyArray<InputBinding>(actionList.SelectMany(a => a.bindingList).ToArray());
-
-        IEnumerable<InputBinding> IInputActionCollection2.bindings => bindings;
-
-        public InputAction this[string actionNameOrId] => FindAction(actionNameOrId, true);
 
         public InputAction FindAction(string actionNameOrId, bool throwIfNotFound = false)
         {
@@ -106,8 +90,6 @@ namespace UnityEngine.InputSystem
         public ReadOnlyArray<InputControlScheme> controlSchemes => new ReadOnlyArray<InputControlScheme>(schemeList.ToArray());
 
         public IEnumerable<InputBinding> bindings => mapList.SelectMany(m => m.bindings);
-
-        public bool enabled => mapList.Any(m => m.enabled);
 
         public InputActionMap FindActionMap(string nameOrId, bool throwIfNotFound = false)
         {

@@ -1,5 +1,5 @@
-// Stand-in for the Input System's InputActionRebindingExtensions: binding overrides (apply, remove, remove
-// all), saving and loading them as JSON in the engine's form
+// Stand-in for the Input System's InputActionRebindingExtensions: binding overrides (apply, remove all),
+// saving and loading them as JSON in the engine's form
 // {"bindings":[{"action":"Map/Action","id":"<binding id>","path":"<override>","interactions":"","processors":""}]},
 // a binding's display string, and the interactive rebinding: it waits for the next control the input
 // script presses and binds it, or cancels on the canceling control.
@@ -14,9 +14,6 @@ namespace UnityEngine.InputSystem
     {
         public static void ApplyBindingOverride(this InputAction action, int bindingIndex, string path) =>
             SetOverride(action, bindingIndex, path);
-
-        public static void RemoveBindingOverride(this InputAction action, int bindingIndex) =>
-            SetOverride(action, bindingIndex, null);
 
         static void SetOverride(InputAction action, int bindingIndex, string path)
         {
@@ -100,19 +97,11 @@ namespace UnityEngine.InputSystem
                 m_Target = bindingIndex;
             }
 
-            public InputAction action => m_Action;
-
             public bool started { get; private set; }
 
             public bool completed { get; private set; }
 
             public bool canceled { get; private set; }
-
-            public RebindingOperation WithTargetBinding(int bindingIndex)
-            {
-                m_Target = bindingIndex;
-                return this;
-            }
 
             /// <summary>A control (path) that cancels the rebind instead of being bound.</summary>
             public RebindingOperation WithCancelingThrough(string binding)

@@ -1,7 +1,6 @@
 // Stand-in for the Input System's InputActionSetupExtensions: building actions in code, as a generated
-// actions class does: asset.AddActionMap, map.AddAction, action.AddBinding(path),
-// action.AddCompositeBinding("2DVector").With("Up", path)..., and
-// asset.AddControlScheme(name).WithRequiredDevice(path).
+// actions class does: asset.AddActionMap, map.AddAction, action.AddBinding(path) and
+// action.AddCompositeBinding("2DVector").With("Up", path)...
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,13 +9,6 @@ namespace UnityEngine.InputSystem
 {
     public static class InputActionSetupExtensions
     {
-        public static InputActionMap AddActionMap(this InputActionAsset asset, string name)
-        {
-            var map = new InputActionMap(name);
-            asset.AddActionMap(map);
-            return map;
-        }
-
         public static void AddActionMap(this InputActionAsset asset, InputActionMap map)
         {
             if (map.m_Asset != null) throw new InvalidOperationException("Map '" + map.name + "' is already in an asset");
@@ -67,13 +59,6 @@ namespace UnityEngine.InputSystem
             return index;
         }
 
-        public static ControlSchemeSyntax AddControlScheme(this InputActionAsset asset, string name)
-        {
-            if (asset.schemeList.Any(s => s.name == name)) throw new InvalidOperationException("There is already a control scheme named '" + name + "'");
-            asset.schemeList.Add(new InputControlScheme { name = name, requirements = new List<InputControlScheme.DeviceRequirement>() });
-            return new ControlSchemeSyntax(asset, asset.schemeList.Count - 1);
-        }
-
         public struct BindingSyntax
         {
             readonly InputAction action;
@@ -83,22 +68,6 @@ namespace UnityEngine.InputSystem
             {
                 this.action = action;
                 this.index = index;
-            }
-
-            public BindingSyntax WithName(string name)
-            {
-                var binding = action.bindingList[index];
-                binding.name = name;
-                action.bindingList[index] = binding;
-                return this;
-            }
-
-            public BindingSyntax WithGroup(string group)
-            {
-                var binding = action.bindingList[index];
-                binding.groups = string.IsNullOrEmpty(binding.groups) ? group : binding.groups + ";" + group;
-                action.bindingList[index] = binding;
-                return this;
             }
         }
 
@@ -121,24 +90,6 @@ namespace UnityEngine.InputSystem
                 if (end != action.bindingList.Count)
                     throw new InvalidOperationException("Parts are added to the last composite of the action only");
                 Add(action, new InputBinding { name = name, path = binding, groups = groups, processors = processors, isPartOfComposite = true });
-                return this;
-            }
-        }
-
-        public struct ControlSchemeSyntax
-        {
-            readonly InputActionAsset asset;
-            readonly int index;
-
-            internal ControlSchemeSyntax(InputActionAsset asset, int index)
-            {
-                this.asset = asset;
-                this.index = index;
-            }
-
-            public ControlSchemeSyntax WithRequiredDevice(string controlPath)
-            {
-                asset.schemeList[index].requirements.Add(new InputControlScheme.DeviceRequirement { controlPath = controlPath });
                 return this;
             }
         }

@@ -1,4 +1,4 @@
-// Stand-in for the Input System's static InputSystem: the devices, device changes (onDeviceChange), the
+// Stand-in for the Input System's static InputSystem: device changes (onDeviceChange), the
 // update's end (onAfterUpdate), adding and removing devices by layout, and the haptics of all devices.
 using System;
 using UnityEngine.InputSystem.Utilities;
@@ -10,13 +10,10 @@ namespace UnityEngine.InputSystem
         Added,
         Removed,
         Disconnected,
-        Reconnected,
     }
 
     public static class InputSystem
     {
-        public static ReadOnlyArray<InputDevice> devices => new ReadOnlyArray<InputDevice>(InputRuntime.devices.ToArray());
-
         public static event Action<InputDevice, InputDeviceChange> onDeviceChange;
 
         public static event Action onAfterUpdate;

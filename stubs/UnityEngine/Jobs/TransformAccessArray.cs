@@ -12,12 +12,6 @@ namespace UnityEngine.Jobs
             this.transforms = (Transform[])(transforms ?? new Transform[0]).Clone();
         }
 
-        public bool isCreated => transforms != null;
-
-        public int length => transforms?.Length ?? 0;
-
-        public Transform this[int index] => transforms[index];
-
         public void Dispose() => transforms = null;
     }
 }

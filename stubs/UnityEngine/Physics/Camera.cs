@@ -20,10 +20,6 @@ namespace UnityEngine
         /// <summary>Half the view's height in world units, when orthographic.</summary>
         public float orthographicSize { get; set; } = 5f;
 
-        public float depth { get; set; }
-
-        public int cullingMask { get; set; } = -1;
-
         public float aspect => Screen.height > 0 ? (float)Screen.width / Screen.height : 1f;
 
         public static Camera main
@@ -69,9 +65,6 @@ namespace UnityEngine
             var local = new Vector3((position.x - 0.5f) * 2f * half.x * scale, (position.y - 0.5f) * 2f * half.y * scale, position.z);
             return transform.position + transform.rotation * local;
         }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position) =>
-            ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
 
         /// <summary>A ray from the near plane through the viewport point.</summary>
         public Ray ViewportPointToRay(Vector3 position)

@@ -1,4 +1,4 @@
-// Stand-ins for the collider shapes the game uses: BoxCollider, SphereCollider, CapsuleCollider,
+// Stand-ins for the collider shapes the game uses: BoxCollider, CapsuleCollider,
 // MeshCollider and WheelCollider. Each gives its world bounds and closest point from its transform's
 // position, rotation and scale. A MeshCollider has no mesh here: its shape is its transform's unit cube.
 namespace UnityEngine
@@ -19,24 +19,6 @@ namespace UnityEngine
                 Mathf.Clamp(local.y, -Mathf.Abs(half.y), Mathf.Abs(half.y)), Mathf.Clamp(local.z, -Mathf.Abs(half.z), Mathf.Abs(half.z)));
             return transform.TransformPoint(center + local);
         }
-    }
-
-    public class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; }
-
-        public float radius { get; set; } = 0.5f;
-
-        internal Vector3 WorldCenter => transform.TransformPoint(center);
-
-        internal float WorldRadius
-        {
-            get { var s = transform.lossyScale; return Mathf.Abs(radius) * MaxAbs(MaxAbs(s.x, s.y), s.z); }
-        }
-
-        internal override Bounds WorldBounds() => new Bounds(WorldCenter, Vector3.one * (2f * WorldRadius));
-
-        internal override Vector3 ClosestOnShape(Vector3 position) => PhysicsWorld.OntoBall(WorldCenter, WorldRadius, position);
     }
 
     public class CapsuleCollider : Collider

@@ -9,15 +9,6 @@ namespace UnityEngine
         internal float m_Separation;
 
         public Vector3 point => m_Point;
-
-        /// <summary>Points from the other collider toward this one.</summary>
-        public Vector3 normal => m_Normal;
-
-        public Collider thisCollider => m_This;
-
-        public Collider otherCollider => m_Other;
-
-        public float separation => m_Separation;
     }
 
     public class Collision
@@ -43,10 +34,6 @@ namespace UnityEngine
         public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
 
         public GameObject gameObject => transform.gameObject;
-
-        public int contactCount => contactPoints.Length;
-
-        public ContactPoint[] contacts => (ContactPoint[])contactPoints.Clone();
 
         public ContactPoint GetContact(int index) => contactPoints[index];
     }

@@ -15,9 +15,9 @@ namespace UnityEngine
         Keypad0, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
         KeypadPlus, KeypadMinus, KeypadEnter,
         F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        Space, Return, Escape, Tab, Backspace, Insert, Delete, Home, End, PageUp, PageDown,
+        Return, Insert, Home, PageUp, PageDown,
         UpArrow, DownArrow, LeftArrow, RightArrow,
-        LeftShift, RightShift, LeftControl, RightControl, LeftAlt, RightAlt,
+        LeftShift, RightShift, LeftControl, RightControl,
         Mouse0, Mouse1, Mouse2,
     }
 
@@ -50,39 +50,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The key a legacy key name stands for ("a", "1", "space", "left ctrl", "f11", "[+]"...).</summary>
-        static KeyCode KeyOf(string name)
-        {
-            var n = (name ?? "").Trim().ToLowerInvariant();
-            if (n.Length == 1 && n[0] >= 'a' && n[0] <= 'z') return KeyCode.A + (n[0] - 'a');
-            if (n.Length == 1 && n[0] >= '0' && n[0] <= '9') return KeyCode.Alpha0 + (n[0] - '0');
-            if (n.Length == 3 && n[0] == '[' && n[2] == ']' && n[1] >= '0' && n[1] <= '9') return KeyCode.Keypad0 + (n[1] - '0');
-            switch (n)
-            {
-                case "[+]": return KeyCode.KeypadPlus;
-                case "[-]": return KeyCode.KeypadMinus;
-                case "enter": return KeyCode.KeypadEnter;
-                case "return": return KeyCode.Return;
-                case "up": return KeyCode.UpArrow;
-                case "down": return KeyCode.DownArrow;
-                case "left": return KeyCode.LeftArrow;
-                case "right": return KeyCode.RightArrow;
-                case "left shift": return KeyCode.LeftShift;
-                case "right shift": return KeyCode.RightShift;
-                case "left ctrl": return KeyCode.LeftControl;
-                case "right ctrl": return KeyCode.RightControl;
-                case "left alt": return KeyCode.LeftAlt;
-                case "right alt": return KeyCode.RightAlt;
-                case "page up": return KeyCode.PageUp;
-                case "page down": return KeyCode.PageDown;
-                case "mouse 0": return KeyCode.Mouse0;
-                case "mouse 1": return KeyCode.Mouse1;
-                case "mouse 2": return KeyCode.Mouse2;
-            }
-            if (Enum.TryParse(n.Replace(" ", ""), true, out KeyCode key)) return key;
-            throw new ArgumentException("Input Key named: " + name + " is unknown");
-        }
-
         static string MousePath(int button) =>
             button == 0 ? "<Mouse>/leftButton" : button == 1 ? "<Mouse>/rightButton" : button == 2 ? "<Mouse>/middleButton" : null;
 
@@ -98,17 +65,7 @@ namespace UnityEngine
 
         public static bool GetKeyUp(KeyCode key) => Up(PathOf(key));
 
-        public static bool GetKey(string name) => GetKey(KeyOf(name));
-
-        public static bool GetKeyDown(string name) => GetKeyDown(KeyOf(name));
-
-        public static bool GetKeyUp(string name) => GetKeyUp(KeyOf(name));
-
         public static bool GetMouseButton(int button) => Held(MousePath(button));
-
-        public static bool GetMouseButtonDown(int button) => Down(MousePath(button));
-
-        public static bool GetMouseButtonUp(int button) => Up(MousePath(button));
 
         public static Vector3 mousePosition => Devices.Value("<Mouse>/position");
 

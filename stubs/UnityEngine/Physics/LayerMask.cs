@@ -16,13 +16,9 @@ namespace UnityEngine
             { 8, "Npc" }, { 9, "Building" }, { 10, "RaftOrShip" }, { 11, "Map" }, { 14, "Ground" }, { 15, "Player" },
         };
 
-        public int value { get => m_Mask; set => m_Mask = value; }
-
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
 
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
-
-        public static string LayerToName(int layer) => names.TryGetValue(layer, out var name) ? name : "";
 
         public static int NameToLayer(string layerName)
         {

@@ -10,10 +10,8 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
         FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
         FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126,
     }
 
     public class Rigidbody : Component
@@ -42,25 +40,6 @@ namespace UnityEngine
             get => linearVelocity;
             set { linearVelocity = value; if (value != Vector3.zero) sleeping = false; }
         }
-
-        /// <summary>In radians a second, about the world axes.</summary>
-        public Vector3 angularVelocity
-        {
-            get => spin;
-            set { spin = value; if (value != Vector3.zero) sleeping = false; }
-        }
-
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-
-        /// <summary>Moves the body to the position at the next fixed step.</summary>
-        public void MovePosition(Vector3 position) { pendingPosition = position; sleeping = false; }
-
-        /// <summary>Turns the body to the rotation at the next fixed step.</summary>
-        public void MoveRotation(Quaternion rot) { pendingRotation = rot; sleeping = false; }
-
-        public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
 
         /// <summary>The force acts at the next fixed step: a force or an acceleration over that step, an impulse
         /// or a velocity change at once.</summary>

@@ -20,7 +20,6 @@ namespace UnityEngine.Playables
     {
         Hold = 0,
         Loop = 1,
-        None = 2,
     }
 
     /// <summary>What a director plays. Its duration is in seconds; a scene builder sets it.</summary>
@@ -48,7 +47,6 @@ namespace UnityEngine.Playables
         public double duration => playableAsset != null ? playableAsset.duration : 0d;
 
         public event Action<PlayableDirector> played;
-        public event Action<PlayableDirector> paused;
         public event Action<PlayableDirector> stopped;
 
         /// <summary>Plays from the current time (from the start after Stop).</summary>
@@ -77,19 +75,6 @@ namespace UnityEngine.Playables
             Play(asset);
         }
 
-        public void Pause()
-        {
-            if (state != PlayState.Playing) return;
-            state = PlayState.Paused;
-            paused?.Invoke(this);
-        }
-
-        public void Resume()
-        {
-            if (playableAsset == null || state == PlayState.Playing) return;
-            state = PlayState.Playing;
-        }
-
         /// <summary>Back to the start, not playing.</summary>
         public void Stop()
         {
@@ -98,9 +83,6 @@ namespace UnityEngine.Playables
             time = 0d;
             if (was) stopped?.Invoke(this);
         }
-
-        /// <summary>Would apply the asset at the current time; nothing is animated.</summary>
-        public void Evaluate() { }
 
         internal override void OnAwakeInternal()
         {

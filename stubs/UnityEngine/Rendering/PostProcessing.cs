@@ -10,7 +10,6 @@ namespace UnityEngine.Rendering.PostProcessing
     [Serializable]
     public abstract class ParameterOverride
     {
-        public bool overrideState;
     }
 
     [Serializable]
@@ -21,14 +20,6 @@ namespace UnityEngine.Rendering.PostProcessing
         public ParameterOverride() : this(default) { }
 
         public ParameterOverride(T value) { this.value = value; }
-
-        public void Override(T x)
-        {
-            overrideState = true;
-            value = x;
-        }
-
-        public static implicit operator T(ParameterOverride<T> prop) => prop.value;
     }
 
     [Serializable]
@@ -62,23 +53,11 @@ namespace UnityEngine.Rendering.PostProcessing
             outSetting = settings.OfType<T>().FirstOrDefault();
             return outSetting != null;
         }
-
-        public T AddSettings<T>() where T : PostProcessEffectSettings, new() => (T)AddSettings(new T { name = typeof(T).Name });
-
-        public PostProcessEffectSettings AddSettings(PostProcessEffectSettings effect)
-        {
-            if (settings.Any(s => s.GetType() == effect.GetType()))
-                throw new InvalidOperationException("An effect of type " + effect.GetType().Name + " is already in the profile");
-            settings.Add(effect);
-            return effect;
-        }
     }
 
     public sealed class PostProcessVolume : MonoBehaviour
     {
         public PostProcessProfile profile { get; set; }
-
-        public float weight { get; set; } = 1f;
     }
 
     public sealed class PostProcessLayer : MonoBehaviour

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Rendering's ShadowCastingMode: how a renderer casts shadows (a kept value).
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    public enum ShadowCastingMode { Off, On }
 }

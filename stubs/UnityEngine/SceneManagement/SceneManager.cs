@@ -5,7 +5,7 @@ using StandIn;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
@@ -14,10 +14,7 @@ namespace UnityEngine.SceneManagement
         internal int index;
 
         public string name => sceneName;
-        public int buildIndex => index;
         public bool isLoaded => handle != 0 && Scenes.IsLoaded(this);
-        public bool IsValid() => handle != 0;
-        public GameObject[] GetRootGameObjects() => Scenes.Roots(this);
 
         public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
         public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
@@ -27,16 +24,11 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        public static int sceneCount => 1;
         public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         internal static void RaiseLoaded(Scene scene) => sceneLoaded?.Invoke(scene, LoadSceneMode.Single);
 
         public static Scene GetActiveScene() => Scenes.Active;
-
-        public static void LoadScene(string sceneName) => Scenes.Load(Scenes.IndexOf(sceneName), null);
-
-        public static void LoadScene(int sceneBuildIndex) => Scenes.Load(sceneBuildIndex, null);
 
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(Scenes.IndexOf(sceneName));
 
@@ -57,9 +49,7 @@ namespace UnityEngine
         internal bool finished;
 
         public bool isDone => finished;
-        public float progress => finished ? 1f : loadProgress;
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
 
         internal void Finish() { finished = true; completed?.Invoke(this); }

@@ -5,7 +5,7 @@ namespace UnityEngine.UI
 {
     public class Image : MaskableGraphic, StandIn.IShown
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum Type { Simple, Filled }
 
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Type m_Type = Type.Simple;

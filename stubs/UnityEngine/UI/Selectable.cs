@@ -12,8 +12,6 @@ namespace UnityEngine.UI
 
         internal bool isPointerInside, isPointerDown, hasSelection;
 
-        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-
         public virtual bool IsInteractable()
         {
             if (!m_Interactable) return false;

@@ -11,8 +11,6 @@ namespace UnityEngine.InputSystem.Users
 
         InputUser(int id) => m_Id = id;
 
-        public uint id => (uint)m_Id;
-
         public bool valid => m_Id > 0;
 
         public ReadOnlyArray<InputDevice> pairedDevices =>

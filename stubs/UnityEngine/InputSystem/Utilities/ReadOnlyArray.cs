@@ -17,8 +17,6 @@ namespace UnityEngine.InputSystem.Utilities
             ? throw new System.ArgumentOutOfRangeException(nameof(index))
             : items[index];
 
-        public TValue[] ToArray() => items == null ? new TValue[0] : (TValue[])items.Clone();
-
         public IEnumerator<TValue> GetEnumerator() => ((IEnumerable<TValue>)(items ?? new TValue[0])).GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
