@@ -44,6 +44,10 @@ namespace StandIn
                 Messages.Invoke(method, null, null);
         }
 
+        /// <summary>A prefab asset for a scene builder: its objects never wake; Instantiate copies them into the
+        /// scene.</summary>
+        public static GameObject Prefab(string name) => new GameObject(name) { isAsset = true };
+
         internal static bool IsAsset(GameObject go) => go.transform.root.gameObject.isAsset;
 
         internal static void Register(GameObject go)

@@ -2,10 +2,11 @@
 // AnimationClip, AvatarIKGoal, HumanBodyBones). An Animator keeps its parameters and, for each layer, the
 // state it plays and for how long: normalized time grows with time × speed, and the states' clips, the
 // transitions and the animation events that the scene file and the clips would hold are kept in its setup
-// (no scene builder sets it now, so each state's clip lasts 1 s) and taken and sent as the states pass
-// them. It is driven once a frame after Update, when it also sends OnAnimatorMove and OnAnimatorIK(layer)
-// to its object's scripts. No pose is computed: root motion is zero, IK goals and the look-at target are
-// kept values, and a bone is the transform under the Animator named after it.
+// (StandIn.Animations: a scene builder's; a clip lasts 1 s unless it says otherwise) and taken and sent
+// as the states pass them. It is driven once a frame after Update, when it also sends OnAnimatorMove and
+// OnAnimatorIK(layer) to its object's scripts. No pose is computed: root motion is zero, IK goals and the
+// look-at target are kept values, and a bone is the transform the builder names, else the one under the
+// Animator named after it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -70,14 +71,13 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        // What the scene file and the clips would say of a state (no scene builder sets it now).
+        // What the scene file and the clips would say of a state (StandIn.Animations).
         [Serializable]
         internal class StateSetup
         {
             public string name;
             public float length = 1f;
             public bool loop;
-            public string clipName;
             public string tag = "";
             public int layer = -1;
             public List<EventSetup> events = new List<EventSetup>();
@@ -206,6 +206,24 @@ namespace UnityEngine
             return setup;
         }
 
+        internal void AddTransition(TransitionSetup t)
+        {
+            transitions.Add(t);
+            LayerAt(t.layer);
+            if (t.from != null) Setup(t.from).layer = t.layer;
+            Setup(t.to).layer = t.layer;
+        }
+
+        internal void SetDefaultState(int layerIndex, string state)
+        {
+            var layer = LayerAt(layerIndex);
+            layer.defaultState = state;
+            if (state != null) Setup(state).layer = layerIndex;
+            if (string.IsNullOrEmpty(layer.state) && layer.next == null) Enter(layerIndex, state, 0f);
+        }
+
+        internal void SetBone(HumanBodyBones bone, Transform t) => bones[bone] = t;
+
         StateSetup Find(string state) => state != null && states.TryGetValue(state, out var setup) ? setup : null;
 
         float LengthOf(string state) => Find(state)?.length ?? 1f;
@@ -259,7 +277,7 @@ namespace UnityEngine
         {
             var setup = Setup(state);
             if (setup.clip == null) setup.clip = new AnimationClip();
-            setup.clip.name = setup.clipName ?? state.Substring(state.LastIndexOf('.') + 1);
+            setup.clip.name = state.Substring(state.LastIndexOf('.') + 1);
             setup.clip.clipLength = setup.length;
             return setup.clip;
         }
