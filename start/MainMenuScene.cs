@@ -18,10 +18,14 @@ public static class MainMenuScene
 
         var uiAudio = Services();
         Node("EventSystem").AddComponent<EventSystem>();
+        Menu(UINode("Canvas", null).transform, true, uiAudio);
+    }
 
-        var canvas = UINode("Canvas", null);
-        var hud = UINode("MenuHUD", canvas.transform).AddComponent<MenuHUD>();
-        hud.isMainMenu = true;
+    /// <summary>The MenuHUD with its panels and buttons: the main menu's, and the in-game menu's in Base.</summary>
+    public static MenuHUD Menu(Transform canvas, bool isMainMenu, RandomAudioPlayer uiAudio)
+    {
+        var hud = UINode("MenuHUD", canvas).AddComponent<MenuHUD>();
+        hud.isMainMenu = isMainMenu;
         var root = hud.transform;
 
         var menuPanel = UINode("MenuPanel", root);
@@ -148,6 +152,7 @@ public static class MainMenuScene
         Set(hud, "InputInfoBackground", inputInfo.AddComponent<UnityEngine.UI.Image>());
         Set(hud, "InputInfoText", UINode("Text", inputInfo.transform).AddComponent<TextMeshProUGUI>());
         Set(hud, "audioPlayer", uiAudio);
+        return hud;
     }
 
     /// <summary>A settings panel, hidden, with its back button.</summary>
