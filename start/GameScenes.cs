@@ -7,8 +7,8 @@ public static class GameScenes
     public static void Register()
     {
         Scenes.Register(Keys.Scenes.MainMenu, MainMenuScene.Build);
-        Scenes.Register(Keys.Scenes.Intro, () => { });
-        Scenes.Register(Keys.Scenes.Base, () => { });
-        Scenes.Register(Keys.Scenes.Outro, () => { });
+        Scenes.Register(Keys.Scenes.Intro, CutsceneScenes.Intro);
+        Scenes.Register(Keys.Scenes.Base, BaseScene.Build);
+        Scenes.Register(Keys.Scenes.Outro, CutsceneScenes.Outro);
     }
 }

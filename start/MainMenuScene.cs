@@ -17,7 +17,6 @@ public static class MainMenuScene
         camera.AddComponent<PostProcessLayer>();
 
         var uiAudio = Services();
-        Node("EventSystem").AddComponent<EventSystem>();
         Menu(UINode("Canvas", null).transform, true, uiAudio);
     }
 
@@ -28,7 +27,7 @@ public static class MainMenuScene
         hud.isMainMenu = isMainMenu;
         var root = hud.transform;
 
-        var menuPanel = UINode("MenuPanel", root);
+        var menuPanel = UINode("MenuPanel", root, isMainMenu);
         Set(hud, "menuPanel", menuPanel);
         Set(hud, "Logo", UINode("Logo", menuPanel.transform));
         var main = UINode("MainPanel", menuPanel.transform);
@@ -196,6 +195,7 @@ public static class MainMenuScene
         var uiAudio = Node("UIAudioPlayer", sound.transform).AddComponent<RandomAudioPlayer>();
         Node("EventsManager").AddComponent<EventsManager>();
         Node("LoadingIcon").AddComponent<LoadingIcon>();
+        Node("EventSystem").AddComponent<EventSystem>();
         return uiAudio;
     }
 }

@@ -70,6 +70,7 @@ namespace StandIn
             {
                 var cc = Host.NewComponent(copy, c.GetType());
                 if (c is Behaviour b) ((Behaviour)cc).enabledFlag = b.enabledFlag;
+                cc.emptyFields = c.emptyFields;
                 map[c] = cc;
             }
             foreach (var child in source.transform.children.Where(t => !t.destroyed))

@@ -46,7 +46,10 @@ namespace StandIn
 
         /// <summary>A prefab asset for a scene builder: its objects never wake; Instantiate copies them into the
         /// scene.</summary>
-        public static GameObject Prefab(string name) => new GameObject(name) { isAsset = true };
+        public static GameObject Prefab(string name, bool ui = false) => new GameObject(name, ui) { isAsset = true };
+
+        /// <summary>A serialized reference that the scene leaves empty: it is not filled with a blank.</summary>
+        public static void LeaveEmpty(Component c, string field) => (c.emptyFields ??= new HashSet<string>()).Add(field);
 
         internal static bool IsAsset(GameObject go) => go.transform.root.gameObject.isAsset;
 

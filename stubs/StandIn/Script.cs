@@ -1,6 +1,6 @@
 // The input script: the player's hands, one command a line (# for comments):
 //   wait S | frames N | press C | release C | tap C | value C X [Y] | hover PATH | click PATH | show PATH
-// and what `show` prints: an object, its active state, and the texts, values and children under it (an
+// and what `show` prints: an object (where it stands, for a world object), its active state, and the texts, values and children under it (an
 // inactive object's children are not shown).
 using System;
 using System.Collections.Generic;
@@ -114,6 +114,8 @@ namespace StandIn
             if (go.isBlank && string.IsNullOrEmpty(Texts(go))) return;
             sb.Append(' ', depth * 2).Append(go.name);
             if (!go.activeSelf) sb.Append(" (inactive)");
+            if (depth == 0 && !(go.transform is RectTransform))
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "  at ({0:0.00}, {1:0.00}, {2:0.00})", go.transform.position.x, go.transform.position.y, go.transform.position.z));
             foreach (var shown in go.components.OfType<IShown>())
             {
                 var text = shown.Shown;

@@ -68,7 +68,7 @@ namespace StandIn
             foreach (var f in Fields(c.GetType()))
             {
                 var t = f.FieldType;
-                if (!typeof(Object).IsAssignableFrom(t) || t.IsAbstract || !Object.IsNull((Object)f.GetValue(c))) continue;
+                if (!typeof(Object).IsAssignableFrom(t) || t.IsAbstract || !Object.IsNull((Object)f.GetValue(c)) || (c.emptyFields?.Contains(f.Name) ?? false)) continue;
                 var value = Blank(c.gameObject, f.Name, t);
                 if (value != null) f.SetValue(c, value);
             }

@@ -10,6 +10,8 @@ namespace UnityEngine
     {
         internal GameObject owner;
         internal bool awoken;
+        /// <summary>Serialized references the scene leaves empty on purpose: never filled with blanks.</summary>
+        internal HashSet<string> emptyFields;
 
         public GameObject gameObject => owner;
 

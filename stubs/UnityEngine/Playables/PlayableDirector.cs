@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Playables: PlayableAsset, PlayState, DirectorWrapMode and PlayableDirector.
 // A director plays its asset for the asset's duration, advancing `time` with scaled time each frame after
 // Update; at the end it stops (raising `stopped`), holds the last moment, or loops, by its wrap mode.
-// Nothing is animated.
+// Its asset's tracks are evaluated at each step; nothing is animated.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -26,6 +26,9 @@ namespace UnityEngine.Playables
     public abstract class PlayableAsset : Object
     {
         public virtual double duration { get; set; }
+
+        /// <summary>Sets what the asset's tracks drive at that time.</summary>
+        internal virtual void Evaluate(double time) { }
     }
 
     public class PlayableDirector : Behaviour, IShown
@@ -54,6 +57,7 @@ namespace UnityEngine.Playables
         {
             if (playableAsset == null || state == PlayState.Playing) return;
             state = PlayState.Playing;
+            playableAsset.Evaluate(time);
             played?.Invoke(this);
         }
 
@@ -100,21 +104,23 @@ namespace UnityEngine.Playables
 
         void Step(float dt)
         {
+            var asset = playableAsset;
             time += dt;
             double end = duration;
-            if (time < end) return;
-            switch (extrapolationMode)
-            {
-                case DirectorWrapMode.Hold:
-                    time = end;
-                    break;
-                case DirectorWrapMode.Loop:
-                    time = end > 0d ? time % end : 0d;
-                    break;
-                default:
-                    Stop();
-                    break;
-            }
+            if (time >= end)
+                switch (extrapolationMode)
+                {
+                    case DirectorWrapMode.Hold:
+                        time = end;
+                        break;
+                    case DirectorWrapMode.Loop:
+                        time = end > 0d ? time % end : 0d;
+                        break;
+                    default:
+                        Stop();
+                        break;
+                }
+            asset.Evaluate(time);
         }
 
         string IShown.Shown => playableAsset == null ? null : string.Format(CultureInfo.InvariantCulture,

@@ -1,0 +1,276 @@
+// The Base scene, the world: the menu's services and the world's own (time, wind, music, the ocean),
+// the main camera, GameManager with a ZoneManager for each zone, the islands (Zone01's at the origin, a
+// second across the sea), the player, the HUD canvas with its frame (the survival bars, hints,
+// subtitles, notices, the loading panel, the black screen) and the in-game menu. Each area of the game's
+// jobs adds its part in a builder of its own (start/Base<Area>.cs), called at the end.
+using Common;
+using Crest;
+using MelraTo.ThirdPersonSystem;
+using MelraTo.ThirdPersonSystem.ClimbingSystem;
+using RootMotion.FinalIK;
+using StandIn;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
+using UnityEngine.UI;
+using static SceneKit;
+
+public static class BaseScene
+{
+    /// <summary>The HUD canvas (GameCanvasManager's), the screen-wide canvas above it, Zone01's island,
+    /// the second island, and the player: where the areas' builders add their parts.</summary>
+    public static Transform Hud, Screen, Island, SecondIsland;
+    public static GameObject Player;
+
+    /// <summary>Where the second island stands: east across the sea.</summary>
+    public static readonly Vector3 SecondIslandPosition = new Vector3(700, 0, 0);
+
+    public static void Build()
+    {
+        var uiAudio = MainMenuScene.Services();
+        Camera();
+        World();
+        Cache();
+
+        Node("KeyHandler").AddComponent<KeyHandler>();
+        Player = PlayerObject();
+        Canvas(uiAudio);
+
+        BaseItems.Build();
+        BasePeople.Build();
+        BaseFights.Build();
+        BaseProgress.Build();
+        BaseSea.Build();
+        BaseStory.Build();
+
+        var game = Node("GameManager").AddComponent<GameManager>();
+        Set(game, "playerStartPos", At("PlayerStartPos", new Vector3(0, 1, 0)));
+        Set(game, "playerRescueMePos", At("PlayerRescueMePos", SecondIslandPosition + new Vector3(-60, 1, 0)));
+        Set(game, "playerJailStartPos", At("PlayerJailStartPos", SecondIslandPosition + new Vector3(20, 1, 20)));
+        Set(game, "oldMansShipSpawnLoc", At("OldMansShipSpawnLoc", new Vector3(0, 0, -120)));
+        Zone(game.transform, ZoneId.Zone01, Vector3.zero);
+        Zone(game.transform, ZoneId.Zone02, SecondIslandPosition);
+        Island = IslandRoot(ZoneId.Zone01, Vector3.zero);
+        SecondIsland = IslandRoot(ZoneId.Zone02, SecondIslandPosition);
+    }
+
+    static Transform At(string name, Vector3 position)
+    {
+        var node = Node(name);
+        node.transform.position = position;
+        return node.transform;
+    }
+
+    /// <summary>The camera rig (CameraController, and the debug fly cam) with the main camera.</summary>
+    static void Camera()
+    {
+        var rig = Node("CameraRig");
+        rig.AddComponent<CameraController>();
+        rig.AddComponent<FlyCam>();
+        var camera = Node("Main Camera", rig.transform);
+        camera.transform.localPosition = new Vector3(0.6f, 0, -4);
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        camera.AddComponent<AudioListener>();
+        camera.AddComponent<FlareLayer>();
+        camera.AddComponent<PostProcessLayer>();
+        var volume = camera.AddComponent<PostProcessVolume>();
+        volume.profile = Profile("Surface");
+        camera.AddComponent<CameraOptimizer>();
+        var effects = camera.AddComponent<CameraEffectHelper>();
+        Set(effects, "postProcessVolume", volume);
+        Set(effects, "surfaceProfile", volume.profile);
+        Set(effects, "camFlareLayer", camera.GetComponent<FlareLayer>());
+        Set(effects, "underwaterProfile", Profile("Underwater"));
+        foreach (var control in new[] { "ControlPostProcessProfiles", "ControlOceanDust", "MoveOceanDust", "ControlCameraFlareLayer", "ControlGameAudioWhenUnderwater" })
+            Set(effects, control, true);
+    }
+
+    static PostProcessProfile Profile(string name) =>
+        new PostProcessProfile { name = name, settings = { new Vignette(), new LensDistortion() } };
+
+    /// <summary>The day, the wind, the music and the sea at height 0.</summary>
+    static void World()
+    {
+        var sun = Node("Sun");
+        sun.AddComponent<Light>();
+        sun.AddComponent<Sun>();
+        Set(Find<TimeManager>(), "sun", sun);
+        Node("Moon").AddComponent<Moon>();
+        Node("WindManager").AddComponent<WindManager>();
+        Node("WindFlag").AddComponent<WindRotator>();
+
+        var music = Node("MusicManager");
+        Set(music.AddComponent<MusicManager>(), "audioSource", music.AddComponent<AudioSource>());
+        var playlist = new System.Collections.Generic.List<Models.MusicClip>();
+        foreach (GameMusicType type in System.Enum.GetValues(typeof(GameMusicType)))
+            playlist.Add(new Models.MusicClip { name = type.ToString(), musicType = type, clip = new AudioClip { name = type.ToString() }, loop = true });
+        Set(music.GetComponent<MusicManager>(), "playlist", playlist);
+
+        var ocean = Node("Ocean");
+        Set(Find<CameraEffectHelper>(), "ocean", ocean.AddComponent<OceanRenderer>());
+        ocean.AddComponent<ShapeFFT>();
+        ocean.AddComponent<MyOceanManager>();
+    }
+
+    /// <summary>The item models the game instantiates (prefab assets: the item's collider, a kinematic
+    /// Rigidbody, its ItemBase, and the InteractionInfo that picks it up), the navigation icon, the
+    /// fire stick's particles and the sand pile.</summary>
+    static void Cache()
+    {
+        var cache = Node("CacheManager").AddComponent<CacheManager>();
+        var navIcon = Host.Prefab("NavIcon", true);
+        navIcon.AddComponent<NavIconHolder>();
+        cache.NavIcon = navIcon;
+        cache.FireStickParticles = Node("FireStickParticles", cache.transform, false).AddComponent<ParticleSystem>();
+        Set(cache, "sandPilePrefab", Host.Prefab("SandPile"));
+        var models = new System.Collections.Generic.List<CacheManager.ItemModel>();
+        foreach (ItemId id in System.Enum.GetValues(typeof(ItemId)))
+            if (id > ItemId.None) models.Add(new CacheManager.ItemModel { itemId = id, model = ItemModel(id) });
+        Set(cache, "itemModels", models);
+    }
+
+    static GameObject ItemModel(ItemId id)
+    {
+        var model = Host.Prefab(id.ToString());
+        model.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+        model.AddComponent<Rigidbody>().isKinematic = true;
+        var itemBase = model.AddComponent<ItemBase>();
+        itemBase.itemId = id;
+        var info = model.AddComponent<InteractionInfo>();
+        info.Messege = Keyword.PressButtonToAction;
+        info.Action = Keyword.PickUpInteraction;
+        info.Button = Buttons.Interaction;
+        info.Event.AddListener(itemBase.Interaction);
+        return model;
+    }
+
+    /// <summary>A zone of the data, a child of GameManager at the zone's centre.</summary>
+    static void Zone(Transform game, ZoneId id, Vector3 centre)
+    {
+        var zone = Node(id.ToString(), game).AddComponent<ZoneManager>();
+        zone.transform.position = centre;
+        zone.zoneId = id;
+    }
+
+    /// <summary>An island, inactive until its zone loads it: a flat ground 200 m across, its top 1 m
+    /// above the sea.</summary>
+    static Transform IslandRoot(ZoneId id, Vector3 centre)
+    {
+        var island = Node("Island_" + id, null, false);
+        island.transform.position = centre;
+        island.AddComponent<IslandManager>().zoneId = id;
+        var ground = Node("Ground", island.transform);
+        ground.tag = "Ground";
+        ground.layer = LayerMask.NameToLayer("Ground");
+        var box = ground.AddComponent<BoxCollider>();
+        box.center = new Vector3(0, 0, 0);
+        box.size = new Vector3(200, 2, 200);
+        return island.transform;
+    }
+
+    /// <summary>The player: the character with its controller and the game's abilities, its model,
+    /// hands and effects.</summary>
+    static GameObject PlayerObject()
+    {
+        var player = Node("Player");
+        player.tag = "Player";
+        player.layer = LayerMask.NameToLayer("Player");
+        player.AddComponent<Rigidbody>();
+        var capsule = player.AddComponent<CapsuleCollider>();
+        capsule.height = 1.8f;
+        capsule.radius = 0.3f;
+        capsule.center = new Vector3(0, 0.9f, 0);
+        var animator = player.AddComponent<Animator>();
+        player.AddComponent<Player>();
+        player.AddComponent<PlayerForGame>();
+        player.AddComponent<ItemBase>().itemId = ItemId.Player;
+        player.AddComponent<ThirdPersonSystem>();
+        player.AddComponent<ActionAbility>();
+        player.AddComponent<SwimAbility>();
+        var sword = player.AddComponent<SwordAbility>();
+        Set(sword, "target", null);
+        Set(sword, "meleeWeapon", null);
+        player.AddComponent<GunAbility>();
+        player.AddComponent<SpearAbility>();
+        player.AddComponent<StepUpAbility>();
+        player.AddComponent<JumpProjectile>();
+        player.AddComponent<ClimbingAbility>();
+        player.AddComponent<Locomotion>();
+        player.AddComponent<FullBodyBipedIK>();
+        player.AddComponent<AimIK>();
+        Hidden(player.AddComponent<PlayerFx>(), "hurtImageCanvas");
+        Set(player.AddComponent<PlayerIKManager>(), "anim", animator);
+        Set(player.AddComponent<RagdollHelper>(), "anim", animator);
+        var ragdoll = player.AddComponent<RagdollManager>();
+        Set(ragdoll, "NormalAnimator", animator);
+        Set(ragdoll, "NormalRigidbody", player.GetComponent<Rigidbody>());
+        Set(ragdoll, "NormalCollider", capsule);
+        Set(ragdoll, "behaviour", null);
+        Set(ragdoll, "NormalNavMeshAgent", null);
+        player.AddComponent<PlayerTextureModifier>();
+        player.AddComponent<PlayerCustomizer>();
+        player.AddComponent<PlayerBoneModeManager>();
+
+        var model = Node("Model", player.transform);
+        model.AddComponent<BlendShapesManager>();
+        model.AddComponent<BlendShapeController>();
+        Set(player.GetComponent<Player>(), "ModelsArray", new[] { model });
+        // The bones the code reads by name (the hands, head, chest and feet).
+        var hips = Node("Hips", model.transform).transform;
+        var main = player.GetComponent<Player>();
+        Set(main, "RightHand", Node("RightHand", hips).transform);
+        Set(main, "LeftHand", Node("LeftHand", hips).transform);
+        Set(main, "Head", Node("Head", hips).transform);
+        Set(main, "Chest", Node("Chest", hips).transform);
+        Node("LeftFoot", hips);
+        Node("RightFoot", hips);
+        return player;
+    }
+
+    /// <summary>The screen's canvas: the HUD (GameCanvasManager) with its frame, the loading panel, the
+    /// black screen and borders, the demo's and early access's panels and the in-game menu.</summary>
+    static void Canvas(RandomAudioPlayer uiAudio)
+    {
+        Screen = UINode("Canvas", null).transform;
+        var hud = UINode("HUD", Screen);
+        Hud = hud.transform;
+        Set(hud.AddComponent<GameCanvasManager>(), "canvas", hud.AddComponent<CanvasGroup>());
+        Set(hud.GetComponent<GameCanvasManager>(), "stats", UINode("Stats", Hud, false));
+
+        UINode("HealthBar", Hud).AddComponent<HealthBar>();
+        var breath = UINode("BreathBar", Hud);
+        breath.AddComponent<LoadingBar>();
+        breath.AddComponent<BreathBar>();
+        UINode("HintManager", Hud).AddComponent<HintManager>();
+        UINode("SubTitleManager", Hud).AddComponent<SubTitleManager>();
+        UINode("PopupTextManager", Hud).AddComponent<PopupTextManager>();
+        UINode("SideInfoBox", Hud).AddComponent<SideInfoBox>();
+        UINode("ZoneNotifyManager", Hud).AddComponent<ZoneNotifyManager>();
+        UINode("NavigationManager", Hud).AddComponent<NavigationManager>();
+
+        var loading = UINode("LoadingPanel", Screen);
+        Set(Find<SceneLoader>(), "canvas", loading.AddComponent<CanvasGroup>());
+        Set(Find<SceneLoader>(), "subMessage", UINode("Tip", loading.transform).AddComponent<TextMeshProUGUI>());
+        UINode("GameLoadingBar", loading.transform).AddComponent<GameLoadingBar>();
+        UINode("BlackBorder", Screen).AddComponent<BlackBorderManager>();
+        var black = UINode("BlackScreen", Screen);
+        Set(black.AddComponent<BlackScreenManager>(), "canvas", black.AddComponent<CanvasGroup>().Transparent());
+
+        var demo = UINode("EndOfDemoMsg", Screen);
+        Set(demo.AddComponent<EndOfDemoMsg>(), "MainPanel", UINode("MainPanel", demo.transform, false));
+        Label("Title", demo.transform.Find("MainPanel"), Keyword.SteamFullGameWishlistTitle);
+        Button("Wishlist", demo.transform.Find("MainPanel"), Keyword.AddWishlist, demo.GetComponent<EndOfDemoMsg>().GoToSteamPage);
+        Button("Close", demo.transform.Find("MainPanel"), Keyword.MainMenuBack, demo.GetComponent<EndOfDemoMsg>().ClosePanel);
+        var earlyAccess = UINode("EndOfEarlyAccessMsg", Screen);
+        Hidden(earlyAccess.AddComponent<EndOfEarlyAccessMsg>(), "Panel");
+
+        MainMenuScene.Menu(Screen, false, uiAudio);
+        var cursor = Find<CursorController>();
+        Set(cursor, "hudScreenRect", (RectTransform)Screen);
+        Set(cursor, "canvas", UINode("Cursor", Screen).AddComponent<CanvasGroup>().Transparent());
+    }
+
+    /// <summary>The scene's object of that type, made so far.</summary>
+    public static T Find<T>() where T : Object => Object.FindObjectsOfType<T>(true)[0];
+}
