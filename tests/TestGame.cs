@@ -1,5 +1,6 @@
 // Starts the game once for the tests, as the start does, with its data in a folder of its own; the tests
 // run one at a time, since the engine's state is one.
+using System;
 using System.IO;
 using StandIn;
 using Xunit;
@@ -25,6 +26,47 @@ public static class TestGame
         Scenes.LoadNow(Keys.Scenes.MainMenu);
         Host.Frames(5);
     }
+
+    /// <summary>A new game from the menu: New Game, the game mode, the character, then the Intro skipped
+    /// by holding F, until Base has loaded.</summary>
+    public static void NewGame()
+    {
+        MainMenu();
+        Click("Canvas/MenuHUD/PreviewMessage/Continue");
+        Click("Canvas/MenuHUD/MenuPanel/MainPanel/NewGame");
+        Click("Canvas/MenuHUD/GameModeNewGamePanel/Start");
+        Click("Canvas/MenuHUD/CharacterCustomizationPanel/Start");
+        WaitForScene(Keys.Scenes.Intro);
+        Script.Execute("press <Keyboard>/f");
+        WaitForScene(Keys.Scenes.Base);
+        Script.Execute("release <Keyboard>/f");
+        WaitUntilLoaded();
+    }
+
+    /// <summary>Continue from the menu, over a save of a player that the setup gives its state (an
+    /// experienced player, so that the save's position is used).</summary>
+    public static void Continue(System.Action<PlayerData> setup)
+    {
+        MainMenu();
+        PlayerData.Init(new PlayerData());
+        PlayerData.instance.Experience = 1;
+        setup(PlayerData.instance);
+        SaveSystem.SavePlayer();
+        MainMenu(keepSave: true);
+        Click("Canvas/MenuHUD/MenuPanel/MainPanel/Continue");
+        WaitForScene(Keys.Scenes.Base);
+        WaitUntilLoaded();
+    }
+
+    static void WaitUntilLoaded()
+    {
+        for (int i = 0; i < 600 && !GameManager.instance.isLoaded; i++) Host.Frame();
+        Assert.True(GameManager.instance.isLoaded);
+        Host.Frames(5);
+    }
+
+    /// <summary>Runs the seconds of game time.</summary>
+    public static void Wait(float seconds) => Script.Execute(FormattableString.Invariant($"wait {seconds}"));
 
     public static void Click(string path)
     {
