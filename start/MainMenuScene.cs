@@ -1,8 +1,11 @@
 // The MainMenu scene: the services the menu needs, and the MenuHUD with its panels and buttons wired to
 // its handlers. Fields left unset get blank objects when the scene wakes.
+using System;
+using System.Linq;
 using Common;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.Rendering.PostProcessing;
 using static SceneKit;
@@ -15,6 +18,7 @@ public static class MainMenuScene
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         camera.AddComponent<PostProcessLayer>();
+        camera.AddComponent<CameraOptimizer>();
 
         var uiAudio = Services();
         Node("EventSystem").AddComponent<EventSystem>();
@@ -50,6 +54,13 @@ public static class MainMenuScene
         Set(hud, "DemoPanel", demo);
         Label("Title", demo.transform, Keyword.SteamFullGameWishlistTitle);
         Button("Wishlist", demo.transform, Keyword.AddWishlist, hud.OpenSteam);
+        var links = UINode("Links", menuPanel.transform);
+        foreach (var (name, open) in new (string, UnityAction)[] { ("Discord", hud.OpenDiscord), ("YouTube", hud.OpenYouTube), ("Facebook", hud.OpenFacebook), ("WebSite", hud.OpenWebSite) })
+        {
+            var link = UINode(name, links.transform);
+            link.AddComponent<UnityEngine.UI.Image>();
+            link.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(open);
+        }
 
         var preview = UINode("PreviewMessage", root, false);
         Set(hud, "previewMessagePanel", preview);
@@ -111,8 +122,8 @@ public static class MainMenuScene
         var controls = Panel(hud, "ControlSettingsPanel", root, hud.HideControlSettings);
         Stepper(hud, controls, "txtCursorSensitivity", hud.ChangeCursorSensitivity);
         Toggle(hud, controls, "txtVibration", hud.ChangeVibration);
-        Button("GamepadControls", controls, Keyword.InputMapMenu, hud.ShowGamepadControls);
-        Button("KeyboardControls", controls, Keyword.InputMapMenu, hud.ShowKeyboardControls);
+        var showGamepadControls = Button("GamepadControls", controls, Keyword.GameController, hud.ShowGamepadControls);
+        var showKeyboardControls = Button("KeyboardControls", controls, Keyword.Keyboard, hud.ShowKeyboardControls);
         Button("ResetBindings", controls, Keyword.MenuRestoreDefaults, hud.ResetBindings);
 
         var cameraSettings = Panel(hud, "CameraSettingsPanel", root, hud.HideCameraSettings);
@@ -144,7 +155,9 @@ public static class MainMenuScene
         var gamepad = Panel(hud, "GamepadControls", root, hud.HideGamepadControls);
         Set(hud, "GamepadControls_Xbox", UINode("Xbox", gamepad));
         Set(hud, "GamepadControls_PlayStation", UINode("PlayStation", gamepad));
-        Panel(hud, "KeyboardControls", root, hud.HideKeyboardControls);
+        showGamepadControls.onClick.AddListener(Rebinds(gamepad, 1, RebindableButtons));
+        var keyboard = Panel(hud, "KeyboardControls", root, hud.HideKeyboardControls);
+        showKeyboardControls.onClick.AddListener(Rebinds(keyboard, 0, MoveParts.Concat(RebindableButtons).Append(("PhotoMode", Keyword.PhotoMode)).ToArray()));
         Label("Text", Panel(hud, "CreditsPanel", root, hud.HideCreditsPanel), Keyword.CreditPanelThanksToAllText);
         Set(hud, "BlackgroundImage", UINode("BlackgroundImage", root, false));
 
@@ -153,6 +166,48 @@ public static class MainMenuScene
         Set(hud, "InputInfoText", UINode("Text", inputInfo.transform).AddComponent<TextMeshProUGUI>());
         Set(hud, "audioPlayer", uiAudio);
         return hud;
+    }
+
+    static readonly (string, Keyword)[] MoveParts =
+        { ("Up", Keyword.InputMapMoveForward), ("Left", Keyword.InputMapMoveLeft), ("Down", Keyword.InputMapMoveBackward), ("Right", Keyword.InputMapMoveRight) };
+
+    /// <summary>The actions the player rebinds, on the keyboard (binding 0) and the gamepad (binding 1).</summary>
+    static readonly (string, Keyword)[] RebindableButtons =
+    {
+        ("Jump", Keyword.InputMapJump), ("Crouch", Keyword.InputMapCrouch), ("Roll", Keyword.InputMapRoll),
+        ("Attack", Keyword.InputMapAttack), ("Aim", Keyword.InputMapAim), ("Interaction", Keyword.InputMapPrimary),
+        ("SecondaryInteraction", Keyword.InputMapSecondary), ("Inventory", Keyword.InputMapInventory), ("Map", Keyword.InputMapMap),
+        ("Panels", Keyword.InputMapPanels), ("RightSwitch", Keyword.InputMapChangeToRight), ("LeftSwitch", Keyword.InputMapChangeToLeft),
+        ("SkeletonMode", Keyword.InputMapSkeletonMode), ("DeathTrick", Keyword.InputMapDeathTrick),
+    };
+
+    /// <summary>A controls page's rows, one an action: its name, its key (GetBindingKeyIcon) and a button that
+    /// rebinds it (StartRebind; Move's parts are Move's bindings 1-4; the gamepad's page takes no mouse). Returns what shows the keys, for when
+    /// the page opens; the end of a rebind and a reset show them again.</summary>
+    static UnityAction Rebinds(Transform page, int bindingIndex, (string, Keyword)[] actions)
+    {
+        UnityAction showKeys = null;
+        Action keysChanged = () => showKeys();
+        foreach (var (action, label) in actions)
+        {
+            var row = UINode(action, page);
+            Label("Name", row.transform, label);
+            var key = UINode("Key", row.transform).AddComponent<TextMeshProUGUI>();
+            showKeys += () => key.SetText(InputListener.instance.GetBindingKeyIcon(action, false, bindingIndex));
+            int part = Array.FindIndex(MoveParts, p => p.Item1 == action) + 1;
+            row.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
+            {
+                var input = InputListener.instance;
+                input.rebindComplete -= keysChanged;
+                input.rebindComplete += keysChanged;
+                input.rebindCanceled -= keysChanged;
+                input.rebindCanceled += keysChanged;
+                input.rebindReset -= keysChanged;
+                input.rebindReset += keysChanged;
+                input.StartRebind(part > 0 ? "Move" : action, part > 0 ? part : bindingIndex, key, bindingIndex == 1);
+            });
+        }
+        return showKeys;
     }
 
     /// <summary>A settings panel, hidden, with its back button.</summary>
