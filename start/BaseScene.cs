@@ -187,7 +187,11 @@ public static class BaseScene
         player.AddComponent<ItemBase>().itemId = ItemId.Player;
         player.AddComponent<ThirdPersonSystem>();
         player.AddComponent<ActionAbility>();
-        player.AddComponent<SwimAbility>();
+        // Swimming starts with the sea 1.1 m above the feet, where the swimmer floats; the head (1.5 m)
+        // under the surface is under water.
+        var swim = player.AddComponent<SwimAbility>();
+        Set(swim, "startUnderwaterDepth", 1.5f);
+        Set(swim, "groundLayers", (LayerMask)LayerMask.GetMask("Ground"));
         var sword = player.AddComponent<SwordAbility>();
         Set(sword, "target", null);
         Set(sword, "meleeWeapon", null);
@@ -240,7 +244,7 @@ public static class BaseScene
 
         UINode("HealthBar", Hud).AddComponent<HealthBar>();
         var breath = UINode("BreathBar", Hud);
-        breath.AddComponent<LoadingBar>();
+        Set(breath.AddComponent<LoadingBar>(), "hasDisplayText", true);
         breath.AddComponent<BreathBar>();
         UINode("HintManager", Hud).AddComponent<HintManager>();
         UINode("SubTitleManager", Hud).AddComponent<SubTitleManager>();
