@@ -92,12 +92,19 @@ public static class BaseScene
     /// <summary>The day, the wind, the music and the sea at height 0.</summary>
     static void World()
     {
+        // The day is from 6 to 18; the sun shines from its rise to its setting, the wind turns with the
+        // hour.
         var sun = Node("Sun");
-        sun.AddComponent<Light>();
-        sun.AddComponent<Sun>();
-        Set(Find<TimeManager>(), "sun", sun);
+        var sunLight = sun.AddComponent<Light>();
+        sun.AddComponent<Sun>().intensityCurve = Curve(0, 0, 1, 1, 2, 0);
+        var time = Find<TimeManager>();
+        Set(time, "sun", sun);
+        Set(time, "sunLight", sunLight);
+        Set(time, "flareLayer", Find<FlareLayer>());
+        Set(time, "dayTimeHours", new MinMax { Min = 6, Max = 18 });
+        Set(time, "timeManagerData", new TimeColorProfile { SunIntensity = Curve(0, 0, 6, 0, 12, 1, 18, 0, 24, 0) });
         Node("Moon").AddComponent<Moon>();
-        Node("WindManager").AddComponent<WindManager>();
+        Set(Node("WindManager").AddComponent<WindManager>(), "rotationCurve", Curve(0, 30, 6, 90, 12, 150, 18, 90, 24, 30));
         Node("WindFlag").AddComponent<WindRotator>();
 
         var music = Node("MusicManager");
@@ -145,6 +152,14 @@ public static class BaseScene
         return model;
     }
 
+    /// <summary>A curve through (time, value) pairs.</summary>
+    static AnimationCurve Curve(params float[] pairs)
+    {
+        var keys = new Keyframe[pairs.Length / 2];
+        for (int i = 0; i < keys.Length; i++) keys[i] = new Keyframe { time = pairs[2 * i], value = pairs[2 * i + 1] };
+        return new AnimationCurve { keys = keys };
+    }
+
     /// <summary>A zone of the data, a child of GameManager at the zone's centre.</summary>
     static void Zone(Transform game, ZoneId id, Vector3 centre)
     {
@@ -163,9 +178,13 @@ public static class BaseScene
         var ground = Node("Ground", island.transform);
         ground.tag = "Ground";
         ground.layer = LayerMask.NameToLayer("Ground");
-        var box = ground.AddComponent<BoxCollider>();
-        box.center = new Vector3(0, 0, 0);
-        box.size = new Vector3(200, 2, 200);
+        // The flat top, then the shore: rings 5 m wide, each 0.4 m lower, down to the deep sea.
+        for (int i = 0; i < 6; i++)
+        {
+            var box = ground.AddComponent<BoxCollider>();
+            box.center = new Vector3(0, -1 - 0.4f * i, 0);
+            box.size = new Vector3(200 + 10 * i, 4, 200 + 10 * i);
+        }
         return island.transform;
     }
 
@@ -197,7 +216,7 @@ public static class BaseScene
         Set(sword, "meleeWeapon", null);
         player.AddComponent<GunAbility>();
         player.AddComponent<SpearAbility>();
-        player.AddComponent<StepUpAbility>();
+        EditorReset(player.AddComponent<StepUpAbility>());
         player.AddComponent<JumpProjectile>();
         player.AddComponent<ClimbingAbility>();
         player.AddComponent<Locomotion>();
@@ -244,7 +263,9 @@ public static class BaseScene
 
         UINode("HealthBar", Hud).AddComponent<HealthBar>();
         var breath = UINode("BreathBar", Hud);
-        Set(breath.AddComponent<LoadingBar>(), "hasDisplayText", true);
+        var breathBar = breath.AddComponent<LoadingBar>();
+        Set(breathBar, "hasDisplayText", true);
+        breathBar.Total = 100;
         breath.AddComponent<BreathBar>();
         UINode("HintManager", Hud).AddComponent<HintManager>();
         UINode("SubTitleManager", Hud).AddComponent<SubTitleManager>();

@@ -5,6 +5,10 @@ using Xunit;
 
 public class WorldTests
 {
+    static void Press(string control) => Script.Execute("press " + control);
+
+    static void Release(string control) => Script.Execute("release " + control);
+
     [Fact]
     public void ANewGameReachesBaseAtTheStartWithQuest1Accepted()
     {
@@ -13,6 +17,29 @@ public class WorldTests
         Assert.Equal(new Vector3(0, 1, 0), Player.instance.transform.position);
         Assert.Contains(QuestId.Quest1, PlayerData.instance.ActiveQuestIds);
         Assert.Contains("Nature Island", TestGame.Show("Canvas/HUD/NavigationManager"));
+        Assert.Contains("Navigation Bar", TestGame.Show("Canvas/HUD/HintManager"));
+    }
+
+    [Fact]
+    public void HoldingFSkipsTheIntroButAShorterHoldDoesNot()
+    {
+        TestGame.MainMenu();
+        TestGame.Click("Canvas/MenuHUD/PreviewMessage/Continue");
+        TestGame.Click("Canvas/MenuHUD/MenuPanel/MainPanel/NewGame");
+        TestGame.Click("Canvas/MenuHUD/GameModeNewGamePanel/Start");
+        TestGame.Click("Canvas/MenuHUD/CharacterCustomizationPanel/Start");
+        TestGame.WaitForScene(Keys.Scenes.Intro);
+
+        Press("<Keyboard>/f");
+        TestGame.Wait(2.5f);
+        Release("<Keyboard>/f");
+        TestGame.Wait(1);
+        Assert.Equal(Keys.Scenes.Intro, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+
+        Press("<Keyboard>/f");
+        TestGame.Wait(3.5f);
+        Release("<Keyboard>/f");
+        TestGame.WaitForScene(Keys.Scenes.Base);
     }
 
     [Fact]
@@ -21,10 +48,102 @@ public class WorldTests
         TestGame.Continue(p => p.Position = Converter.ToVector3Data(new Vector3(10, 1, 10)));
         Assert.Equal(new Vector3(10, 1, 10), Player.instance.transform.position);
 
-        Script.Execute("press <Keyboard>/w");
+        Press("<Keyboard>/w");
         TestGame.Wait(1);
-        Script.Execute("release <Keyboard>/w");
+        Release("<Keyboard>/w");
 
         Assert.True(Vector3.Distance(new Vector3(10, 1, 10), Player.instance.transform.position) > 3);
+    }
+
+    [Fact]
+    public void WalkingIntoTheSeaSwimsAndUnderWaterTheBreathDrainsThenDrowningHurts()
+    {
+        TestGame.Continue(p => p.Position = Converter.ToVector3Data(new Vector3(0, -1, 123)));
+
+        Press("<Keyboard>/w");
+        TestGame.Wait(2);
+        Release("<Keyboard>/w");
+        Assert.True(Player.instance.isSwimming);
+        Assert.False(Player.instance.isUnderwater);
+
+        // Looking down and swimming forward dives; holding the roll key keeps the swimmer down.
+        Script.Execute("value <Mouse>/delta 0 -300");
+        Host.Frame();
+        Script.Execute("value <Mouse>/delta 0 0");
+        Press("<Keyboard>/w");
+        TestGame.Wait(2);
+        Release("<Keyboard>/w");
+        Press("<Keyboard>/leftCtrl");
+        TestGame.Wait(20);
+        Assert.True(Player.instance.isUnderwater);
+        Assert.Contains("/100", TestGame.Show("Canvas/HUD/BreathBar"));
+        Assert.InRange(BreathBar.instance.loadingBar.Value, 50, 90);
+
+        TestGame.Wait(70);
+        Release("<Keyboard>/leftCtrl");
+        Assert.Equal(0, BreathBar.instance.loadingBar.Value);
+        Assert.True(PlayerData.instance.Health < 100);
+    }
+
+    [Fact]
+    public void TheHourAdvancesAndPastMidnightADayIsCounted()
+    {
+        TestGame.Continue(p =>
+        {
+            p.Level = 9;
+            p.DayTime = 23.8f;
+            p.Position = Converter.ToVector3Data(new Vector3(5, 1, 5));
+        });
+        var wind = WindManager.instance.GetWindAngle();
+
+        TestGame.Wait(10);
+
+        Assert.InRange(TimeManager.instance.HourOfDay, 0f, 1f);
+        Assert.Equal(1, PlayerData.instance.SurvivedDaysNumber);
+        Assert.NotEqual(wind, WindManager.instance.GetWindAngle());
+    }
+
+    [Fact]
+    public void EmptyHungerTakesHealthUntilDeathThenTheLastSaveComesBackWithTheStatsRaised()
+    {
+        TestGame.Continue(p =>
+        {
+            p.Level = 4;
+            p.Hunger = 0;
+            p.Health = 10;
+            p.Position = Converter.ToVector3Data(new Vector3(5, 1, 5));
+        });
+
+        TestGame.Wait(1);
+        Assert.True(PlayerData.instance.Health < 10);
+        TestGame.Wait(3);
+        Assert.True(Player.instance.isDead);
+        Assert.Contains("destiny", TestGame.Show("Canvas/HUD/HintManager").ToLowerInvariant());
+
+        for (int i = 0; i < 900 && !(GameManager.instance.isLoaded && !Player.instance.isDead); i++) Host.Frame();
+        Assert.False(Player.instance.isDead);
+        Assert.Equal(35, PlayerData.instance.Health);
+        Assert.InRange(PlayerData.instance.Hunger, 34, 35);
+        Assert.Equal(new Vector3(5, 1, 5), Player.instance.transform.position);
+    }
+
+    [Fact]
+    public void ArrivingAtTheSecondIslandShowsItsNoticeAndMarksItVisited()
+    {
+        TestGame.Continue(p => p.Position = Converter.ToVector3Data(new Vector3(400, -1.1f, 0)));
+        TestGame.Wait(1);
+        Assert.Contains("Open Sea", TestGame.Show("Canvas/HUD/NavigationManager"));
+
+        // A quarter turn to the east, then swim.
+        Script.Execute("value <Mouse>/delta 180 0");
+        Host.Frame();
+        Script.Execute("value <Mouse>/delta 0 0");
+        Press("<Keyboard>/w");
+        TestGame.Wait(20);
+        Release("<Keyboard>/w");
+
+        Assert.Contains(ZoneId.Zone02, PlayerData.instance.VisitedZoneIds);
+        Assert.Contains("Fort Island", TestGame.Show("Canvas/HUD/ZoneNotifyManager"));
+        Assert.Contains("Fort Island", TestGame.Show("Canvas/HUD/NavigationManager"));
     }
 }

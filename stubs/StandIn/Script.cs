@@ -1,7 +1,7 @@
 // The input script: the player's hands, one command a line (# for comments):
 //   wait S | frames N | press C | release C | tap C | value C X [Y] | hover PATH | click PATH | show PATH
-// and what `show` prints: an object (where it stands, for a world object), its active state, and the texts, values and children under it (an
-// inactive object's children are not shown).
+// and what `show` prints: an object (where it stands and how it is turned, for a world object), its
+// active state, and the texts, values and children under it (an inactive object's children are not shown).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -115,7 +115,10 @@ namespace StandIn
             sb.Append(' ', depth * 2).Append(go.name);
             if (!go.activeSelf) sb.Append(" (inactive)");
             if (depth == 0 && !(go.transform is RectTransform))
-                sb.Append(string.Format(CultureInfo.InvariantCulture, "  at ({0:0.00}, {1:0.00}, {2:0.00})", go.transform.position.x, go.transform.position.y, go.transform.position.z));
+            {
+                Vector3 p = go.transform.position, r = go.transform.eulerAngles;
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "  at ({0:0.00}, {1:0.00}, {2:0.00}) rotation ({3:0}, {4:0}, {5:0})", p.x, p.y, p.z, r.x, r.y, r.z));
+            }
             foreach (var shown in go.components.OfType<IShown>())
             {
                 var text = shown.Shown;
