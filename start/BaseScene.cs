@@ -185,6 +185,16 @@ public static class BaseScene
             box.center = new Vector3(0, -1 - 0.4f * i, 0);
             box.size = new Vector3(200 + 10 * i, 4, 200 + 10 * i);
         }
+        if (id == ZoneId.Zone01)
+        {
+            // A step 0.55 m high, north of the start point.
+            var step = Node("Step", island.transform);
+            step.transform.localPosition = new Vector3(0, 1, 6);
+            step.layer = ground.layer;
+            var box = step.AddComponent<BoxCollider>();
+            box.center = new Vector3(0, 0.275f, 0);
+            box.size = new Vector3(3, 0.55f, 2);
+        }
         return island.transform;
     }
 

@@ -146,4 +146,93 @@ public class WorldTests
         Assert.Contains("Fort Island", TestGame.Show("Canvas/HUD/ZoneNotifyManager"));
         Assert.Contains("Fort Island", TestGame.Show("Canvas/HUD/NavigationManager"));
     }
+
+    [Fact]
+    public void TheStepNorthOfTheStartIsClimbedAndSpaceJumps()
+    {
+        TestGame.Continue(p => p.Position = Converter.ToVector3Data(new Vector3(0, 1, 3)));
+
+        Press("<Keyboard>/w");
+        TestGame.Wait(2);
+        Release("<Keyboard>/w");
+        Assert.Equal(1.55f, Player.instance.transform.position.y, 1);
+
+        Script.Execute("tap <Keyboard>/space");
+        TestGame.Wait(0.2f);
+        Assert.True(Player.instance.transform.position.y > 1.7f);
+        TestGame.Wait(1);
+        Assert.Equal(1.55f, Player.instance.transform.position.y, 1);
+    }
+
+    [Fact]
+    public void EscapeOpensTheInGameMenuWhichPausesAndResumes()
+    {
+        TestGame.Continue(p => p.Position = Converter.ToVector3Data(new Vector3(5, 1, 5)));
+
+        Script.Execute("tap <Keyboard>/escape");
+        Host.Frames(2);
+        var menu = TestGame.Show("Canvas/MenuHUD/MenuPanel");
+        Assert.Contains("Resume", menu);
+        Assert.Contains("Rescue Me", menu);
+        Assert.DoesNotContain("New Game", menu);
+        Assert.Equal(0, Time.timeScale);
+
+        TestGame.Click("Canvas/MenuHUD/MenuPanel/MainPanel/Resume");
+        Assert.Contains("MenuPanel (inactive)", TestGame.Show("Canvas/MenuHUD"));
+        Assert.Equal(1, Time.timeScale);
+    }
+
+    [Fact]
+    public void RescueMeSavesThePlayerAtTheRescueSpotAndContinueBringsItBack()
+    {
+        TestGame.Continue(p =>
+        {
+            p.Position = Converter.ToVector3Data(new Vector3(300, -1.1f, 0));
+            p.VisitedZoneIds.Add(ZoneId.Zone02);
+            p.Health = 60;
+            p.DayTime = 10;
+            p.ActiveQuestIds.Add(QuestId.Quest1);
+        });
+
+        Script.Execute("tap <Keyboard>/escape");
+        Host.Frames(2);
+        TestGame.Click("Canvas/MenuHUD/MenuPanel/MainPanel/RescueMe");
+        for (int i = 0; i < 600 && GameManager.instance.isLoaded; i++) Host.Frame();
+        TestGame.WaitForScene(Keys.Scenes.Base);
+        for (int i = 0; i < 600 && !GameManager.instance.isLoaded; i++) Host.Frame();
+        var rescue = new Vector3(640, 1, 0);
+        Assert.Equal(rescue, Player.instance.transform.position);
+
+        Script.Execute("tap <Keyboard>/escape");
+        Host.Frames(2);
+        TestGame.Click("Canvas/MenuHUD/MenuPanel/MainPanel/BackToMainMenu");
+        TestGame.WaitForScene(Keys.Scenes.MainMenu);
+        Host.Frames(5);
+        TestGame.Click("Canvas/MenuHUD/MenuPanel/MainPanel/Continue");
+        TestGame.WaitForScene(Keys.Scenes.Base);
+        for (int i = 0; i < 600 && !GameManager.instance.isLoaded; i++) Host.Frame();
+
+        Assert.Equal(rescue, Player.instance.transform.position);
+        Assert.Equal(60, PlayerData.instance.Health);
+        Assert.InRange(TimeManager.instance.HourOfDay, 10f, 10.5f);
+        Assert.Contains(QuestId.Quest1, PlayerData.instance.ActiveQuestIds);
+    }
+
+    [Fact]
+    public void InThisDemoTheCurseEndsTheGameWithTheEndOfDemoPanel()
+    {
+        TestGame.Continue(p =>
+        {
+            p.Position = Converter.ToVector3Data(new Vector3(5, 1, 5));
+            p.HasBeenCursed = true;
+        });
+        Assert.Contains("MainPanel (inactive)", TestGame.Show("Canvas/EndOfDemoMsg"));
+
+        TestGame.Wait(9);
+
+        Assert.DoesNotContain("MainPanel (inactive)", TestGame.Show("Canvas/EndOfDemoMsg"));
+        Assert.Equal(0, Time.timeScale);
+        TestGame.Click("Canvas/EndOfDemoMsg/MainPanel/Close");
+        TestGame.WaitForScene(Keys.Scenes.MainMenu);
+    }
 }
