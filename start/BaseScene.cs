@@ -189,11 +189,11 @@ public static class BaseScene
         {
             // A step 0.55 m high, north of the start point.
             var step = Node("Step", island.transform);
-            step.transform.localPosition = new Vector3(0, 1, 6);
+            step.transform.localPosition = new Vector3(0, 1, 7);
             step.layer = ground.layer;
             var box = step.AddComponent<BoxCollider>();
             box.center = new Vector3(0, 0.275f, 0);
-            box.size = new Vector3(3, 0.55f, 2);
+            box.size = new Vector3(3, 0.55f, 4);
         }
         return island.transform;
     }
