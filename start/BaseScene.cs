@@ -185,8 +185,25 @@ public static class BaseScene
             box.center = new Vector3(0, -1 - 0.4f * i, 0);
             box.size = new Vector3(200 + 10 * i, 4, 200 + 10 * i);
         }
+        if (id == ZoneId.Zone02)
+        {
+            // The soldiers' camp, a place the quests can send the player to.
+            var camp = Node("SmallSoldierCamp", island.transform);
+            camp.transform.localPosition = new Vector3(0, 1, 0);
+            var area = camp.AddComponent<BoxCollider>();
+            area.isTrigger = true;
+            area.size = new Vector3(30, 6, 30);
+            camp.AddComponent<LocationAreaTrigger>().location = (LocationId)4;
+        }
         if (id == ZoneId.Zone01)
         {
+            // A flag that the wind blows, east of the start point.
+            var flag = Node("Flag", island.transform);
+            flag.transform.localPosition = new Vector3(4, 3, 0);
+            var wind = flag.AddComponent<ClothWindApplier>();
+            Set(wind, "cloth", flag.AddComponent<Cloth>());
+            Set(wind, "forceFactor", new Vector3(5, 0, 5));
+
             // A step 0.55 m high, north of the start point.
             var step = Node("Step", island.transform);
             step.transform.localPosition = new Vector3(0, 1, 7);
