@@ -5,7 +5,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The world map: a top-down orthographic camera over the world, whose picture the panel shows
-/// together with the world's map icons (a found treasure's icon is one). It opens over the player,
+/// together with the world's map icons (a found treasure's icon is one) and the zones the player has
+/// visited (GameManager's WorldMapZoneManagers; the others stay unknown). It opens over the player,
 /// or over a treasure when a treasure map is found, and is moved and zoomed with the map controls.
 /// </summary>
 public class WorldMapManager : MonoBehaviour
@@ -75,6 +76,11 @@ public class WorldMapManager : MonoBehaviour
         {
             _center = TreasureMapManager.instance.GetMap(treasureMapId).transform.position;
             mapCamera.orthographicSize = treasureZoom;
+        }
+
+        foreach (WorldMapZoneManager zone in GameManager.instance.WorldMapZoneManagers)
+        {
+            zone.gameObject.SetActive(PlayerData.instance.VisitedZoneIds.Contains(zone.zoneId));
         }
 
         mapCamera.transform.position = new Vector3(_center.x, mapCamera.transform.position.y, _center.z);

@@ -67,5 +67,6 @@ namespace Common
         RareItem = 57,
         CursedGate = 58,
         CursedMedallion = 59,
+        TreasureMap = 62,
     }
 }

@@ -7,5 +7,6 @@ namespace Common
     public enum TreasureMapId
     {
         None = 0,
+        Zone01Beach = 1,
     }
 }
