@@ -1,5 +1,6 @@
 // The Base scene's progress and pastimes: achievements, the skill tree, celebrations, fishing, the
 // world map and treasures, photo mode and the player's look.
+using System.Collections.Generic;
 using Cinemachine;
 using Common;
 using FSG.MeshAnimator.Snapshot;
@@ -36,7 +37,7 @@ public static class BaseProgress
         var panel = UINode("SkillTreePanelManager", hud).AddComponent<SkillTreePanelManager>();
         Set(panel, "canvas", panel.gameObject.AddComponent<CanvasGroup>());
         Set(panel, "instructionText", UINode("Instruction", panel.transform).AddComponent<TextMeshProUGUI>());
-        var items = new System.Collections.Generic.List<SkillTreeItemManager>();
+        var items = new List<SkillTreeItemManager>();
         foreach (SkillId id in System.Enum.GetValues(typeof(SkillId)))
         {
             if (id == SkillId.None) continue;
@@ -116,7 +117,7 @@ public static class BaseProgress
     }
 
     /// <summary>The world map's zones under GameManager, which gathers them: one for each zone of the
-    /// data, where it lies.</summary>
+    /// data, where it lies (Zone04, which has no island here, far to the north).</summary>
     public static void MapZones(Transform game)
     {
         var zones = Node("WorldMapZones", game);
@@ -158,15 +159,15 @@ public static class BaseProgress
         Set(character, "lblBodyType", UINode("BodyType", panel).AddComponent<TextMeshProUGUI>());
         Button("ChangeBodyType", panel, Keyword.MenuCharacterGender, character.onChangeBodyType);
         var model = BaseScene.Player.transform.Find("Model");
-        Set(character, "maleMeshes", new System.Collections.Generic.List<GameObject> { model.Find("MaleBody").gameObject });
-        Set(character, "femaleMeshes", new System.Collections.Generic.List<GameObject> { model.Find("FemaleBody").gameObject });
+        Set(character, "maleMeshes", new List<GameObject> { model.Find("MaleBody").gameObject });
+        Set(character, "femaleMeshes", new List<GameObject> { model.Find("FemaleBody").gameObject });
         var modifier = BaseScene.Player.GetComponent<PlayerTextureModifier>();
         foreach (var (part, palette) in new[] { (ColorPartName.MaleHair, new[] { "#5E4937", "#1E1E1E", "#C8A52C" }), (ColorPartName.MaleShirt, new[] { "#E0DFD2", "#608990", "#B24A47" }), (ColorPartName.FemaleHair, new[] { "#594230", "#1E1E1E", "#C8A52C" }) })
         {
             var row = UINode(part.ToString(), panel).AddComponent<PlayerCustomizationPanelRow>();
             Set(row, "textureModifier", modifier);
             Set(row, "colorPartName", part);
-            Set(row, "colors", new System.Collections.Generic.List<Color>(System.Array.ConvertAll(palette, Colour)));
+            Set(row, "colors", new List<Color>(System.Array.ConvertAll(palette, Colour)));
             Set(row, "lblValue", UINode("Value", row.transform).AddComponent<TextMeshProUGUI>());
             Set(row, "imgPreview", UINode("Preview", row.transform).AddComponent<Image>());
             Button("Left", row.transform, Keyword.Left, () => row.OnClicked(true));
@@ -194,8 +195,8 @@ public static class BaseProgress
     }
 
     /// <summary>The hidden treasure (its map icon, the signal the shovel finds, the chest it raises,
-    /// which holds the treasure chest's loot), the treasure map, the shovel and the fishing rod on the
-    /// island, and fish in the sea by the north shore.</summary>
+    /// which holds the treasure chest's loot); on the island the treasure map, the shovel, the map and
+    /// the fishing rod; and fish in the sea by the north shore.</summary>
     static void Treasure()
     {
         var manager = Node("TreasureMapManager").AddComponent<TreasureMapManager>();
@@ -264,10 +265,10 @@ public static class BaseProgress
         var male = Node("MaleBody", model);
         var female = Node("FemaleBody", model, false);
         var customizer = player.GetComponent<PlayerCustomizer>();
-        Set(customizer, "maleMeshes", new System.Collections.Generic.List<GameObject> { male });
-        Set(customizer, "femaleMeshes", new System.Collections.Generic.List<GameObject> { female });
+        Set(customizer, "maleMeshes", new List<GameObject> { male });
+        Set(customizer, "femaleMeshes", new List<GameObject> { female });
         Set(customizer, "textureModifier", player.GetComponent<PlayerTextureModifier>());
-        var parts = new System.Collections.Generic.List<PlayerColorData>();
+        var parts = new List<PlayerColorData>();
         foreach (ColorPartName part in System.Enum.GetValues(typeof(ColorPartName)))
             if (part != ColorPartName.HairColor)
                 parts.Add(new PlayerColorData { colorPartName = part, rowNumber = parts.Count / 8 + 1, columnNumber = parts.Count % 8 + 1, color = Color.white });
@@ -315,9 +316,8 @@ public static class BaseProgress
         var loot = Host.Prefab("ViewBagItem", true);
         loot.AddComponent<ViewBagItem>();
         Set(bag, "ViewBagItemPrefab", loot);
-        Set(bag, "PanelHeights", new System.Collections.Generic.List<float> { 200, 300, 400 });
+        Set(bag, "PanelHeights", new List<float> { 200, 300, 400 });
         Set(BaseScene.Player.GetComponent<PlayerInteractionManager>(), "nearbyFinderLayers", (LayerMask)LayerMask.GetMask("Default"));
-        Set(BaseScene.Player.GetComponent<PlayerInteractionManager>(), "nearbyDistance", 1.5f);
         var animator = BaseScene.Player.GetComponent<Animator>();
         foreach (var state in new[] { "Pickup.PickupDefault", "Pickup.PickupRunning" })
             Animations.AddEvent(animator, state, 0.4f, "Animator_Pickup");

@@ -36,6 +36,7 @@ public class ProgressTests
             Host.Frames(2);
         }
         Assert.True(SkillTreePanelManager.instance.IsVisible());
+        Assert.Contains("Amount  TextMeshProUGUI: 2", TestGame.Show("Canvas/HUD/SkillPointManager"));
 
         // FullTransformationControl needs LearnCombat first.
         Script.Execute("hover Canvas/HUD/SkillTreePanelManager/FullTransformationControl");
@@ -53,6 +54,8 @@ public class ProgressTests
         Assert.Contains(SkillId.LearnSwimming, PlayerData.instance.ActivetedSkills);
         Assert.Equal(1, PlayerData.instance.AvaibleSkillTreePoints);
         Assert.Contains("sprite learnt", TestGame.Show("Canvas/HUD/SkillTreePanelManager/LearnSwimming"));
+        TestGame.Wait(1);
+        Assert.Contains("Amount  TextMeshProUGUI: 1", TestGame.Show("Canvas/HUD/SkillPointManager"));
         Assert.False(Player.instance.swimAbility.IsSkeletonAndCanNotSwimming);
     }
 
@@ -153,6 +156,15 @@ public class ProgressTests
         Script.Execute("tap <Keyboard>/leftCtrl");
         Host.Frames(2);
         Assert.InRange(PlayerData.instance.Gold, 20, 60);
+
+        // Saved as dug up, it stays so on Continue, with nothing left to find.
+        TestGame.Continue(p =>
+        {
+            p.FoundTreasureMaps.Add(TreasureMapId.Zone01Beach);
+            p.CompletedTreasureMaps.Add(TreasureMapId.Zone01Beach);
+        });
+        Assert.Equal(TreasureMapState.Completed, Object.FindObjectOfType<HiddenTreasureChest>().state);
+        Assert.DoesNotContain("TreasureSignal", TestGame.Show("HiddenTreasure_Zone01"));
     }
 
     [Fact]

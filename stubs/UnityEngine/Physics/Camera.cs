@@ -1,11 +1,13 @@
 // Stand-in for UnityEngine.Camera: the main camera (the first enabled camera on an active object tagged
 // "MainCamera") and the conversions between world, screen and viewport points and rays, by a perspective
-// (or orthographic) projection onto Screen.width x Screen.height. Nothing is rendered.
+// (or orthographic) projection onto Screen.width x Screen.height. Nothing is rendered; `show` tells an
+// orthographic camera's size and whether it is on.
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace UnityEngine
 {
-    public class Camera : Behaviour
+    public class Camera : Behaviour, StandIn.IShown
     {
         static readonly List<Camera> cameras = new List<Camera>();
 
@@ -21,6 +23,10 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
 
         public float aspect => Screen.height > 0 ? (float)Screen.width / Screen.height : 1f;
+
+        string StandIn.IShown.Shown => orthographic
+            ? "orthographic size " + orthographicSize.ToString("0.##", CultureInfo.InvariantCulture) + (enabled ? "" : ", off")
+            : null;
 
         public static Camera main
         {
