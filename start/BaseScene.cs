@@ -35,6 +35,7 @@ public static class BaseScene
         Node("KeyHandler").AddComponent<KeyHandler>();
         Player = PlayerObject();
         Canvas(uiAudio);
+        // The islands come before the areas' builders, which put their things on them.
         Island = IslandRoot(ZoneId.Zone01, Vector3.zero);
         SecondIsland = IslandRoot(ZoneId.Zone02, SecondIslandPosition);
 

@@ -46,6 +46,7 @@ public class ProgressTests
         Host.Frames(2);
         Assert.DoesNotContain(SkillId.FullTransformationControl, PlayerData.instance.ActivetedSkills);
         Assert.Equal(2, PlayerData.instance.AvaibleSkillTreePoints);
+        Assert.Contains("I can't do that", TestGame.Show("Canvas/HUD/SubTitleManager"));
 
         Script.Execute("hover Canvas/HUD/SkillTreePanelManager/LearnSwimming");
         Host.Frames(2);
