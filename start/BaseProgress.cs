@@ -235,7 +235,7 @@ public static class BaseProgress
         }
 
         var sea = Node("FishShoal", BaseScene.Island);
-        sea.transform.localPosition = new Vector3(0, -1.5f, 108);
+        sea.transform.localPosition = new Vector3(0, -1.5f, 117);
         var patrol = new Transform[4];
         for (int i = 0; i < patrol.Length; i++)
         {

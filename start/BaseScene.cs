@@ -206,13 +206,13 @@ public static class BaseScene
             Set(wind, "cloth", flag.AddComponent<Cloth>());
             Set(wind, "forceFactor", new Vector3(5, 0, 5));
 
-            // A step 0.55 m high, north of the start point.
+            // A step 0.55 m high, west of the start point.
             var step = Node("Step", island.transform);
-            step.transform.localPosition = new Vector3(0, 1, 7);
+            step.transform.localPosition = new Vector3(-8, 1, 0);
             step.layer = ground.layer;
             var box = step.AddComponent<BoxCollider>();
             box.center = new Vector3(0, 0.275f, 0);
-            box.size = new Vector3(3, 0.55f, 4);
+            box.size = new Vector3(4, 0.55f, 3);
         }
         return island.transform;
     }

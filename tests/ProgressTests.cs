@@ -87,7 +87,7 @@ public class ProgressTests
     [Fact]
     public void AFishPlayedToTheCatchIsCaughtAndAFailedPlayLosesIt()
     {
-        TestGame.Continue(p => Save(p, new Vector3(0, 1, 97.5f), 0, new ItemData(ItemId.FishingRod, 1, 20)));
+        TestGame.Continue(p => Save(p, new Vector3(0, 0.2f, 106.5f), 0, new ItemData(ItemId.FishingRod, 1, 20)));
         var marker = Script.Resolve("Canvas/HUD/FishingGameManager/canvas/Marker").GetComponent<RectTransform>();
         var fish = Script.Resolve("Canvas/HUD/FishingGameManager/canvas/Fish").GetComponent<RectTransform>();
 

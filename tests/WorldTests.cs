@@ -148,10 +148,14 @@ public class WorldTests
     }
 
     [Fact]
-    public void TheStepNorthOfTheStartIsClimbedAndSpaceJumps()
+    public void TheStepWestOfTheStartIsClimbedAndSpaceJumps()
     {
-        TestGame.Continue(p => p.Position = Converter.ToVector3Data(new Vector3(0, 1, 3)));
+        TestGame.Continue(p => p.Position = Converter.ToVector3Data(new Vector3(-3, 1, 0)));
 
+        // A quarter turn to the west, then walk.
+        Script.Execute("value <Mouse>/delta -180 0");
+        Host.Frame();
+        Script.Execute("value <Mouse>/delta 0 0");
         Press("<Keyboard>/w");
         TestGame.Wait(2);
         Release("<Keyboard>/w");

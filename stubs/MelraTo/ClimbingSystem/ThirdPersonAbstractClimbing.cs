@@ -1,5 +1,5 @@
 // Stand-in for the third-person controller asset's ThirdPersonAbstractClimbing: the base of the abilities
-// that climb onto a ledge. HasFoundLedge sweeps a sphere ahead at the lowest ledge height, then casts a
+// that climb onto a ledge of the static world. HasFoundLedge sweeps a sphere ahead at the lowest ledge height, then casts a
 // line down onto the obstacle's top between the two linecast heights; FreeAboveLedge checks room for the
 // capsule on that top. On leaving, the capsule is turned back on and, when the climb's state has played
 // to its end, the character stands on the ledge (there is no root motion to carry it there).
@@ -75,14 +75,15 @@ namespace MelraTo.ThirdPersonSystem.ClimbingSystem
             hasLedge = false;
         }
 
-        /// <summary>The nearest hit on something that is not the character's own and not already touched.</summary>
+        /// <summary>The nearest hit on the static world (no rigidbody: not a loose item) that is not the
+        /// character's own and not already touched.</summary>
         bool Nearest(RaycastHit[] hits, out RaycastHit nearest)
         {
             nearest = default;
             bool found = false;
             foreach (var hit in hits)
             {
-                if (hit.collider.transform.IsChildOf(transform) || hit.distance <= 0f) continue;
+                if (hit.collider.transform.IsChildOf(transform) || hit.distance <= 0f || hit.collider.attachedRigidbody != null) continue;
                 if (!found || hit.distance < nearest.distance)
                 {
                     nearest = hit;
