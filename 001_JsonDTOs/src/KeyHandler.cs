@@ -541,10 +541,15 @@ public class KeyHandler : MonoBehaviour
                 {
                     if (!CursorController.instance.IsVisible())
                     {
-                        // Surrendering needs the cursor hidden and isSurrendingAvaible set.
+                        // Surrendering needs the cursor hidden and isSurrendingAvaible set;
+                        // otherwise the button drops the selected item.
                         if (Player.instance.isSurrendingAvaible)
                         {
                             PlayerForGame.instance.Arrested();
+                        }
+                        else
+                        {
+                            Player.instance.DropSelectedItem();
                         }
                     }
                 }

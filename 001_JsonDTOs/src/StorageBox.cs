@@ -4,16 +4,29 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The cargo chest aboard an NPC ship. What it holds is kept on its ItemBase: the loot taken through
-/// the ViewBag (DropItemList) and the stored items (storageItems, storageItemDatas); when the ship
-/// sinks, whatever is still in it goes into the floating barrel.
+/// A storage chest, on an island or as the cargo chest aboard an NPC ship. What it holds is kept on
+/// its ItemBase: the loot taken through the ViewBag (DropItemList) and the stored items (storageItems,
+/// storageItemDatas, which the storage panel fills and empties); when the ship sinks, whatever is
+/// still in it goes into the floating barrel.
 /// </summary>
 public class StorageBox : MonoBehaviour
 {
     [Header("Referances")]
     [SerializeField] private ItemBase itemBase;
 
+    [Header("Settings")]
+    [SerializeField] private StorageBoxSettings settings;
+
     private List<Item> _sunkItems;
+
+    /// <summary>
+    /// The chest's interaction: the storage panel on its stored slots, which the panel edits in
+    /// place.
+    /// </summary>
+    public void Open()
+    {
+        StorageBoxManager.instance.ShowPanel(ref itemBase.storageItemDatas, ref itemBase, settings);
+    }
 
     /// <summary>
     /// Copies of the stacks still in the chest, empty ones left out. The chest itself is emptied,
