@@ -189,6 +189,7 @@ public static class BaseItems
         for (int i = 1; i <= 4; i++)
         {
             var row = UINode("Requirement" + i, parent, false).AddComponent<CraftRequiredItemManager>();
+            Set(row, "image", row.gameObject.AddComponent<Image>());
             Set(row, "itemNameText", Text("Name", row.transform));
             Set(row, "itemAmountText", Text("Amount", row.transform));
             Set(row, "highlighter", row.gameObject.AddComponent<CanvasGrupHighlighter>());
@@ -258,6 +259,15 @@ public static class BaseItems
         Animations.AddEvent(animator, "Eat", 1, "EatSoundEffect");
     }
 
+    /// <summary>A structure's model: its collider a trigger, so that while it is placed it tells what it
+    /// touches (ItemBase.collidingTag).</summary>
+    static GameObject Structure(ItemId id)
+    {
+        var model = BaseScene.Find<CacheManager>().GetItemModel(id);
+        model.GetComponent<Collider>().isTrigger = true;
+        return model;
+    }
+
     /// <summary>What the item models of the tools and structures hold: the axe's effect, the campfire, the
     /// grill built in place, the storage chest.</summary>
     static void Models()
@@ -269,7 +279,7 @@ public static class BaseItems
 
         foreach (var id in new[] { ItemId.CampFire, ItemId.FiringCampFire })
         {
-            var model = cache.GetItemModel(id);
+            var model = Structure(id);
             var fire = model.AddComponent<CampFire>();
             Set(fire, "itemBase", model.GetComponent<ItemBase>());
             Set(fire, "info", model.GetComponent<InteractionInfo>());
@@ -285,7 +295,7 @@ public static class BaseItems
             Interaction(model, Keyword.BuildInteraction, fire.Interaciton);
         }
 
-        var grill = cache.GetItemModel(ItemId.CookingGrill);
+        var grill = Structure(ItemId.CookingGrill);
         var builder = grill.AddComponent<StaticItemBuilder>();
         var cooking = grill.AddComponent<CookingGrill>();
         Set(builder, "itemBase", grill.GetComponent<ItemBase>());
@@ -298,7 +308,7 @@ public static class BaseItems
         Set(builder, "AfterBuildEvents", afterBuild);
         Interaction(grill, Keyword.BuildInteraction, builder.Interaction);
 
-        var chest = cache.GetItemModel(ItemId.StorageChest);
+        var chest = Structure(ItemId.StorageChest);
         var box = chest.AddComponent<StorageBox>();
         Set(box, "itemBase", chest.GetComponent<ItemBase>());
         chest.GetComponent<ItemBase>().storageItemDatas = new List<ItemData>();

@@ -11,6 +11,7 @@ using Xunit;
 public class ItemsTests
 {
 
+
     /// <summary>Continue as a player standing at the island position, facing the bearing, with these
     /// slots.</summary>
     static void ContinueAt(Vector3 position, float bearing, params ItemData[] slots) =>
@@ -29,6 +30,15 @@ public class ItemsTests
         TestGame.Wait(wait);
     }
 
+    /// <summary>The key held for the seconds, then a moment to stop.</summary>
+    static void Walk(string key, float seconds)
+    {
+        Script.Execute("press " + key);
+        TestGame.Wait(seconds);
+        Script.Execute("release " + key);
+        TestGame.Wait(0.6f);
+    }
+
     /// <summary>The pointer over the UI object for a moment.</summary>
     static void Hover(string path)
     {
@@ -37,6 +47,26 @@ public class ItemsTests
     }
 
     static Transform Island => BaseScene.Island;
+
+    /// <summary>The zone's save, as GameManager.SaveZone writes it: the records of the island's objects.</summary>
+    static void SaveIsland(params SaveDataItem[] records)
+    {
+        var holder = new GameObject("Records");
+        SaveSystem.SaveEnvironment(ZoneId.Zone01, records.Select(r =>
+        {
+            var saved = holder.AddComponent<SaveDataObject>();
+            saved.saveDataItem = r;
+            return saved;
+        }).ToArray());
+    }
+
+    /// <summary>A record of the zone's save, as ItemBase writes it for the object at that place.</summary>
+    static SaveDataItem Saved(ItemDataType type, ItemId id, Vector3 at, float life = 100, bool built = false, params ItemData[] stored) => new SaveDataItem
+    {
+        DataType = type, Id = id, PositionId = Converter.ToString(at), Position = Converter.ToVector3Data(at),
+        Rotation = Converter.ToQuaternionData(Quaternion.identity), Amount = 1, Life = life, IsBuilded = built,
+        StorageItemDatas = stored.ToList(), StorageItems = new List<ItemData>(),
+    };
 
     static List<Item> Slots => Inventory.instance.GetInventoryItems();
 
@@ -189,5 +219,179 @@ public class ItemsTests
         Tap("<Mouse>/leftButton");
         Assert.Contains("requirements", TestGame.Show("Canvas/HUD/SubTitleManager"));
         Assert.Equal(0, Inventory.instance.GetTotalAmountOf(ItemId.BasicStoneKnife));
+    }
+
+    [Fact]
+    public void ChoppingTheTreeWithTheAxeFellsItForItsWood()
+    {
+        ContinueAt(new Vector3(-4.2f, 1, -5), -90, Slot(ItemId.BasicStoneAxe));
+        TestGame.Wait(0.6f);
+        Assert.Contains("to Cut", TestGame.Show("Canvas/HUD/InteractionPointer/Info"));
+
+        Tap("<Keyboard>/e", 1.3f);
+        Assert.Equal(4, Island.Find("PalmTree").GetComponent<ItemBase>().item.CurrentLifeTime);
+        Assert.Equal(ItemDataType.Update, Record(ItemId.PalmTree).DataType);
+        for (int i = 0; i < 4; i++) Tap("<Keyboard>/e", 1.3f);
+
+        Assert.Null(Island.Find("PalmTree"));
+        Assert.Equal(ItemDataType.Delete, Record(ItemId.PalmTree).DataType);
+        Assert.Equal(1, PlayerData.instance.CutDownTreesNumber);
+        Assert.Equal(5, Slots.Skip(1).Sum(s => s.Amount));
+        Assert.Equal(Cache.GetItem(ItemId.BasicStoneAxe).TotalLifeTime - 5, Slots[0].CurrentLifeTime);
+    }
+
+    [Fact]
+    public void TheStorageBoxTakesItemsInAndGivesThemBack()
+    {
+        ContinueAt(new Vector3(4.3f, 1, 4.3f), 45, Slot(ItemId.Wood, 3));
+        TestGame.Wait(0.6f);
+
+        Tap("<Keyboard>/e");
+        Assert.Contains("Storage Chest", TestGame.Show("Canvas/HUD/StorageBoxManager/Panel/Title"));
+        Hover("Canvas/HUD/StorageBoxManager/Panel/Mine1");
+        Tap("<Mouse>/leftButton");
+        Tap("<Mouse>/rightButton");
+        Assert.Equal(0, Inventory.instance.GetTotalAmountOf(ItemId.Wood));
+        Hover("Canvas/HUD/StorageBoxManager/Panel/Box1");
+        Tap("<Mouse>/leftButton");
+        Assert.Equal(1, Inventory.instance.GetTotalAmountOf(ItemId.Wood));
+        Assert.Contains("Count  TextMeshProUGUI: 2", TestGame.Show("Canvas/HUD/StorageBoxManager/Panel/Box1"));
+
+        Tap("<Keyboard>/escape");
+        Assert.False(StorageBoxManager.instance.IsVisible());
+        var record = Record(ItemId.StorageChest);
+        Assert.Equal(ItemDataType.Update, record.DataType);
+        Assert.Equal(2, record.StorageItemDatas[0].Amount);
+    }
+
+    [Fact]
+    public void LockPickingOpensTheChestOnThreeHitsAndFailsOnAMiss()
+    {
+        ContinueAt(new Vector3(-4.3f, 1, 4.3f), -45);
+        TestGame.Wait(0.6f);
+        Assert.Contains("to Unlock", TestGame.Show("Canvas/HUD/InteractionPointer/Info"));
+
+        // A miss on the first level loses.
+        Tap("<Keyboard>/e", 0.3f);
+        Assert.True(UnlockingManager.instance.IsVisible());
+        Tap("<Mouse>/leftButton", 1.2f);
+        Assert.False(UnlockingManager.instance.IsVisible());
+        Assert.Equal(0, PlayerData.instance.FoundChestNumber);
+
+        // The locks meet 1.65 s into the first level, 0.3 s into the second and 1 s into the third.
+        Tap("<Keyboard>/e", 1.65f);
+        Tap("<Mouse>/leftButton", 1.3f);
+        Tap("<Mouse>/leftButton", 2f);
+        Tap("<Mouse>/leftButton", 1.5f);
+        Assert.False(UnlockingManager.instance.IsVisible());
+        Assert.Equal(1, PlayerData.instance.FoundChestNumber);
+        Assert.True(Island.Find("LockedChest/Gold").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AStructureIsPlacedWhereItFitsAndBuiltFromItsMaterials()
+    {
+        TestGame.Continue(p =>
+        {
+            p.Position = Converter.ToVector3Data(new Vector3(0, 1, -8));
+            p.inventory = new List<ItemData> { Slot(ItemId.Branch, 3), Slot(ItemId.Wood, 2) };
+            p.Level = 5;
+        });
+
+        Tap("<Keyboard>/tab");
+        TestGame.Click("Canvas/HUD/CraftingManager/Structures");
+        Hover("Canvas/HUD/CraftingManager/List/CraftListItem(Clone)");
+        Tap("<Mouse>/leftButton", 0.5f);
+        // Three metres ahead stands the island's campfire.
+        Tap("<Keyboard>/e");
+        Assert.Contains("build here", TestGame.Show("Canvas/HUD/SubTitleManager"));
+        Assert.True(BuildingPlacer.instance.IsVisible());
+
+        Walk("<Keyboard>/d", 0.3f);
+        Tap("<Keyboard>/e");
+        var placed = Island.Find("CampFire(Clone)").GetComponent<ItemBase>();
+        Assert.False(BuildingPlacer.instance.IsVisible());
+        Assert.Equal(ItemDataType.Insert, placed.GetComponent<SaveDataObject>().saveDataItem.DataType);
+
+        Walk("<Keyboard>/d", 0.55f);
+        Tap("<Keyboard>/e");
+        Assert.Contains("3/3", TestGame.Show("Canvas/HUD/BuildingManager/Requirement1"));
+        Tap("<Keyboard>/e", 5.5f);
+
+        Assert.True(placed.isBuilded);
+        Assert.True(placed.GetComponent<SaveDataObject>().saveDataItem.IsBuilded);
+        Assert.Equal(0, Inventory.instance.GetTotalAmountOf(ItemId.Branch) + Inventory.instance.GetTotalAmountOf(ItemId.Wood));
+        Assert.Contains("Light the Fire", TestGame.Show("Canvas/HUD/InteractionPointer/Info"));
+    }
+
+    [Fact]
+    public void TheCampfireIsLitFuelledCooksAndSaves()
+    {
+        TestGame.Continue(p =>
+        {
+            p.Position = Converter.ToVector3Data(new Vector3(0, 1, -4.2f));
+            p.inventory = new List<ItemData> { Slot(ItemId.FireStick), Slot(ItemId.Wood, 3), Slot(ItemId.RawFish), Slot(ItemId.Branch) };
+            p.Level = 5;
+            SaveIsland(Saved(ItemDataType.Update, ItemId.CampFire, new Vector3(0, 1.25f, -5), built: true));
+        });
+        var fire = Island.Find("CampFire").GetComponent<ItemBase>();
+        TestGame.Wait(0.6f);
+        Assert.Contains("to Light the Fire", TestGame.Show("Canvas/HUD/InteractionPointer/Info"));
+
+        // The fire stick's wind-up (4.5 s), then the drilling until the bar is full.
+        Tap("<Keyboard>/e", 7);
+        Assert.Equal(ItemId.FiringCampFire, fire.itemId);
+        Assert.True(PlayerData.instance.IsCampOuted);
+        Assert.True(Cache.GetItem(ItemId.FireStick).CurrentLifeTime > Slots[0].CurrentLifeTime);
+
+        Tap("<Keyboard>/period", 0.6f);
+        Assert.Contains("to Add Fuel", TestGame.Show("Canvas/HUD/InteractionPointer/Info"));
+        Tap("<Keyboard>/e");
+        Assert.Equal(2, Slots[1].Amount);
+        Assert.Contains("5 Minutes", TestGame.Show("Canvas/HUD/PopupTextManager"));
+        Assert.Contains("8", fire.item.SpecialInfo);
+
+        // Cooked on a stick over the fire; crafting all takes half the time.
+        Tap("<Keyboard>/tab");
+        TestGame.Click("Canvas/HUD/CraftingManager/FoodsAndWaters");
+        Hover("Canvas/HUD/CraftingManager/List/CraftListItem(Clone)[2]");
+        Tap("<Mouse>/rightButton", 8);
+        Assert.Equal(ItemId.CookedFish, Slots[2].Id);
+        Assert.Equal(3, Player.instance.selectedSlotIndex);
+
+        Assert.Contains("to Save Game", TestGame.Show("Canvas/HUD/InteractionPointer/Info"));
+        Tap("<Keyboard>/e");
+        Assert.Contains("Zone Saved!", Log.Lines);
+        Assert.Contains(ItemId.CookedFish, SaveSystem.LoadPlayer().inventory.Select(x => x.Id));
+        Assert.Contains(SaveSystem.LoadEnvironment(ZoneId.Zone01), r => r.Id == ItemId.CampFire && r.IsBuilded);
+    }
+
+    [Fact]
+    public void TheIslandsChangesComeBackOnContinue()
+    {
+        var stored = Enumerable.Range(0, 10).Select(i => i == 0 ? Slot(ItemId.Wood, 2) : new ItemData()).ToArray();
+        TestGame.Continue(p =>
+        {
+            p.Position = Converter.ToVector3Data(new Vector3(4.3f, 1, 4.3f));
+            SaveIsland(
+                Saved(ItemDataType.Delete, ItemId.Wood, new Vector3(0, 1.25f, 3)),
+                Saved(ItemDataType.Update, ItemId.PalmTree, new Vector3(-5, 1.25f, -5), 3),
+                Saved(ItemDataType.Update, ItemId.StorageChest, new Vector3(5, 1.25f, 5), 200, false, stored),
+                Saved(ItemDataType.Update, ItemId.CookingGrill, new Vector3(3, 1.25f, -5), built: true),
+                Saved(ItemDataType.Insert, ItemId.Branch, new Vector3(1, 1, 1)),
+                Saved(ItemDataType.Insert, ItemId.CampFire, new Vector3(0, 1, 20), built: true));
+        });
+
+        Assert.Null(Island.Find("Wood"));
+        Assert.Equal(3, Island.Find("PalmTree").GetComponent<ItemBase>().item.CurrentLifeTime);
+        Assert.True(Island.Find("CookingGrill").GetComponent<ItemBase>().isBuilded);
+        Assert.Equal(new Vector3(1, 1, 1), Island.Find("Branch(Clone)").position);
+        var placed = Island.Find("CampFire(Clone)");
+        Assert.Equal(new Vector3(0, 1, 20), placed.position);
+        Assert.True(placed.Find("NavIcon").gameObject.activeSelf);
+
+        TestGame.Wait(0.6f);
+        Tap("<Keyboard>/e");
+        Assert.Contains("Count  TextMeshProUGUI: 2", TestGame.Show("Canvas/HUD/StorageBoxManager/Panel/Box1"));
     }
 }

@@ -231,12 +231,12 @@ public class UnlockingManager : MonoBehaviour
 
     /// <summary>
     /// Bounces the value between 0 and 1, clamping at either end so a large deltaTime never leaves
-    /// the 0..1 range. Only Left and Right move the lock, and any other direction leaves it where
-    /// it is.
+    /// the 0..1 range. Left and Right, and the LeftRandom and RightRandom that later levels start
+    /// with, move the lock; any other direction leaves it where it is.
     /// </summary>
     private void ChangeLockPerc(ref DirectionWay _lockDirection, ref float _lockPerc, float _lockSpeed)
     {
-        if (_lockDirection == DirectionWay.Right)
+        if (_lockDirection == DirectionWay.Right || _lockDirection == DirectionWay.RightRandom)
         {
             _lockPerc += Time.deltaTime * _lockSpeed;
             if (_lockPerc > 1)
@@ -246,7 +246,7 @@ public class UnlockingManager : MonoBehaviour
                 _lockDirection = DirectionWay.Left;
             }
         }
-        else if (_lockDirection == DirectionWay.Left)
+        else if (_lockDirection == DirectionWay.Left || _lockDirection == DirectionWay.LeftRandom)
         {
             _lockPerc -= Time.deltaTime * _lockSpeed;
             if (_lockPerc < 0)

@@ -81,15 +81,23 @@ namespace StandIn
         static IEnumerable<GameObject> Roots() =>
             Host.objects.Where(g => !g.destroyed && g.transform.parent == null && !g.isAsset).ToList();
 
-        /// <summary>An object by its path of names from a root; the first name may also be any object's.</summary>
+        /// <summary>An object by its path of names from a root; the first name may also be any object's. A
+        /// name after the first may end in [n] for the n-th child of that name (from 1), as in a list of rows.</summary>
         public static GameObject Resolve(string path)
         {
             var names = path.Trim('/').Split('/');
-            var rest = string.Join("/", names.Skip(1));
             foreach (var start in Roots().Where(g => g.name == names[0])
                          .Concat(Roots().SelectMany(r => r.SelfAndDescendants(true)).Where(g => g.name == names[0])))
             {
-                var t = names.Length == 1 ? start.transform : start.transform.Find(rest);
+                var t = start.transform;
+                foreach (var name in names.Skip(1))
+                {
+                    var indexed = System.Text.RegularExpressions.Regex.Match(name, @"^(.*)\[(\d+)\]$");
+                    var childName = indexed.Success ? indexed.Groups[1].Value : name;
+                    int n = indexed.Success ? int.Parse(indexed.Groups[2].Value, CultureInfo.InvariantCulture) : 1;
+                    t = t.children.Where(c => !c.destroyed && c.gameObject.name == childName).Skip(n - 1).FirstOrDefault();
+                    if (t == null) break;
+                }
                 if (t != null) return t.gameObject;
             }
             return null;
