@@ -46,9 +46,15 @@ public static class BaseItems
         return row.AddComponent<Button>();
     }
 
-    /// <summary>The pointer over the target and its prompt.</summary>
+    /// <summary>The pointer over the target and its prompt; the cursor's popup of the item it is over.</summary>
     static void Pointer()
     {
+        var cursor = BaseScene.Find<CursorController>();
+        var popup = UINode("ItemInfo", BaseScene.Screen.Find("Cursor"), false);
+        Set(cursor, "infoPopupTrans", popup.transform);
+        Set(cursor, "infoPopupBackground", popup.AddComponent<Image>());
+        Set(cursor, "infoPopupContentText", Text("Text", popup.transform));
+
         var pointer = UINode("InteractionPointer", Hud).AddComponent<InteractionPointer>();
         var panel = Group("Pointer", pointer.transform);
         Set(pointer, "pointerPanel", panel);
@@ -127,7 +133,7 @@ public static class BaseItems
         Set(panels, "AllTabs", tabItems.ConvertAll(t => t.tabButton.gameObject));
     }
 
-    /// <summary>The loot bag's panel (a row per item, the ViewBagItem prefab) and the pickup notice's panel.</summary>
+    /// <summary>The loot bag's panel: a row per item (the ViewBagItem prefab).</summary>
     static void Loot()
     {
         var row = Host.Prefab("ViewBagItem", true);
@@ -236,14 +242,15 @@ public static class BaseItems
         Set(unlocking, "MainBarSpeedsForLevels", new List<float> { 0.2f, 0.2f, 0.2f });
     }
 
-    /// <summary>The player's search for what is near, and the states and
-    /// clip events of the item actions.</summary>
+    /// <summary>The player's search for what is near, and the states and clip events of the item actions.</summary>
     static void PlayerParts()
     {
         var player = BaseScene.Player;
         Set(player.AddComponent<PlayerInteractionManager>(), "nearbyFinderLayers", (LayerMask)LayerMask.GetMask("Default", "Building"));
 
+        // The actions end back in the locomotion, and eating and drinking in the head's layer's empty state.
         var animator = player.GetComponent<Animator>();
+        Animations.SetDefaultState(animator, 0, "Locomotion");
         foreach (var pickup in new[] { "Pickup.PickupDefault", "Pickup.PickupRunning", "Pickup.PickupSwimming" })
             Animations.AddEvent(animator, pickup, 0.5f, "Animator_Pickup");
         Animations.AddEvent(animator, "Action.ChopTree", 0.7f, "Animator_WoodCut");
@@ -255,6 +262,7 @@ public static class BaseItems
             Animations.SetClip(animator, consume, 2);
             Animations.AddEvent(animator, consume, 0, "Animator_StartConsuming");
             Animations.AddEvent(animator, consume, 2, "Animator_Consume");
+            Animations.AddTransition(animator, consume, Keys.Animator.EmptyState, layer: Keys.Animator.Player.Layers.RightHandWithHead);
         }
         Animations.AddEvent(animator, "Eat", 1, "EatSoundEffect");
     }
@@ -377,7 +385,7 @@ public static class BaseItems
     }
 
     /// <summary>An item on the island: a copy of its model from CacheManager, lying still (its collider a
-    /// trigger, as a dropped item's is until it lands).</summary>
+    /// trigger, which the pointer finds and the player does not step onto).</summary>
     static ItemBase Item(ItemId id, Vector3 position, string name = null)
     {
         var item = Object.Instantiate(BaseScene.Find<CacheManager>().GetItemModel(id), BaseScene.Island);

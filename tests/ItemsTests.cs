@@ -186,6 +186,9 @@ public class ItemsTests
         Tap("<Mouse>/leftButton", 2.5f);
         Assert.InRange(PlayerData.instance.Hunger, 64, 65);
         Assert.Equal(1, Slots[0].Amount);
+        Tap("<Mouse>/leftButton", 2.5f);
+        Assert.InRange(PlayerData.instance.Hunger, 88, 90);
+        Assert.Equal(ItemId.None, Slots[0].Id);
 
         Tap("<Keyboard>/period");
         Tap("<Mouse>/leftButton", 2.5f);
@@ -236,7 +239,8 @@ public class ItemsTests
         Assert.Null(Island.Find("PalmTree"));
         Assert.Equal(ItemDataType.Delete, Record(ItemId.PalmTree).DataType);
         Assert.Equal(1, PlayerData.instance.CutDownTreesNumber);
-        Assert.Equal(5, Slots.Skip(1).Sum(s => s.Amount));
+        // A chop gives one of the tree's drops while they last (4 to 8 of them, drawn at random).
+        Assert.InRange(Slots.Skip(1).Sum(s => s.Amount), 4, 5);
         Assert.Equal(Cache.GetItem(ItemId.BasicStoneAxe).TotalLifeTime - 5, Slots[0].CurrentLifeTime);
     }
 
@@ -393,5 +397,26 @@ public class ItemsTests
         TestGame.Wait(0.6f);
         Tap("<Keyboard>/e");
         Assert.Contains("Count  TextMeshProUGUI: 2", TestGame.Show("Canvas/HUD/StorageBoxManager/Panel/Box1"));
+    }
+
+    [Fact]
+    public void TheTreeAndTheCampfireAskForTheirToolsWhenTheyAreMissing()
+    {
+        TestGame.Continue(p =>
+        {
+            p.Position = Converter.ToVector3Data(new Vector3(-4.2f, 1, -5));
+            p.inventory = new List<ItemData> { Slot(ItemId.Wood) };
+            SaveIsland(Saved(ItemDataType.Update, ItemId.CampFire, new Vector3(0, 1.25f, -5), built: true));
+        });
+        TestGame.Wait(0.6f);
+
+        Tap("<Keyboard>/e", 1.3f);
+        Assert.Contains("axe", TestGame.Show("Canvas/HUD/SubTitleManager"));
+        Assert.Equal(5, Island.Find("PalmTree").GetComponent<ItemBase>().item.CurrentLifeTime);
+
+        Walk("<Keyboard>/d", 1.05f);
+        Tap("<Keyboard>/e", 1);
+        Assert.Contains("fire stick", TestGame.Show("Canvas/HUD/SubTitleManager"));
+        Assert.Equal(ItemId.CampFire, Island.Find("CampFire").GetComponent<ItemBase>().itemId);
     }
 }
