@@ -1,5 +1,7 @@
 // Stand-in for the full-body IK asset: FullBodyBipedIK and AimIK with their solvers and effectors. They
-// keep their targets and weights; no pose is solved.
+// keep their targets and weights; no bones are solved. AimIK does the one thing its users wait for: after
+// the frame's updates it turns what holds the aim transform (its parent: the held gun) so that the aim
+// transform points at the target.
 using System;
 using UnityEngine;
 
@@ -72,5 +74,13 @@ namespace RootMotion.FinalIK
     public class AimIK : MonoBehaviour
     {
         public IKSolverAim solver = new IKSolverAim();
+
+        void LateUpdate()
+        {
+            var aim = solver.transform;
+            if (aim == null || solver.target == null || aim.parent == null) return;
+            var direction = solver.target.position - aim.position;
+            if (direction.sqrMagnitude > 1e-6f) aim.parent.rotation = Quaternion.LookRotation(direction) * Quaternion.Inverse(aim.localRotation);
+        }
     }
 }

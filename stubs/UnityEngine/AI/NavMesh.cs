@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.AI.NavMesh, NavMeshHit, NavMeshPath and NavMeshPathStatus. There is no baked
-// mesh: the whole world is walkable, so a sampled position is the position itself and a path is the
-// straight line between its ends.
+// mesh: the whole world is walkable, so a sampled position is the surface under it (or, for a position
+// inside a solid, the surface over it) within the distance asked, else the position itself, and a path is
+// the straight line between its ends.
 using System.Collections.Generic;
 
 namespace UnityEngine.AI
@@ -49,10 +50,16 @@ namespace UnityEngine.AI
     {
         public const int AllAreas = -1;
 
-        /// <summary>The nearest walkable point: the position itself, since everything is walkable.</summary>
+        /// <summary>The nearest walkable point: the top of the solid (not a character) under the position,
+        /// or over it when the position is inside one, within maxDistance; else the position itself.</summary>
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = NavMeshHit.At(sourcePosition, areaMask);
+            int solids = Physics.DefaultRaycastLayers & ~LayerMask.GetMask("Npc", "Player");
+            var position = sourcePosition;
+            if (Physics.Raycast(sourcePosition, Vector3.down, out var ground, maxDistance, solids, QueryTriggerInteraction.Ignore)
+                || Physics.Raycast(sourcePosition + Vector3.up * maxDistance, Vector3.down, out ground, maxDistance, solids, QueryTriggerInteraction.Ignore))
+                position = ground.point;
+            hit = NavMeshHit.At(position, areaMask);
             return true;
         }
 

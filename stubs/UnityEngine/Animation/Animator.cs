@@ -6,7 +6,8 @@
 // as the states pass them. It is driven once a frame after Update, when it also sends OnAnimatorMove and
 // OnAnimatorIK(layer) to its object's scripts. No pose is computed: root motion is zero, IK goals and the
 // look-at target are kept values, and a bone is the transform the builder names, else the one under the
-// Animator named after it.
+// Animator named after it. `show` prints the state each layer plays (the base layer's, and the others' that
+// are off their default).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -69,7 +70,7 @@ namespace UnityEngine
         public bool loop => looping;
     }
 
-    public class Animator : Behaviour
+    public class Animator : Behaviour, IShown
     {
         // What the scene file and the clips would say of a state (StandIn.Animations).
         [Serializable]
@@ -391,6 +392,10 @@ namespace UnityEngine
             Array.Clear(ikPositionSet, 0, 4);
             Array.Clear(ikRotationSet, 0, 4);
         }
+
+        string IShown.Shown => string.Join(", ", layers.Select((l, i) => (i, state: l.next ?? l.state))
+            .Where(x => x.i == 0 ? x.state != "" : x.state != "" && x.state != layers[x.i].defaultState)
+            .Select(x => x.i == 0 ? x.state : "layer " + x.i + " " + x.state));
 
         // ---- the frame's step ----
 

@@ -1,6 +1,6 @@
 // Stand-in for the engine's renderers: Renderer (enabled, materials, shadow casting),
 // MeshRenderer, SkinnedMeshRenderer (mesh and blend shape weights), MeshFilter, LineRenderer (its points
-// and widths) and TrailRenderer. They keep their values; nothing is drawn.
+// and widths) and TrailRenderer. They keep their values; nothing is drawn (`show` prints a line's count of points).
 using System;
 using System.Collections.Generic;
 using UnityEngine.Rendering;
@@ -53,7 +53,7 @@ namespace UnityEngine
         public Mesh sharedMesh { get => mesh; set => mesh = value; }
     }
 
-    public class LineRenderer : Renderer
+    public class LineRenderer : Renderer, StandIn.IShown
     {
         Vector3[] points = { Vector3.zero, new Vector3(0f, 0f, 1f) };
         float widthAtStart = 1f, widthAtEnd = 1f;
@@ -63,6 +63,8 @@ namespace UnityEngine
             get => points.Length;
             set => Array.Resize(ref points, Math.Max(0, value));
         }
+
+        string StandIn.IShown.Shown => points.Length + " points";
 
         public float startWidth { get => widthAtStart; set => widthAtStart = value; }
 
