@@ -35,6 +35,16 @@ public class DungeonTrapDamageTrigger : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Switched off (the fire trap does it), the loop has stopped with the object and no exit comes, so
+    /// the next enter starts over.
+    /// </summary>
+    private void OnDisable()
+    {
+        isPlayerInside = false;
+        damageCoroutine = null;
+    }
+
     private void OnTriggerExit(Collider collider)
     {
         if (collider.CompareTag("Player"))

@@ -803,6 +803,11 @@ public partial class Player : MonoBehaviour
         isSlotLocked = slotLocked > 0;
         isMovingLocked = movementLocked > 0;
         isRootMotionEnabled = animator.applyRootMotion;
+        // The fight's flags follow the tags of the states the controller plays.
+        isAttacking = animator.GetCurrentAnimatorStateInfo(Keys.Animator.Player.Layers.UpperBody).IsTag("Attack");
+        isBlockingSwordAttack = animator.GetCurrentAnimatorStateInfo(Keys.Animator.Player.Layers.BothHands).IsTag("Block");
+        isRolling = animator.GetCurrentAnimatorStateInfo(Keys.Animator.Player.Layers.Base).IsTag("Roll");
+        isDamaging = animator.GetCurrentAnimatorStateInfo(Keys.Animator.Player.Layers.Base).IsTag("Damaged");
     }
     #region Position and Rotation
 

@@ -143,9 +143,13 @@ public class SharkBehaviour : MonoBehaviour
 
 
 
+    /// <summary>
+    /// The switch is read once at the start too, so sharks set off before the game loaded stay off.
+    /// </summary>
     private void Awake()
     {
         EventsManager.instance.OnGameplaySettingChangedEvent.AddListener(OnGameplaySettingChanged);
+        OnGameplaySettingChanged();
     }
 
     private void OnEnable()

@@ -405,9 +405,11 @@ namespace Common
             return result;
         }
 
+        /// <summary>The object's own colliders; a child that its scripts switch (a held blade's edge) keeps
+        /// its own state.</summary>
         public static void SetAllCollidersEnable(GameObject gameObject, bool isEnabled)
         {
-            foreach (Collider collider in gameObject.GetComponentsInChildren<Collider>(true))
+            foreach (Collider collider in gameObject.GetComponents<Collider>())
             {
                 collider.enabled = isEnabled;
             }
