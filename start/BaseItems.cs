@@ -246,7 +246,7 @@ public static class BaseItems
     static void PlayerParts()
     {
         var player = BaseScene.Player;
-        Set(player.AddComponent<PlayerInteractionManager>(), "nearbyFinderLayers", (LayerMask)LayerMask.GetMask("Default", "Building"));
+        Set(player.AddComponent<PlayerInteractionManager>(), "nearbyFinderLayers", (LayerMask)LayerMask.GetMask("Default", "Building", "Npc"));
 
         // Eating and drinking end in the head's layer's empty state.
         var animator = player.GetComponent<Animator>();

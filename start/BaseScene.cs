@@ -180,12 +180,16 @@ public static class BaseScene
         var ground = Node("Ground", island.transform);
         ground.tag = "Ground";
         ground.layer = LayerMask.NameToLayer("Ground");
-        // The flat top, then the shore: rings 5 m wide, each 0.4 m lower, down to the deep sea.
-        for (int i = 0; i < 6; i++)
+        // The flat top, then the shore: rings 5 m wide, each 0.4 m lower, down to the deep sea; a ring is
+        // four strips around the one inside it.
+        Ground(ground, Vector3.zero, new Vector3(200, 4, 200), 1);
+        for (int i = 1; i < 6; i++)
         {
-            var box = ground.AddComponent<BoxCollider>();
-            box.center = new Vector3(0, -1 - 0.4f * i, 0);
-            box.size = new Vector3(200 + 10 * i, 4, 200 + 10 * i);
+            float inner = 95 + 5 * i, middle = inner + 2.5f, top = 1 - 0.4f * i;
+            Ground(ground, new Vector3(0, 0, middle), new Vector3(2 * inner + 10, 4, 5), top);
+            Ground(ground, new Vector3(0, 0, -middle), new Vector3(2 * inner + 10, 4, 5), top);
+            Ground(ground, new Vector3(middle, 0, 0), new Vector3(5, 4, 2 * inner), top);
+            Ground(ground, new Vector3(-middle, 0, 0), new Vector3(5, 4, 2 * inner), top);
         }
         if (id == ZoneId.Zone02)
         {
@@ -215,6 +219,14 @@ public static class BaseScene
             box.size = new Vector3(4, 0.55f, 3);
         }
         return island.transform;
+    }
+
+    /// <summary>A box of the ground, its top at the height given.</summary>
+    static void Ground(GameObject ground, Vector3 centre, Vector3 size, float top)
+    {
+        var box = ground.AddComponent<BoxCollider>();
+        box.center = centre + Vector3.up * (top - size.y / 2);
+        box.size = size;
     }
 
     /// <summary>The player: the character with its controller and the game's abilities, its model,

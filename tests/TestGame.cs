@@ -22,6 +22,7 @@ public static class TestGame
             Program.Boot(Data);
             started = true;
         }
+        Devices.ReleaseAll();
         if (!keepSave) SaveSystem.DeleteExistingGameDatas();
         Scenes.LoadNow(Keys.Scenes.MainMenu);
         Host.Frames(5);

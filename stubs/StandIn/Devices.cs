@@ -32,6 +32,12 @@ namespace StandIn
             Changed?.Invoke(path);
         }
 
+        /// <summary>Lets go of every control (the hands leave the devices).</summary>
+        public static void ReleaseAll()
+        {
+            foreach (var path in new List<string>(values.Keys)) Set(path, Vector2.zero);
+        }
+
         public static Vector2 Value(string path) => values.TryGetValue(Normalize(path), out var v) ? v : Vector2.zero;
 
         public static bool IsPressed(string path) => Value(path).magnitude > 0.5f;
