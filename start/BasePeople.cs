@@ -1,5 +1,13 @@
 // The Base scene's people: the quests and their HUD, trading and gold, the wanted level and the
-// restricted areas, the NPCs on the island.
+// restricted areas, the NPCs on the island (the quest givers, a trader, a guard, a barber) and the jail.
+using System.Collections.Generic;
+using Common;
+using Models;
+using StandIn;
+using TMPro;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
 using static SceneKit;
 
 public static class BasePeople
@@ -8,13 +16,347 @@ public static class BasePeople
     {
         var hud = BaseScene.Hud;
         Node("QuestManager").AddComponent<QuestManager>();
-        UINode("QuestListManager", hud).AddComponent<QuestListManager>();
-        UINode("QuestDetailManager", hud).AddComponent<QuestDetailManager>();
-        UINode("ActiveQuestTracker", hud).AddComponent<ActiveQuestTracker>();
-        Hidden(UINode("TradeManager", hud).AddComponent<TradeManager>(), "panel");
-        UINode("GoldPanelManager", hud).AddComponent<GoldPanelManager>();
-        UINode("WantedManager", hud).AddComponent<WantedManager>();
-        Node("RestrictedAreaManager").AddComponent<RestrictedAreaManager>();
-        Hidden(UINode("CCManager", hud).AddComponent<CCManager>(), "panel");
+        QuestHud(hud);
+        Trade(hud);
+        Wanted(hud);
+        var cc = UINode("CCManager", hud).AddComponent<CCManager>();
+        Hidden(cc, "panel");
+        Button("Close", cc.transform.Find("panel"), Keyword.CloseInteraction, cc.HidePanel);
+
+        var player = BaseScene.Player.GetComponent<Player>();
+        Set(player, "alertRadius", 20f);
+        // The pointer finds the people (on the Npc layer) as it finds the items.
+        Set(BaseScene.Player.GetComponent<PlayerInteractionManager>(), "nearbyFinderLayers", (LayerMask)LayerMask.GetMask("Default", "Npc"));
+        // The sword in hand finds the people to face (a guard to surrender to) on the Npc layer.
+        Set(BaseScene.Player.GetComponent<MelraTo.ThirdPersonSystem.ClimbingSystem.SwordAbility>(), "targetLayerMask", (LayerMask)LayerMask.GetMask("Npc"));
+        QuestHelper(BaseScene.Player.transform);
+
+        People(BaseScene.Island);
+        var jail = Node("Jail", BaseScene.SecondIsland);
+        jail.transform.localPosition = new Vector3(20, 1, 20);
+        Trigger(jail, new Vector3(6, 4, 6)).gameObject.AddComponent<JailAreaTrigger>();
+    }
+
+    /// <summary>The quest dialog, the quest list (a panel of the Tab panels), the tracker and the compass.</summary>
+    static void QuestHud(Transform hud)
+    {
+        var detail = UINode("QuestDetailManager", hud).AddComponent<QuestDetailManager>();
+        Set(detail, "canvas", detail.gameObject.AddComponent<CanvasGroup>());
+        Texts(detail, "titleText", "descriptionText", "objectivesText", "rewardsText", "instructionText");
+        Set(detail, "acceptButton", Button("Accept", detail.transform, Keyword.AcceptInteraction, detail.AcceptButton_onClick).gameObject);
+        Set(detail, "completeButton", Button("Complete", detail.transform, Keyword.CompleteInteraction, detail.CompleteButton_onClick).gameObject);
+        Button("Close", detail.transform, Keyword.CloseInteraction, detail.HidePanel);
+
+        var list = UINode("QuestListManager", hud).AddComponent<QuestListManager>();
+        Set(list, "canvas", list.gameObject.AddComponent<CanvasGroup>());
+        Texts(list, "titleText", "descriptionText", "objectivesText", "instructionText");
+        Set(list, "ListContentObj", UINode("List", list.transform));
+        var row = Host.Prefab("QuestRow", true);
+        row.AddComponent<Image>();
+        row.AddComponent<Button>();
+        UINode("Title", row.transform).AddComponent<TextMeshProUGUI>();
+        Set(list, "questItemPrefabObj", row);
+
+        var tracker = UINode("ActiveQuestTracker", hud).AddComponent<ActiveQuestTracker>();
+        Set(tracker, "canvas", tracker.gameObject.AddComponent<CanvasGroup>().Transparent());
+        Texts(tracker, "title", "objectives");
+        Set(tracker, "activeQuestHighlighter", UINode("Highlighter", tracker.transform).AddComponent<CanvasGrupHighlighter>());
+        foreach (var icon in new[] { "killIconSprite", "gatherIconSprite", "talkIconSprite", "goIconSprite" })
+            Set(tracker, icon, new Sprite { name = icon });
+
+        UINode("Compass", hud).AddComponent<CompasManager>();
+    }
+
+    /// <summary>The trade panel with its trader's and player's rows, and the gold panel.</summary>
+    static void Trade(Transform hud)
+    {
+        var trade = UINode("TradeManager", hud).AddComponent<TradeManager>();
+        Hidden(trade, "panel");
+        var panel = trade.transform.Find("panel");
+        Set(trade, "TraderNameTitle", UINode("TraderName", panel).AddComponent<TextMeshProUGUI>());
+        Set(trade, "InstructionMesege", UINode("Instructions", panel).AddComponent<TextMeshProUGUI>());
+        Set(trade, "TraderItems", Rows(UINode("TraderItems", panel).transform, 6, TradeItemType.Trader));
+        Set(trade, "PlayerItems", Rows(UINode("PlayerItems", panel).transform, 24, TradeItemType.Player));
+
+        var gold = UINode("GoldPanelManager", hud).AddComponent<GoldPanelManager>();
+        Set(gold, "txtAmount", UINode("Amount", gold.transform).AddComponent<TextMeshProUGUI>());
+        Set(gold, "audioSource", gold.gameObject.AddComponent<AudioSource>());
+    }
+
+    static List<TradeItemManager> Rows(Transform parent, int count, TradeItemType type)
+    {
+        var rows = new List<TradeItemManager>();
+        for (int i = 0; i < count; i++)
+        {
+            var row = UINode("Item" + i, parent);
+            row.AddComponent<Button>();
+            var item = row.AddComponent<TradeItemManager>();
+            item.tradeItemType = type;
+            Set(item, "imageBackground", row.AddComponent<Image>());
+            Set(item, "iconBg", UINode("IconBackground", row.transform).AddComponent<Image>());
+            Set(item, "icon", UINode("Icon", row.transform).AddComponent<Image>());
+            Set(item, "countText", UINode("Count", row.transform).AddComponent<TextMeshProUGUI>());
+            rows.Add(item);
+        }
+        return rows;
+    }
+
+    /// <summary>The wanted level's dots and the restricted area's warning.</summary>
+    static void Wanted(Transform hud)
+    {
+        var wanted = UINode("WantedManager", hud).AddComponent<WantedManager>();
+        Set(wanted, "canvas", wanted.gameObject.AddComponent<CanvasGroup>().Transparent());
+        var dots = new List<Image>();
+        for (int i = 0; i < 6; i++) dots.Add(UINode("Dot" + i, wanted.transform, false).AddComponent<Image>());
+        Set(wanted, "dots", dots);
+
+        var restricted = UINode("RestrictedAreaManager", hud).AddComponent<RestrictedAreaManager>();
+        var mask = UINode("Mask", restricted.transform);
+        ((RectTransform)mask.transform).sizeDelta = Vector2.zero;
+        Label("Text", mask.transform, Keyword.RestrictedArea);
+        Set(restricted, "maskTrans", mask.transform);
+        Set(restricted, "maskPerc", 0f);
+    }
+
+    /// <summary>The player's quest item finder: a 20 m box around the player with its highlighters.</summary>
+    static void QuestHelper(Transform player)
+    {
+        var helper = Node("QuestHelper", player);
+        helper.transform.localScale = new Vector3(20, 4, 20);
+        var highlighters = new List<GameObject>();
+        for (int i = 0; i < 3; i++) highlighters.Add(Node("Passive", null, false));
+        Set(helper.AddComponent<PlayerQuestHelper>(), "highlighters", highlighters);
+    }
+
+    /// <summary>The island's people, each at their own bearing from the start point: the quest giver by
+    /// her hut, the trader at his stall, the guard before the restricted camp, the barber, and the
+    /// people the later quests name.</summary>
+    static void People(Transform island)
+    {
+        var woman = Person("NatureWoman", NpcId.NatureWoman, island, new Vector3(4, 1, 6), true);
+        QuestGiver(woman);
+        // Her day: out to the shore, over the fence by its link, where she stays until 20:00; her night:
+        // back home over the fence, to bed, asleep until 6:00.
+        var hut = Point("Hut", island, new Vector3(10, 1, 14));
+        var shore = Point("Shore", island, new Vector3(4, 1, 6));
+        var bed = Point("Bed", island, new Vector3(10, 1, 15));
+        woman.mainBehaviours = new[]
+        {
+            Day(6, 20, Wake(), Walk(shore), Stay(NPC_AnimationType.IsPlayingGuitar)),
+            Day(20, 24, Walk(hut), Sleep(bed), Stay(NPC_AnimationType.IsSleeping)),
+            Day(0, 6, Walk(hut), Sleep(bed), Stay(NPC_AnimationType.IsSleeping)),
+        };
+        Fence(island, new Vector3(7, 1, 10), new Vector3(7.5f, 1, 10.8f));
+
+        // The market west of the start: the trader behind his stall, facing the start, his goods on the
+        // stall (taking one is stealing), the guard watching the market and the soldiers' camp behind it.
+        var trader = Person("WeaponMerchant", NpcId.WeaponMerchant, island, new Vector3(-6, 1, 4), false);
+        trader.transform.rotation = Quaternion.Euler(0, 90, 0);
+        var stock = trader.gameObject.AddComponent<NpcTradeManager>();
+        Set(stock, "npcBehaviour", trader);
+        Set(stock, "tradeItems", new List<NpcTradeManager.NpcTradeItemData>
+        {
+            new NpcTradeManager.NpcTradeItemData { itemId = ItemId.Wood, amount = 20, itemPriceFactor = 0.5f },
+            new NpcTradeManager.NpcTradeItemData { itemId = ItemId.BasicStoneKnife, amount = 2, itemPriceFactor = 0.2f },
+            new NpcTradeManager.NpcTradeItemData { itemId = ItemId.WoodenSword, amount = 1, itemPriceFactor = 0.2f },
+            new NpcTradeManager.NpcTradeItemData { itemId = ItemId.FishingRod, amount = 1, itemPriceFactor = 0.2f },
+        });
+        Interaction(trader, Keyword.TradeInteraction, stock.Interaction);
+        var sign = trader.gameObject.AddComponent<CustomNavIcon>();
+        Set(sign, "trackingObj", trader.transform);
+        Set(sign, "iconName", "Merchant");
+        var goods = Object.Instantiate(BaseScene.Find<CacheManager>().GetItemModel(ItemId.EatableCoconut), island);
+        goods.transform.localPosition = new Vector3(-4.5f, 1.25f, 6);
+        goods.GetComponent<ItemBase>().isStealingWhenPickup = true;
+
+        var guard = Person("Soldier", NpcId.Soldier, island, new Vector3(-9, 1, 0), false);
+        var ai = guard.referances.combatAI;
+        ai.aiType = CombatAIType.Natural;
+        ai.settings.canMeleeAttack = true;
+        ai.settings.MeleeWeaponActiveObj = Sword(guard.referances.RightHand.transform);
+        var camp = Node("SoldierCamp", island);
+        camp.transform.localPosition = new Vector3(-14, 1, 6);
+        Trigger(camp, new Vector3(6, 4, 6)).gameObject.AddComponent<RestrictedAreaTrigger>();
+
+        var barber = Person("Barber", NpcId.Barber, island, new Vector3(-5, 1, -5), false);
+        var custom = barber.gameObject.AddComponent<NpcCustomActions>();
+        Set(custom, "behaviour", barber);
+        barber.referances.interactionInfo.SpecialEvent.AddListener(custom.ShowCharacterCustomizationPanel);
+        custom.SetInfoForCC();
+
+        QuestGiver(Person("OldMan", NpcId.OldMan, island, new Vector3(-12, 1, 10), false));
+        QuestGiver(Person("Jack", NpcId.Jack, island, new Vector3(-14, 1, 12), false));
+        QuestGiver(Person("OldMansDaughter", NpcId.OldMansDaughter, island, new Vector3(-10, 1, 12), true));
+
+        var navigation = Node("NavMesh", island);
+        navigation.AddComponent<NavMeshSurface>();
+        Set(navigation.AddComponent<NavMeshUpdater>(), "navMeshSurface", navigation.GetComponent<NavMeshSurface>());
+    }
+
+    /// <summary>A person: the body (its collider on the Npc layer, agent, item, interaction, sounds, combat
+    /// and respawn), the model with its animator and hands, and the sphere caster ahead of it.</summary>
+    static NpcBehaviour Person(string name, NpcId id, Transform island, Vector3 at, bool female)
+    {
+        var body = Node(name, island);
+        body.layer = LayerMask.NameToLayer("Npc");
+        body.transform.localPosition = at;
+        var collider = body.AddComponent<CapsuleCollider>();
+        collider.height = 1.8f;
+        collider.radius = 0.3f;
+        collider.center = new Vector3(0, 0.9f, 0);
+        var agent = body.AddComponent<NavMeshAgent>();
+        agent.speed = 1.5f;
+        body.AddComponent<AudioSource>();
+        var audio = body.AddComponent<RandomAudioPlayer>();
+        var itemBase = body.AddComponent<ItemBase>();
+        itemBase.itemId = ItemId.NPC;
+        var info = body.AddComponent<InteractionInfo>();
+        info.Messege = Keyword.PressButtonToAction;
+        info.Button = Buttons.Interaction;
+        info.isDisabled = true;
+
+        var model = Node("Model", body.transform);
+        var animator = model.AddComponent<Animator>();
+        Animations.SetDefaultState(animator, 0, "IdleSM.IdleDefault");
+        Animations.SetClip(animator, "TraverseHardLanding", 1.2f, tag: "TraverseClip");
+        Animations.AddTransition(animator, null, "TraverseHardLanding", "TraverseHardLanding");
+        Animations.AddTransition(animator, "TraverseHardLanding", "IdleSM.IdleDefault");
+        var hips = Node("Hips", model.transform);
+        var npc = body.AddComponent<NpcBehaviour>();
+        npc.NpcId = id;
+        npc.isFemale = female;
+        Set(npc, "linkMoverProfile", new NpcLinkMoverProfile { settings = { new TraverseSettings
+        {
+            heightCurve = Curve(0, 0, 0.5f, 0.4f, 1, 0),
+            positionCurve = Curve(0, 0, 0.2f, 0.01f, 1, 1),
+        } } });
+        var ai = body.AddComponent<NpcCombatAI>();
+        ai.behaviour = npc;
+        var ragdoll = body.AddComponent<RagdollManager>();
+        Set(ragdoll, "behaviour", npc);
+        ragdoll.NormalAnimator = animator;
+        Set(ragdoll, "NormalNavMeshAgent", agent);
+        Set(ragdoll, "NormalCollider", collider);
+        Set(ragdoll, "NormalRigidbody", null);
+        var respawn = body.AddComponent<RespawnChecker>();
+        var caster = Node("SphareCaster", body.transform).AddComponent<SphareCaster>();
+        Set(caster, "npcBehaviour", npc);
+        Set(caster, "layers", (LayerMask)LayerMask.GetMask("Npc", "Player"));
+        var events = model.AddComponent<AnimationEventHandler>();
+        Set(events, "npcBehaviour", npc);
+        Set(events, "npcCombatAI", ai);
+        Set(events, "audioPlayer", audio);
+        Set(events, "animator", animator);
+
+        npc.referances = new NpcBehaviour.Referances
+        {
+            animator = animator, audioPlayer = audio, itemBase = itemBase, ragdollManager = ragdoll,
+            RightHand = Node("RightHand", hips.transform), LeftHand = Node("LeftHand", hips.transform), Hips = hips,
+            agent = agent, mainCollider = collider, sphareCaster = caster, interactionInfo = info,
+            combatAI = ai, respawnChecker = respawn,
+        };
+        return npc;
+    }
+
+    /// <summary>A soldier's sword in hand: its blade's colliders and trail, off until it swings.</summary>
+    static GameObject Sword(Transform hand)
+    {
+        var sword = Node("Sword", hand);
+        var item = sword.AddComponent<ItemBase>();
+        item.itemId = ItemId.WoodenSword;
+        item.hidenForPointer = true;
+        var weapon = sword.AddComponent<MeleeWeapon>();
+        Set(weapon, "itemBase", item);
+        Set(weapon, "audioPlayer", sword.GetComponent<RandomAudioPlayer>());
+        var blade = Node("Blade", sword.transform, false);
+        blade.AddComponent<BoxCollider>().isTrigger = true;
+        Set(weapon, "sharpColliders", blade);
+        Set(weapon, "trailObj", Node("Trail", sword.transform, false));
+        return sword;
+    }
+
+    /// <summary>A quest giver and taker: the marks over the head, and E to talk.</summary>
+    static void QuestGiver(NpcBehaviour npc)
+    {
+        var mark = Node("QuestMark", npc.transform);
+        mark.transform.localPosition = new Vector3(0, 2.2f, 0);
+        var marks = mark.AddComponent<QuestionMarkManager>();
+        Set(marks, "avaibleMark", Node("Available", mark.transform, false));
+        Set(marks, "inCompletedMark", Node("InProgress", mark.transform, false));
+        Set(marks, "completedMark", Node("Done", mark.transform, false));
+        var quests = mark.AddComponent<NpcQuestManager>();
+        Set(quests, "npcBehaviour", npc);
+        Set(quests, "QMM", marks);
+        Set(quests, "info", npc.referances.interactionInfo);
+        npc.referances.interactionInfo.TalkEvent.AddListener(quests.Interaction);
+    }
+
+    static void Interaction(NpcBehaviour npc, Keyword action, UnityEngine.Events.UnityAction handler)
+    {
+        var info = npc.referances.interactionInfo;
+        info.Action = action;
+        info.isDisabled = false;
+        info.Event.AddListener(handler);
+    }
+
+    static MainBehaviour Day(float start, float end, params ActionBehaviour[] actions) =>
+        new MainBehaviour { startTime = start, endTime = end, behaviourActions = new List<ActionBehaviour>(actions) };
+
+    static ActionBehaviour Walk(params Waypoint[] waypoints) =>
+        new ActionBehaviour { actionType = BehaviourType.Moving, waypoints = new List<Waypoint>(waypoints) };
+
+    static ActionBehaviour Stay(NPC_AnimationType animation) =>
+        new ActionBehaviour { actionType = BehaviourType.Animating, animationType = animation };
+
+    /// <summary>Lying down in bed: asleep, the agent and the sphere caster off.</summary>
+    static ActionBehaviour Sleep(Waypoint bed) => new ActionBehaviour
+    {
+        actionType = BehaviourType.Activation, startPosition = bed.transform, isSleeping = true,
+        isMainColliderActive = true, isHeadTurningActive = false,
+    };
+
+    /// <summary>Up from bed: awake, the agent, the collider and the sphere caster on.</summary>
+    static ActionBehaviour Wake() => new ActionBehaviour
+    {
+        actionType = BehaviourType.Activation, isMainColliderActive = true, isAgentActive = true,
+        isSphareCasterActive = true, isHeadTurningActive = true,
+    };
+
+    static Waypoint Point(string name, Transform island, Vector3 at)
+    {
+        var point = Node(name, island);
+        point.transform.localPosition = at;
+        return point.AddComponent<Waypoint>();
+    }
+
+    /// <summary>A fence on a path: an off-mesh link with its mover, that the people step over.</summary>
+    static void Fence(Transform island, Vector3 from, Vector3 to)
+    {
+        var fence = Node("Fence", island);
+        var link = fence.AddComponent<OffMeshLink>();
+        link.startTransform = Point("FenceStart", fence.transform, from).transform;
+        link.endTransform = Point("FenceEnd", fence.transform, to).transform;
+        Set(fence.AddComponent<NpcNavMeshLinkMover>(), "navMeshLink", link);
+    }
+
+    static AnimationCurve Curve(params float[] timeValues)
+    {
+        var keys = new Keyframe[timeValues.Length / 2];
+        for (int i = 0; i < keys.Length; i++) keys[i] = new Keyframe { time = timeValues[2 * i], value = timeValues[2 * i + 1] };
+        return new AnimationCurve { keys = keys };
+    }
+
+    static BoxCollider Trigger(GameObject area, Vector3 size)
+    {
+        var box = area.AddComponent<BoxCollider>();
+        box.size = size;
+        box.center = new Vector3(0, size.y / 2, 0);
+        box.isTrigger = true;
+        return box;
+    }
+
+    static void Texts(Component owner, params string[] fields)
+    {
+        foreach (var field in fields) Set(owner, field, UINode(field, owner.transform).AddComponent<TextMeshProUGUI>());
     }
 }

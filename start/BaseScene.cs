@@ -33,16 +33,7 @@ public static class BaseScene
         Cache();
 
         Node("KeyHandler").AddComponent<KeyHandler>();
-        Player = PlayerObject();
         Canvas(uiAudio);
-
-        BaseItems.Build();
-        BasePeople.Build();
-        BaseFights.Build();
-        BaseProgress.Build();
-        BaseSea.Build();
-        BaseStory.Build();
-
         var game = Node("GameManager").AddComponent<GameManager>();
         Set(game, "playerStartPos", At("PlayerStartPos", new Vector3(0, 1, 0)));
         Set(game, "playerRescueMePos", At("PlayerRescueMePos", SecondIslandPosition + new Vector3(-60, 1, 0)));
@@ -50,8 +41,16 @@ public static class BaseScene
         Set(game, "oldMansShipSpawnLoc", At("OldMansShipSpawnLoc", new Vector3(0, 0, -120)));
         Zone(game.transform, ZoneId.Zone01, Vector3.zero);
         Zone(game.transform, ZoneId.Zone02, SecondIslandPosition);
+        Player = PlayerObject();
         Island = IslandRoot(ZoneId.Zone01, Vector3.zero);
         SecondIsland = IslandRoot(ZoneId.Zone02, SecondIslandPosition);
+
+        BaseItems.Build();
+        BasePeople.Build();
+        BaseFights.Build();
+        BaseProgress.Build();
+        BaseSea.Build();
+        BaseStory.Build();
     }
 
     static Transform At(string name, Vector3 position)
@@ -114,7 +113,7 @@ public static class BaseScene
     }
 
     /// <summary>The item models the game instantiates (prefab assets: the item's collider, a kinematic
-    /// Rigidbody, its ItemBase, and the InteractionInfo that picks it up), the navigation icon, the
+    /// Rigidbody, its ItemBase, and the InteractionInfo that picks it up) and icons, the navigation icon, the
     /// fire stick's particles and the sand pile.</summary>
     static void Cache()
     {
@@ -125,9 +124,15 @@ public static class BaseScene
         cache.FireStickParticles = Node("FireStickParticles", cache.transform, false).AddComponent<ParticleSystem>();
         Set(cache, "sandPilePrefab", Host.Prefab("SandPile"));
         var models = new System.Collections.Generic.List<CacheManager.ItemModel>();
+        var sprites = new System.Collections.Generic.List<CacheManager.ItemSprite>();
         foreach (ItemId id in System.Enum.GetValues(typeof(ItemId)))
-            if (id > ItemId.None) models.Add(new CacheManager.ItemModel { itemId = id, model = ItemModel(id) });
+            if (id > ItemId.None)
+            {
+                models.Add(new CacheManager.ItemModel { itemId = id, model = ItemModel(id) });
+                sprites.Add(new CacheManager.ItemSprite { itemId = id, sprite = new Sprite { name = id.ToString() } });
+            }
         Set(cache, "itemModels", models);
+        Set(cache, "itemSprites", sprites);
     }
 
     static GameObject ItemModel(ItemId id)

@@ -16,5 +16,8 @@ namespace Common
         NavyShip = 7,
         TradeShip = 8,
         SmugglerShip = 9,
+        WeaponMerchant = 10,
+        Soldier = 11,
+        Barber = 12,
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using Common;
 
 namespace Models
@@ -7,7 +6,6 @@ namespace Models
     /// A quest as DataLayer reads it from the Quest table, with its taker NPC resolved. A
     /// RequiredQuestId of 0 means the quest needs no other quest first.
     /// </summary>
-    [Serializable]
     public class QuestItem
     {
         public QuestId Id;

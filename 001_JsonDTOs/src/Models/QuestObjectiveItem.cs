@@ -1,4 +1,3 @@
-using System;
 using Common;
 
 namespace Models
@@ -8,7 +7,6 @@ namespace Models
     /// are 0 when the row has none; the item type, NPC and NPC type stay plain table ids. The
     /// keyword fields are the targets' names, filled only for the targets that are set.
     /// </summary>
-    [Serializable]
     public class QuestObjectiveItem
     {
         public int Id;
