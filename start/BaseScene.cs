@@ -91,12 +91,19 @@ public static class BaseScene
     /// <summary>The day, the wind, the music and the sea at height 0.</summary>
     static void World()
     {
+        // The day is from 6 to 18; the sun shines from its rise to its setting, the wind turns with the
+        // hour.
         var sun = Node("Sun");
-        sun.AddComponent<Light>();
-        sun.AddComponent<Sun>();
-        Set(Find<TimeManager>(), "sun", sun);
+        var sunLight = sun.AddComponent<Light>();
+        sun.AddComponent<Sun>().intensityCurve = Curve(0, 0, 1, 1, 2, 0);
+        var time = Find<TimeManager>();
+        Set(time, "sun", sun);
+        Set(time, "sunLight", sunLight);
+        Set(time, "flareLayer", Find<FlareLayer>());
+        Set(time, "dayTimeHours", new MinMax { Min = 6, Max = 18 });
+        Set(time, "timeManagerData", new TimeColorProfile { SunIntensity = Curve(0, 0, 6, 0, 12, 1, 18, 0, 24, 0) });
         Node("Moon").AddComponent<Moon>();
-        Node("WindManager").AddComponent<WindManager>();
+        Set(Node("WindManager").AddComponent<WindManager>(), "rotationCurve", Curve(0, 30, 6, 90, 12, 150, 18, 90, 24, 30));
         Node("WindFlag").AddComponent<WindRotator>();
 
         var music = Node("MusicManager");
@@ -150,6 +157,14 @@ public static class BaseScene
         return model;
     }
 
+    /// <summary>A curve through (time, value) pairs.</summary>
+    static AnimationCurve Curve(params float[] pairs)
+    {
+        var keys = new Keyframe[pairs.Length / 2];
+        for (int i = 0; i < keys.Length; i++) keys[i] = new Keyframe { time = pairs[2 * i], value = pairs[2 * i + 1] };
+        return new AnimationCurve { keys = keys };
+    }
+
     /// <summary>A zone of the data, a child of GameManager at the zone's centre.</summary>
     static void Zone(Transform game, ZoneId id, Vector3 centre)
     {
@@ -168,9 +183,40 @@ public static class BaseScene
         var ground = Node("Ground", island.transform);
         ground.tag = "Ground";
         ground.layer = LayerMask.NameToLayer("Ground");
-        var box = ground.AddComponent<BoxCollider>();
-        box.center = new Vector3(0, 0, 0);
-        box.size = new Vector3(200, 2, 200);
+        // The flat top, then the shore: rings 5 m wide, each 0.4 m lower, down to the deep sea.
+        for (int i = 0; i < 6; i++)
+        {
+            var box = ground.AddComponent<BoxCollider>();
+            box.center = new Vector3(0, -1 - 0.4f * i, 0);
+            box.size = new Vector3(200 + 10 * i, 4, 200 + 10 * i);
+        }
+        if (id == ZoneId.Zone02)
+        {
+            // The soldiers' camp, a place the quests can send the player to.
+            var camp = Node("SmallSoldierCamp", island.transform);
+            camp.transform.localPosition = new Vector3(0, 1, 0);
+            var area = camp.AddComponent<BoxCollider>();
+            area.isTrigger = true;
+            area.size = new Vector3(30, 6, 30);
+            camp.AddComponent<LocationAreaTrigger>().location = (LocationId)4;
+        }
+        if (id == ZoneId.Zone01)
+        {
+            // A flag that the wind blows, east of the start point.
+            var flag = Node("Flag", island.transform);
+            flag.transform.localPosition = new Vector3(4, 3, 0);
+            var wind = flag.AddComponent<ClothWindApplier>();
+            Set(wind, "cloth", flag.AddComponent<Cloth>());
+            Set(wind, "forceFactor", new Vector3(5, 0, 5));
+
+            // A step 0.55 m high, north of the start point.
+            var step = Node("Step", island.transform);
+            step.transform.localPosition = new Vector3(0, 1, 7);
+            step.layer = ground.layer;
+            var box = step.AddComponent<BoxCollider>();
+            box.center = new Vector3(0, 0.275f, 0);
+            box.size = new Vector3(3, 0.55f, 4);
+        }
         return island.transform;
     }
 
@@ -192,13 +238,17 @@ public static class BaseScene
         player.AddComponent<ItemBase>().itemId = ItemId.Player;
         player.AddComponent<ThirdPersonSystem>();
         player.AddComponent<ActionAbility>();
-        player.AddComponent<SwimAbility>();
+        // Swimming starts with the sea 1.1 m above the feet, where the swimmer floats; the head (1.5 m)
+        // under the surface is under water.
+        var swim = player.AddComponent<SwimAbility>();
+        Set(swim, "startUnderwaterDepth", 1.5f);
+        Set(swim, "groundLayers", (LayerMask)LayerMask.GetMask("Ground"));
         var sword = player.AddComponent<SwordAbility>();
         Set(sword, "target", null);
         Set(sword, "meleeWeapon", null);
         player.AddComponent<GunAbility>();
         player.AddComponent<SpearAbility>();
-        player.AddComponent<StepUpAbility>();
+        EditorReset(player.AddComponent<StepUpAbility>());
         player.AddComponent<JumpProjectile>();
         player.AddComponent<ClimbingAbility>();
         player.AddComponent<Locomotion>();
@@ -245,7 +295,9 @@ public static class BaseScene
 
         UINode("HealthBar", Hud).AddComponent<HealthBar>();
         var breath = UINode("BreathBar", Hud);
-        breath.AddComponent<LoadingBar>();
+        var breathBar = breath.AddComponent<LoadingBar>();
+        Set(breathBar, "hasDisplayText", true);
+        breathBar.Total = 100;
         breath.AddComponent<BreathBar>();
         UINode("HintManager", Hud).AddComponent<HintManager>();
         UINode("SubTitleManager", Hud).AddComponent<SubTitleManager>();
