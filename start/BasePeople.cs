@@ -25,8 +25,8 @@ public static class BasePeople
 
         var player = BaseScene.Player.GetComponent<Player>();
         Set(player, "alertRadius", 20f);
-        // The pointer finds the people (on the Npc layer) as it finds the items.
-        Set(BaseScene.Player.GetComponent<PlayerInteractionManager>(), "nearbyFinderLayers", (LayerMask)LayerMask.GetMask("Default", "Npc"));
+        // The pointer finds the people (on the Npc layer) as it finds the items and buildings.
+        Set(BaseScene.Player.GetComponent<PlayerInteractionManager>(), "nearbyFinderLayers", (LayerMask)LayerMask.GetMask("Default", "Building", "Npc"));
         // The sword in hand finds the people to face (a guard to surrender to) on the Npc layer.
         Set(BaseScene.Player.GetComponent<MelraTo.ThirdPersonSystem.ClimbingSystem.SwordAbility>(), "targetLayerMask", (LayerMask)LayerMask.GetMask("Npc"));
         QuestHelper(BaseScene.Player.transform);
@@ -107,7 +107,12 @@ public static class BasePeople
         var wanted = UINode("WantedManager", hud).AddComponent<WantedManager>();
         Set(wanted, "canvas", wanted.gameObject.AddComponent<CanvasGroup>().Transparent());
         var dots = new List<Image>();
-        for (int i = 0; i < 6; i++) dots.Add(UINode("Dot" + i, wanted.transform, false).AddComponent<Image>());
+        for (int i = 0; i < 6; i++)
+        {
+            var dot = UINode("Dot" + i, wanted.transform, false).AddComponent<Image>();
+            dot.type = Image.Type.Filled;
+            dots.Add(dot);
+        }
         Set(wanted, "dots", dots);
 
         var restricted = UINode("RestrictedAreaManager", hud).AddComponent<RestrictedAreaManager>();
@@ -128,30 +133,29 @@ public static class BasePeople
         Set(helper.AddComponent<PlayerQuestHelper>(), "highlighters", highlighters);
     }
 
-    /// <summary>The island's people, each at their own bearing from the start point: the quest giver by
-    /// her hut, the trader at his stall, the guard before the restricted camp, the barber, and the
-    /// people the later quests name.</summary>
+    /// <summary>The island's people, each at their own bearing from the start point: the quest giver on
+    /// the shore north-east, her hut behind a fence; the trader at the stall east (its goods are the
+    /// items' builder's), the guard south of it watching the market and the soldiers' camp; the barber
+    /// south-east; the people the later quests name, north-west.</summary>
     static void People(Transform island)
     {
-        var woman = Person("NatureWoman", NpcId.NatureWoman, island, new Vector3(4, 1, 6), true);
+        var woman = Person("NatureWoman", NpcId.NatureWoman, island, new Vector3(9, 1, 9), true);
         QuestGiver(woman);
         // Her day: out to the shore, over the fence by its link, where she stays until 20:00; her night:
         // back home over the fence, to bed, asleep until 6:00.
-        var hut = Point("Hut", island, new Vector3(10, 1, 14));
-        var shore = Point("Shore", island, new Vector3(4, 1, 6));
-        var bed = Point("Bed", island, new Vector3(10, 1, 15));
+        var hut = Point("Hut", island, new Vector3(14, 1, 16));
+        var shore = Point("Shore", island, new Vector3(9, 1, 9));
+        var bed = Point("Bed", island, new Vector3(14, 1, 17));
         woman.mainBehaviours = new[]
         {
             Day(6, 20, Wake(), Walk(shore), Stay(NPC_AnimationType.IsPlayingGuitar)),
             Day(20, 24, Walk(hut), Sleep(bed), Stay(NPC_AnimationType.IsSleeping)),
             Day(0, 6, Walk(hut), Sleep(bed), Stay(NPC_AnimationType.IsSleeping)),
         };
-        Fence(island, new Vector3(7, 1, 10), new Vector3(7.5f, 1, 10.8f));
+        Fence(island, new Vector3(11.5f, 1, 12.5f), new Vector3(12, 1, 13.2f));
 
-        // The market west of the start: the trader behind his stall, facing the start, his goods on the
-        // stall (taking one is stealing), the guard watching the market and the soldiers' camp behind it.
-        var trader = Person("WeaponMerchant", NpcId.WeaponMerchant, island, new Vector3(-6, 1, 4), false);
-        trader.transform.rotation = Quaternion.Euler(0, 90, 0);
+        var trader = Person("WeaponMerchant", NpcId.WeaponMerchant, island, new Vector3(6, 1, 1.5f), false);
+        trader.transform.rotation = Quaternion.Euler(0, 180, 0);
         var stock = trader.gameObject.AddComponent<NpcTradeManager>();
         Set(stock, "npcBehaviour", trader);
         Set(stock, "tradeItems", new List<NpcTradeManager.NpcTradeItemData>
@@ -165,20 +169,17 @@ public static class BasePeople
         var sign = trader.gameObject.AddComponent<CustomNavIcon>();
         Set(sign, "trackingObj", trader.transform);
         Set(sign, "iconName", "Merchant");
-        var goods = Object.Instantiate(BaseScene.Find<CacheManager>().GetItemModel(ItemId.EatableCoconut), island);
-        goods.transform.localPosition = new Vector3(-4.5f, 1.25f, 6);
-        goods.GetComponent<ItemBase>().isStealingWhenPickup = true;
 
-        var guard = Person("Soldier", NpcId.Soldier, island, new Vector3(-9, 1, 0), false);
+        var guard = Person("Soldier", NpcId.Soldier, island, new Vector3(10, 1, -4), false);
         var ai = guard.referances.combatAI;
         ai.aiType = CombatAIType.Natural;
         ai.settings.canMeleeAttack = true;
         ai.settings.MeleeWeaponActiveObj = Sword(guard.referances.RightHand.transform);
         var camp = Node("SoldierCamp", island);
-        camp.transform.localPosition = new Vector3(-14, 1, 6);
+        camp.transform.localPosition = new Vector3(14, 1, 4);
         Trigger(camp, new Vector3(6, 4, 6)).gameObject.AddComponent<RestrictedAreaTrigger>();
 
-        var barber = Person("Barber", NpcId.Barber, island, new Vector3(-5, 1, -5), false);
+        var barber = Person("Barber", NpcId.Barber, island, new Vector3(7, 1, -9), false);
         var custom = barber.gameObject.AddComponent<NpcCustomActions>();
         Set(custom, "behaviour", barber);
         barber.referances.interactionInfo.SpecialEvent.AddListener(custom.ShowCharacterCustomizationPanel);

@@ -120,7 +120,7 @@ public static class BaseScene
     }
 
     /// <summary>The item models the game instantiates (prefab assets: the item's collider, a kinematic
-    /// Rigidbody, its ItemBase, and the InteractionInfo that picks it up) and icons, the navigation icon, the
+    /// Rigidbody, its ItemBase, and the InteractionInfo that picks it up), the navigation icon, the
     /// fire stick's particles and the sand pile.</summary>
     static void Cache()
     {
@@ -131,15 +131,9 @@ public static class BaseScene
         cache.FireStickParticles = Node("FireStickParticles", cache.transform, false).AddComponent<ParticleSystem>();
         Set(cache, "sandPilePrefab", Host.Prefab("SandPile"));
         var models = new System.Collections.Generic.List<CacheManager.ItemModel>();
-        var sprites = new System.Collections.Generic.List<CacheManager.ItemSprite>();
         foreach (ItemId id in System.Enum.GetValues(typeof(ItemId)))
-            if (id > ItemId.None)
-            {
-                models.Add(new CacheManager.ItemModel { itemId = id, model = ItemModel(id) });
-                sprites.Add(new CacheManager.ItemSprite { itemId = id, sprite = new Sprite { name = id.ToString() } });
-            }
+            if (id > ItemId.None) models.Add(new CacheManager.ItemModel { itemId = id, model = ItemModel(id) });
         Set(cache, "itemModels", models);
-        Set(cache, "itemSprites", sprites);
     }
 
     static GameObject ItemModel(ItemId id)

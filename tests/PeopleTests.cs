@@ -1,0 +1,198 @@
+using System.Collections.Generic;
+using Common;
+using Models;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+public class PeopleTests
+{
+    static NpcBehaviour Person(NpcId id) => System.Array.Find(Object.FindObjectsOfType<NpcBehaviour>(), n => n.NpcId == id);
+
+    static Vector3Data At(float x, float z) => Converter.ToVector3Data(new Vector3(x, 1, z));
+
+    static void Tap(string control)
+    {
+        Script.Execute("press " + control);
+        Host.Frames(2);
+        Script.Execute("release " + control);
+        Host.Frames(2);
+    }
+
+    /// <summary>A click of the UI's main button on a row the pointer is over.</summary>
+    static void ClickOn(string path)
+    {
+        Script.Execute("hover " + path);
+        Host.Frames(2);
+        Tap("<Mouse>/leftButton");
+    }
+
+    [Fact]
+    public void TheQuestGiverTalksThenKeepsHerEveningGoingHomeOverTheFenceToBed()
+    {
+        TestGame.Continue(p =>
+        {
+            p.Level = 9;
+            p.DayTime = 19.95f;
+            p.Position = At(8.3f, 8.4f);
+            p.ActiveQuestIds.Add(QuestId.Quest1);
+            p.TrackingQuestId = QuestId.Quest1;
+        });
+        var woman = Person(NpcId.NatureWoman);
+        TestGame.Wait(1);
+
+        Tap("<Keyboard>/e");
+        Assert.True(QuestManager.instance.IsAllCompleted(QuestId.Quest1));
+        Assert.Contains("Washed Ashore [Completed]", TestGame.Show("Canvas/HUD/QuestDetailManager"));
+        Tap("<Keyboard>/escape");
+        Assert.False(QuestDetailManager.instance.IsVisible());
+        Assert.Equal(new Vector3(9, 1, 9), woman.transform.position);
+
+        TestGame.Wait(10);
+        Assert.True(TimeManager.instance.HourOfDay > 20);
+        Assert.True(woman.isSleeping);
+        Assert.Equal(new Vector3(14, 1, 17), woman.transform.position);
+        Assert.Equal("FenceEnd", woman.transform.parent.name);
+    }
+
+    [Fact]
+    public void TheBarberOpensTheAppearancePanel()
+    {
+        TestGame.Continue(p => p.Position = At(7.3f, -8.3f));
+        TestGame.Wait(1);
+        Assert.Contains("Change Appearance", TestGame.Show("Canvas/HUD/InteractionPointer"));
+
+        Tap("<Keyboard>/e");
+        Assert.True(CCManager.instance.IsVisible());
+        TestGame.Click("Canvas/HUD/CCManager/panel/Close");
+        Assert.False(CCManager.instance.IsVisible());
+    }
+
+    [Fact]
+    public void TheTraderSellsForGoldAndBuysBack()
+    {
+        TestGame.Continue(p =>
+        {
+            p.Position = At(6, 2.6f);
+            p.Gold = 5;
+            p.inventory = new List<ItemData> { new ItemData(ItemId.BasicStoneKnife, 1) { Life = 30 } };
+        });
+        TestGame.Wait(1);
+        Tap("<Keyboard>/e");
+        Assert.Contains("Weapon Merchant", TestGame.Show("Canvas/HUD/TradeManager"));
+
+        // Wood at 2 gold and half again: 3 gold.
+        ClickOn("Canvas/HUD/TradeManager/panel/TraderItems/Item0");
+        Assert.Equal(2, PlayerData.instance.Gold);
+        Assert.Equal(1, Inventory.instance.GetTotalAmountOf(ItemId.Wood));
+        ClickOn("Canvas/HUD/TradeManager/panel/TraderItems/Item0");
+        Assert.Equal(2, PlayerData.instance.Gold);
+        Assert.Contains("I don't have enough gold.", TestGame.Show("Canvas/HUD/SubTitleManager"));
+
+        // The knife at 10 gold and a fifth: 12 gold.
+        ClickOn("Canvas/HUD/TradeManager/panel/PlayerItems/Item0");
+        Assert.Equal(14, PlayerData.instance.Gold);
+        Assert.Equal(0, Inventory.instance.GetTotalAmountOf(ItemId.BasicStoneKnife));
+        Assert.Contains("Amount  TextMeshProUGUI: 14", TestGame.Show("Canvas/HUD/GoldPanelManager"));
+    }
+
+    [Fact]
+    public void AQuestHandedInPaysItsRewardsAndTheNextIsAccepted()
+    {
+        TestGame.Continue(p =>
+        {
+            p.Position = At(8.3f, 8.4f);
+            p.ActiveQuestIds.Add(QuestId.Quest1);
+            p.TrackingQuestId = QuestId.Quest1;
+        });
+        TestGame.Wait(1);
+        Assert.Contains("Talk : Nature Woman", TestGame.Show("Canvas/HUD/ActiveQuestTracker"));
+        Assert.Contains("talkIconSprite", TestGame.Show("Canvas/HUD/NavigationManager/Icons"));
+
+        Tap("<Keyboard>/tab");
+        Tap("<Keyboard>/period");
+        Assert.Contains("<b>Washed Ashore</b>", TestGame.Show("Canvas/HUD/QuestListManager/List"));
+        Tap("<Keyboard>/escape");
+        TestGame.Wait(0.6f);
+
+        Tap("<Keyboard>/e");
+        TestGame.Click("Canvas/HUD/QuestDetailManager/Complete");
+        Assert.Contains(QuestId.Quest1, PlayerData.instance.CompletedQuestIds);
+        Assert.Equal(201, PlayerData.instance.Experience);
+        Assert.Equal(3, PlayerData.instance.Level);
+        Assert.Contains("Tools of the Island", TestGame.Show("Canvas/HUD/QuestDetailManager/titleText"));
+
+        TestGame.Click("Canvas/HUD/QuestDetailManager/Accept");
+        TestGame.Wait(0.5f);
+        Assert.Equal(QuestId.Quest4, PlayerData.instance.TrackingQuestId);
+        Assert.Contains("Gather : Wood (0/5)", TestGame.Show("Canvas/HUD/ActiveQuestTracker"));
+        Assert.DoesNotContain("talkIconSprite", TestGame.Show("Canvas/HUD/NavigationManager/Icons"));
+    }
+
+    [Fact]
+    public void TheRestrictedAreaWarnsAndTheGuardComesForThePlayer()
+    {
+        TestGame.Continue(p => p.Position = At(12, -2));
+        var guard = Person(NpcId.Soldier).referances.combatAI;
+
+        Script.Execute("press <Keyboard>/w");
+        TestGame.Wait(1);
+        Script.Execute("release <Keyboard>/w");
+        TestGame.Wait(1);
+        Assert.True(RestrictedAreaManager.instance.IsActive());
+        Assert.True(((RectTransform)RestrictedAreaManager.instance.transform.Find("Mask")).sizeDelta.x > 0);
+        Assert.True(guard.IsInCombatAction());
+        Assert.Contains("dangerBackground", TestGame.Show("Canvas/HUD/NavigationManager"));
+    }
+
+    [Fact]
+    public void StealingFromTheStallUnderTheGuardsEyesMakesThePlayerWanted()
+    {
+        TestGame.Continue(p => p.Position = At(4.2f, 0));
+        TestGame.Wait(0.6f);
+        Assert.Contains("WantedManager  CanvasGroup: alpha 0", TestGame.Show("Canvas/HUD/WantedManager"));
+
+        Tap("<Keyboard>/e");
+        TestGame.Wait(1.5f);
+        Assert.Equal(1, PlayerData.instance.StealedItemNumber);
+        Assert.InRange(PlayerData.instance.WantedTimeSecLeft, 298, 300);
+        var notice = TestGame.Show("Canvas/HUD/WantedManager");
+        Assert.DoesNotContain("alpha 0", notice);
+        Assert.DoesNotContain("Dot0 (inactive)", notice);
+        Assert.True(Person(NpcId.WeaponMerchant).isScared);
+    }
+
+    [Fact]
+    public void AWantedPlayerWhoSurrendersToTheGuardIsJailed()
+    {
+        TestGame.Continue(p =>
+        {
+            p.Level = 9;
+            p.Position = At(10.3f, -1.5f);
+            p.Rotation = Converter.ToQuaternionData(Quaternion.Euler(0, 180, 0));
+            p.inventory = new List<ItemData> { new ItemData(ItemId.WoodenSword, 1) { Life = 40 } };
+            p.SelectedSlot = 1;
+            p.WantedTimeSecLeft = 303;
+        });
+        TestGame.Wait(0.5f);
+        Assert.DoesNotContain("Dot1 (inactive)", TestGame.Show("Canvas/HUD/WantedManager"));
+        TestGame.Wait(4);
+        Assert.InRange(PlayerData.instance.WantedTimeSecLeft, 296, 300);
+        Assert.Contains("Dot1 (inactive)", TestGame.Show("Canvas/HUD/WantedManager"));
+        Assert.True(Player.instance.isSurrendingAvaible);
+
+        Tap("<Keyboard>/f");
+        TestGame.WaitForScene(Keys.Scenes.Base);
+        TestGame.Wait(6);
+        Assert.True(PlayerData.instance.HasBeenArrested);
+        Assert.Equal(0, PlayerData.instance.WantedTimeSecLeft);
+        Assert.Equal(BaseScene.SecondIslandPosition + new Vector3(20, 1, 20), Player.instance.transform.position);
+        Assert.True(Player.instance.isInTheJail);
+        Assert.Contains("You are in jail", TestGame.Show("Canvas/HUD/HintManager"));
+
+        Script.Execute("press <Keyboard>/w");
+        TestGame.Wait(1.5f);
+        Script.Execute("release <Keyboard>/w");
+        Assert.False(Player.instance.isInTheJail);
+    }
+}
