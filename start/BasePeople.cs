@@ -19,9 +19,7 @@ public static class BasePeople
         QuestHud(hud);
         Trade(hud);
         Wanted(hud);
-        var cc = UINode("CCManager", hud).AddComponent<CCManager>();
-        Hidden(cc, "panel");
-        Button("Close", cc.transform.Find("panel"), Keyword.CloseInteraction, cc.HidePanel);
+        Hidden(UINode("CCManager", hud).AddComponent<CCManager>(), "panel");
 
         var player = BaseScene.Player.GetComponent<Player>();
         Set(player, "alertRadius", 20f);

@@ -34,6 +34,8 @@ public static class BaseScene
 
         Node("KeyHandler").AddComponent<KeyHandler>();
         Canvas(uiAudio);
+        // GameManager wakes after the HUD it shows and before the player and the areas, whose scripts
+        // may ask it on waking (the player's quest helper starts its scan so).
         var game = Node("GameManager").AddComponent<GameManager>();
         Set(game, "playerStartPos", At("PlayerStartPos", new Vector3(0, 1, 0)));
         Set(game, "playerRescueMePos", At("PlayerRescueMePos", SecondIslandPosition + new Vector3(-60, 1, 0)));
@@ -41,7 +43,9 @@ public static class BaseScene
         Set(game, "oldMansShipSpawnLoc", At("OldMansShipSpawnLoc", new Vector3(0, 0, -120)));
         Zone(game.transform, ZoneId.Zone01, Vector3.zero);
         Zone(game.transform, ZoneId.Zone02, SecondIslandPosition);
+        BaseProgress.MapZones(game.transform);
         Player = PlayerObject();
+        // The islands come before the areas' builders, which put their things on them.
         Island = IslandRoot(ZoneId.Zone01, Vector3.zero);
         SecondIsland = IslandRoot(ZoneId.Zone02, SecondIslandPosition);
 
@@ -227,6 +231,8 @@ public static class BaseScene
         capsule.radius = 0.3f;
         capsule.center = new Vector3(0, 0.9f, 0);
         var animator = player.AddComponent<Animator>();
+        // Locomotion's own state, which it enters when an action ends.
+        Animations.SetDefaultState(animator, 0, "Locomotion");
         player.AddComponent<Player>();
         player.AddComponent<PlayerForGame>();
         player.AddComponent<ItemBase>().itemId = ItemId.Player;
@@ -303,7 +309,7 @@ public static class BaseScene
         var loading = UINode("LoadingPanel", Screen);
         Set(Find<SceneLoader>(), "canvas", loading.AddComponent<CanvasGroup>());
         Set(Find<SceneLoader>(), "subMessage", UINode("Tip", loading.transform).AddComponent<TextMeshProUGUI>());
-        UINode("GameLoadingBar", loading.transform).AddComponent<GameLoadingBar>();
+        Hidden(UINode("GameLoadingBar", loading.transform).AddComponent<GameLoadingBar>(), "canvas");
         UINode("BlackBorder", Screen).AddComponent<BlackBorderManager>();
         var black = UINode("BlackScreen", Screen);
         Set(black.AddComponent<BlackScreenManager>(), "canvas", black.AddComponent<CanvasGroup>().Transparent());
