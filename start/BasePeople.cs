@@ -132,8 +132,8 @@ public static class BasePeople
     }
 
     /// <summary>The island's people, each at their own bearing from the start point: the quest giver on
-    /// the shore north-east, her hut behind a fence; the trader at the stall east (its goods are the
-    /// items' builder's), the guard south of it watching the market and the soldiers' camp; the barber
+    /// the shore north-east, her hut behind a fence; the trader at the stall east with his basket, the
+    /// guard south of it watching the market and the soldiers' camp; the barber
     /// south-east; the people the later quests name, north-west.</summary>
     static void People(Transform island)
     {
@@ -167,6 +167,11 @@ public static class BasePeople
         var sign = trader.gameObject.AddComponent<CustomNavIcon>();
         Set(sign, "trackingObj", trader.transform);
         Set(sign, "iconName", "Merchant");
+        // His basket by the stall: taking from it is stealing.
+        var basket = Object.Instantiate(BaseScene.Find<CacheManager>().GetItemModel(ItemId.EatableCoconut), island);
+        basket.name = "TradersCoconut";
+        basket.transform.localPosition = new Vector3(7.5f, 1.25f, 2);
+        basket.GetComponent<ItemBase>().isStealingWhenPickup = true;
 
         var guard = Person("Soldier", NpcId.Soldier, island, new Vector3(10, 1, -4), false);
         var ai = guard.referances.combatAI;

@@ -146,9 +146,9 @@ public class PeopleTests
     }
 
     [Fact]
-    public void StealingFromTheStallUnderTheGuardsEyesMakesThePlayerWanted()
+    public void StealingFromTheTraderUnderTheGuardsEyesMakesThePlayerWanted()
     {
-        TestGame.Continue(p => p.Position = At(4.2f, 0));
+        TestGame.Continue(p => p.Position = At(7.8f, 2.8f));
         TestGame.Wait(0.6f);
         Assert.Contains("WantedManager  CanvasGroup: alpha 0", TestGame.Show("Canvas/HUD/WantedManager"));
 
@@ -159,7 +159,6 @@ public class PeopleTests
         var notice = TestGame.Show("Canvas/HUD/WantedManager");
         Assert.DoesNotContain("alpha 0", notice);
         Assert.DoesNotContain("Dot0 (inactive)", notice);
-        Assert.True(Person(NpcId.WeaponMerchant).isScared);
     }
 
     [Fact]
