@@ -62,7 +62,8 @@ public static class BasePeople
         foreach (var icon in new[] { "killIconSprite", "gatherIconSprite", "talkIconSprite", "goIconSprite" })
             Set(tracker, icon, new Sprite { name = icon });
 
-        UINode("Compass", hud).AddComponent<CompasManager>();
+        var compass = UINode("Compass", hud);
+        Set(compass.AddComponent<CompasManager>(), "rawImageData", compass.AddComponent<RawImage>());
     }
 
     /// <summary>The trade panel with its trader's and player's rows, and the gold panel.</summary>
@@ -133,20 +134,21 @@ public static class BasePeople
 
     /// <summary>The island's people, each at their own bearing from the start point: the quest giver on
     /// the shore north-east, her hut behind a fence; the trader at the stall east with his basket, the
-    /// guard south of it watching the market and the soldiers' camp; the barber
-    /// south-east; the people the later quests name, north-west.</summary>
+    /// guard south of it watching the market and the soldiers' camp; the barber behind the start; the
+    /// people the later quests name, north-west.</summary>
     static void People(Transform island)
     {
         var woman = Person("NatureWoman", NpcId.NatureWoman, island, new Vector3(9, 1, 9), true);
         QuestGiver(woman);
-        // Her day: out to the shore, over the fence by its link, where she stays until 20:00; her night:
-        // back home over the fence, to bed, asleep until 6:00.
+        // Her morning at home until 9:30; her day out on the shore, over the fence by its link, until
+        // 20:00; her night back home over the fence, in bed, asleep until 6:00.
         var hut = Point("Hut", island, new Vector3(14, 1, 16));
         var shore = Point("Shore", island, new Vector3(9, 1, 9));
         var bed = Point("Bed", island, new Vector3(14, 1, 17));
         woman.mainBehaviours = new[]
         {
-            Day(6, 20, Wake(), Walk(shore), Stay(NPC_AnimationType.IsPlayingGuitar)),
+            Day(6, 9.5f, Wake(), Walk(hut), Stay(NPC_AnimationType.IsPlayingPiano)),
+            Day(9.5f, 20, Walk(shore), Stay(NPC_AnimationType.IsPlayingGuitar)),
             Day(20, 24, Walk(hut), Sleep(bed), Stay(NPC_AnimationType.IsSleeping)),
             Day(0, 6, Walk(hut), Sleep(bed), Stay(NPC_AnimationType.IsSleeping)),
         };
@@ -180,9 +182,13 @@ public static class BasePeople
         ai.settings.MeleeWeaponActiveObj = Sword(guard.referances.RightHand.transform);
         var camp = Node("SoldierCamp", island);
         camp.transform.localPosition = new Vector3(14, 1, 4);
+        var look = guard.referances.animator.gameObject.AddComponent<HeadLookTarget>();
+        Set(look, "animator", guard.referances.animator);
+        Set(look, "targetObj", camp);
+        Set(look, "weight", 0.5f);
         Trigger(camp, new Vector3(6, 4, 6)).gameObject.AddComponent<RestrictedAreaTrigger>();
 
-        var barber = Person("Barber", NpcId.Barber, island, new Vector3(7, 1, -9), false);
+        var barber = Person("Barber", NpcId.Barber, island, new Vector3(0, 1, -5), false);
         var custom = barber.gameObject.AddComponent<NpcCustomActions>();
         Set(custom, "behaviour", barber);
         barber.referances.interactionInfo.SpecialEvent.AddListener(custom.ShowCharacterCustomizationPanel);

@@ -150,7 +150,8 @@ public static class BaseProgress
     }
 
     /// <summary>The player's look: CCManager's panel holds the character panel (the body type) and a
-    /// row for each colour part, each stepping through its palette; the appearance NPC opens it.</summary>
+    /// row for each colour part, each stepping through its palette; the appearance NPC (the people's
+    /// barber) opens it.</summary>
     static void Look()
     {
         var cc = BaseScene.Find<CCManager>();
@@ -174,18 +175,6 @@ public static class BaseProgress
             Button("Right", row.transform, Keyword.Right, () => row.OnClicked(false));
         }
         Button("Close", panel, Keyword.CloseInteraction, cc.HidePanel);
-
-        var npc = Node("AppearanceNpc", BaseScene.Island);
-        npc.transform.localPosition = new Vector3(0, 1, -5);
-        var box = npc.AddComponent<CapsuleCollider>();
-        box.height = 1.8f;
-        box.center = new Vector3(0, 0.9f, 0);
-        npc.AddComponent<ItemBase>();
-        var actions = npc.AddComponent<NpcCustomActions>();
-        Set(actions, "behaviour", null);
-        var info = npc.AddComponent<InteractionInfo>();
-        info.Set(Keyword.PressButtonToAction, Keyword.ChangeAppearanceInteraction, Buttons.Interaction);
-        info.Event.AddListener(actions.ShowCharacterCustomizationPanel);
     }
 
     static Color Colour(string html)

@@ -56,24 +56,14 @@ public class PeopleTests
     }
 
     [Fact]
-    public void TheBarberOpensTheAppearancePanel()
-    {
-        TestGame.Continue(p => p.Position = At(7.3f, -8.3f));
-        TestGame.Wait(1);
-        Assert.Contains("Change Appearance", TestGame.Show("Canvas/HUD/InteractionPointer"));
-
-        Tap("<Keyboard>/e");
-        Assert.True(CCManager.instance.IsVisible());
-        TestGame.Click("Canvas/HUD/CCManager/panel/Close");
-        Assert.False(CCManager.instance.IsVisible());
-    }
-
-    [Fact]
     public void TheTraderSellsForGoldAndBuysBack()
     {
         TestGame.Continue(p =>
         {
             p.Position = At(6, 2.6f);
+            p.Level = 3;
+            p.ActiveQuestIds.Add(QuestId.Quest4);
+            p.TrackingQuestId = QuestId.Quest4;
             p.Gold = 5;
             p.inventory = new List<ItemData> { new ItemData(ItemId.BasicStoneKnife, 1) { Life = 30 } };
         });
@@ -85,6 +75,7 @@ public class PeopleTests
         ClickOn("Canvas/HUD/TradeManager/panel/TraderItems/Item0");
         Assert.Equal(2, PlayerData.instance.Gold);
         Assert.Equal(1, Inventory.instance.GetTotalAmountOf(ItemId.Wood));
+        Assert.Contains("Gather : Wood (1/5)", TestGame.Show("Canvas/HUD/ActiveQuestTracker"));
         ClickOn("Canvas/HUD/TradeManager/panel/TraderItems/Item0");
         Assert.Equal(2, PlayerData.instance.Gold);
         Assert.Contains("I don't have enough gold.", TestGame.Show("Canvas/HUD/SubTitleManager"));
@@ -97,10 +88,34 @@ public class PeopleTests
     }
 
     [Fact]
+    public void TheTraderRefusesWithoutRoomAndWhatHeDoesNotBuy()
+    {
+        TestGame.Continue(p =>
+        {
+            p.Position = At(6, 2.6f);
+            p.Gold = 50;
+            p.inventory = new List<ItemData> { new ItemData(ItemId.EatableCoconut, 1) };
+            while (p.inventory.Count < p.TotalSlotCapacity) p.inventory.Add(new ItemData(ItemId.Branch, 20));
+        });
+        TestGame.Wait(1);
+        Tap("<Keyboard>/e");
+
+        ClickOn("Canvas/HUD/TradeManager/panel/TraderItems/Item0");
+        Assert.Equal(50, PlayerData.instance.Gold);
+        Assert.Contains("I need free space in my inventory.", TestGame.Show("Canvas/HUD/SubTitleManager"));
+
+        ClickOn("Canvas/HUD/TradeManager/panel/PlayerItems/Item0");
+        Assert.Equal(50, PlayerData.instance.Gold);
+        Assert.Equal(1, Inventory.instance.GetTotalAmountOf(ItemId.EatableCoconut));
+        Assert.Contains("This merchant does not buy such products.", TestGame.Show("Canvas/HUD/SubTitleManager"));
+    }
+
+    [Fact]
     public void AQuestHandedInPaysItsRewardsAndTheNextIsAccepted()
     {
         TestGame.Continue(p =>
         {
+            p.DayTime = 12;
             p.Position = At(8.3f, 8.4f);
             p.ActiveQuestIds.Add(QuestId.Quest1);
             p.TrackingQuestId = QuestId.Quest1;
@@ -108,6 +123,14 @@ public class PeopleTests
         TestGame.Wait(1);
         Assert.Contains("Talk : Nature Woman", TestGame.Show("Canvas/HUD/ActiveQuestTracker"));
         Assert.Contains("talkIconSprite", TestGame.Show("Canvas/HUD/NavigationManager/Icons"));
+        // The compass bar turns with the camera: 45 degrees are an eighth of the bar.
+        var compass = Object.FindObjectOfType<CompasManager>().GetComponent<UnityEngine.UI.RawImage>();
+        float before = compass.uvRect.x;
+        Script.Execute("value <Mouse>/delta 90 0");
+        Host.Frames(2);
+        Script.Execute("value <Mouse>/delta 0 0");
+        Host.Frames(2);
+        Assert.InRange(Mathf.Repeat(compass.uvRect.x - before, 1), 0.1f, 0.15f);
 
         Tap("<Keyboard>/tab");
         Tap("<Keyboard>/period");
