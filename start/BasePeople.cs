@@ -134,8 +134,8 @@ public static class BasePeople
 
     /// <summary>The island's people, each at their own bearing from the start point: the quest giver on
     /// the shore north-east, her hut behind a fence; the trader at the stall east with his basket, the
-    /// guard south of it watching the market and the soldiers' camp; the barber behind the start; the
-    /// people the later quests name, north-west.</summary>
+    /// guard south of it watching the market and the soldiers' camp; the barber with the pastimes 40 m
+    /// west; the people the later quests name, north-west.</summary>
     static void People(Transform island)
     {
         var woman = Person("NatureWoman", NpcId.NatureWoman, island, new Vector3(9, 1, 9), true);
@@ -188,7 +188,7 @@ public static class BasePeople
         Set(look, "weight", 0.5f);
         Trigger(camp, new Vector3(6, 4, 6)).gameObject.AddComponent<RestrictedAreaTrigger>();
 
-        var barber = Person("Barber", NpcId.Barber, island, new Vector3(0, 1, -5), false);
+        var barber = Person("Barber", NpcId.Barber, island, new Vector3(-40, 1, -5), false);
         var custom = barber.gameObject.AddComponent<NpcCustomActions>();
         Set(custom, "behaviour", barber);
         barber.referances.interactionInfo.SpecialEvent.AddListener(custom.ShowCharacterCustomizationPanel);

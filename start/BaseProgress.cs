@@ -27,7 +27,6 @@ public static class BaseProgress
         Player();
         Look();
         Treasure();
-        Pickup();
     }
 
     /// <summary>The skill tree: a node for each skill of Skill.json (a button the cursor points at),
@@ -190,7 +189,7 @@ public static class BaseProgress
     {
         var manager = Node("TreasureMapManager").AddComponent<TreasureMapManager>();
         var treasure = Node("HiddenTreasure_Zone01", manager.transform);
-        treasure.transform.position = new Vector3(-4, 0.5f, 14);
+        treasure.transform.position = new Vector3(-44, 0.5f, 14);
         var chest = treasure.AddComponent<HiddenTreasureChest>();
         chest.zoneId = ZoneId.Zone01;
         chest.treasureMapId = TreasureMapId.Zone01Beach;
@@ -216,7 +215,7 @@ public static class BaseProgress
         Set(chest, "TreasureChest", box);
 
         var cache = BaseScene.Find<CacheManager>();
-        foreach (var (id, at) in new[] { (ItemId.TreasureMap, new Vector3(0, 1.25f, 4.5f)), (ItemId.Shovel, new Vector3(-4, 1.25f, 4.5f)), (ItemId.Map, new Vector3(4, 1.25f, 14)), (ItemId.FishingRod, new Vector3(12, 1.25f, 14)) })
+        foreach (var (id, at) in new[] { (ItemId.TreasureMap, new Vector3(-40, 1.25f, 4.5f)), (ItemId.Shovel, new Vector3(-44, 1.25f, 4.5f)), (ItemId.Map, new Vector3(-36, 1.25f, 14)), (ItemId.FishingRod, new Vector3(-28, 1.25f, 14)) })
         {
             var item = Object.Instantiate(cache.GetItemModel(id), BaseScene.Island);
             item.name = id.ToString();
@@ -224,7 +223,7 @@ public static class BaseProgress
         }
 
         var sea = Node("FishShoal", BaseScene.Island);
-        sea.transform.localPosition = new Vector3(0, -1.5f, 117);
+        sea.transform.localPosition = new Vector3(-40, -1.5f, 117);
         var patrol = new Transform[4];
         for (int i = 0; i < patrol.Length; i++)
         {
@@ -291,24 +290,5 @@ public static class BaseProgress
         Animations.SetClip(animator, "Action.Dig", 2f);
         Animations.AddEvent(animator, "Action.Dig", 0.6f, "ShovelFirstTouchEvent");
         Animations.AddEvent(animator, "Action.Dig", 1.2f, "DiggingResultEvent");
-    }
-
-    /// <summary>What picking things up and looting need from the items' area ([8]), which holds the
-    /// same: the pointer's search mask, the pickup clip's event, the pickup notice's row and the loot
-    /// bag's rows and heights.</summary>
-    static void Pickup()
-    {
-        var row = Host.Prefab("PickupItem", true);
-        row.AddComponent<PickupManagerItem>();
-        BaseScene.Find<PickupManager>().itemPrefab = row;
-        var bag = BaseScene.Find<ViewBag>();
-        var loot = Host.Prefab("ViewBagItem", true);
-        loot.AddComponent<ViewBagItem>();
-        Set(bag, "ViewBagItemPrefab", loot);
-        Set(bag, "PanelHeights", new List<float> { 200, 300, 400 });
-        Set(BaseScene.Player.GetComponent<PlayerInteractionManager>(), "nearbyFinderLayers", (LayerMask)LayerMask.GetMask("Default", "Npc"));
-        var animator = BaseScene.Player.GetComponent<Animator>();
-        foreach (var state in new[] { "Pickup.PickupDefault", "Pickup.PickupRunning" })
-            Animations.AddEvent(animator, state, 0.4f, "Animator_Pickup");
     }
 }

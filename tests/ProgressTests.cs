@@ -87,7 +87,7 @@ public class ProgressTests
     [Fact]
     public void AFishPlayedToTheCatchIsCaughtAndAFailedPlayLosesIt()
     {
-        TestGame.Continue(p => Save(p, new Vector3(0, 0.2f, 106.5f), 0, new ItemData(ItemId.FishingRod, 1, 20)));
+        TestGame.Continue(p => Save(p, new Vector3(-40, 0.2f, 106.5f), 0, new ItemData(ItemId.FishingRod, 1, 20)));
         var marker = Script.Resolve("Canvas/HUD/FishingGameManager/canvas/Marker").GetComponent<RectTransform>();
         var fish = Script.Resolve("Canvas/HUD/FishingGameManager/canvas/Fish").GetComponent<RectTransform>();
 
@@ -125,20 +125,20 @@ public class ProgressTests
     [Fact]
     public void ATreasureMapShowsItsTreasureWhichTheShovelDigsUpToItsLoot()
     {
-        TestGame.Continue(p => Save(p, new Vector3(0, 1, 3.9f), 0));
+        TestGame.Continue(p => Save(p, new Vector3(-40, 1, 3.9f), 0));
         var treasure = Object.FindObjectOfType<HiddenTreasureChest>();
         TestGame.Wait(0.6f);
         Script.Execute("tap <Keyboard>/e");
         TestGame.Wait(1.5f);
         Assert.Equal(TreasureMapState.Founded, treasure.state);
         Assert.True(WorldMapManager.instance.IsVisible());
-        Assert.Contains("WorldMapCamera  at (-4.00, 500.00, 14.00)", TestGame.Show("WorldMapCamera"));
+        Assert.Contains("WorldMapCamera  at (-44.00, 500.00, 14.00)", TestGame.Show("WorldMapCamera"));
         Assert.Contains(TreasureMapId.Zone01Beach, PlayerData.instance.FoundTreasureMaps);
 
         // Saved as found, the treasure is found on Continue; the shovel digs it up there.
         TestGame.Continue(p =>
         {
-            Save(p, new Vector3(-4, 1, 14), 0, new ItemData(ItemId.Shovel, 1, 30));
+            Save(p, new Vector3(-44, 1, 14), 0, new ItemData(ItemId.Shovel, 1, 30));
             p.FoundTreasureMaps.Add(TreasureMapId.Zone01Beach);
         });
         treasure = Object.FindObjectOfType<HiddenTreasureChest>();
@@ -243,7 +243,7 @@ public class ProgressTests
     [Fact]
     public void TheAppearancePanelChangesTheLookWhichIsSavedAndLoaded()
     {
-        TestGame.Continue(p => Save(p, new Vector3(0, 1, -3.9f), 180));
+        TestGame.Continue(p => Save(p, new Vector3(-40, 1, -3.9f), 180));
         const string panel = "Canvas/HUD/CCManager/panel/";
         try
         {
@@ -259,7 +259,7 @@ public class ProgressTests
             Assert.False(CCManager.instance.IsVisible());
             Assert.Contains("MaleBody (inactive)", TestGame.Show("Player/Model"));
 
-            TestGame.Continue(p => Save(p, new Vector3(0, 1, -3.9f), 180));
+            TestGame.Continue(p => Save(p, new Vector3(-40, 1, -3.9f), 180));
             Assert.Contains("MaleBody (inactive)", TestGame.Show("Player/Model"));
             TestGame.Wait(0.6f);
             Script.Execute("tap <Keyboard>/e");

@@ -148,9 +148,9 @@ public class WorldTests
     }
 
     [Fact]
-    public void TheStepWestOfTheStartIsClimbedAndSpaceJumps()
+    public void TheStepSouthWestOfTheStartIsClimbedAndSpaceJumps()
     {
-        TestGame.Continue(p => p.Position = Converter.ToVector3Data(new Vector3(-3, 1, 0)));
+        TestGame.Continue(p => p.Position = Converter.ToVector3Data(new Vector3(-4, 1, -9)));
 
         // A quarter turn to the west, then walk.
         Script.Execute("value <Mouse>/delta -180 0");
