@@ -21,8 +21,8 @@ public static class BasePeople
         Wanted(hud);
         Hidden(UINode("CCManager", hud).AddComponent<CCManager>(), "panel");
 
-        var player = BaseScene.Player.GetComponent<Player>();
-        Set(player, "alertRadius", 20f);
+        // Thefts alarm the people within 20 m.
+        Set(BaseScene.Player.GetComponent<Player>(), "alertRadius", 20f);
         // The pointer finds the people (on the Npc layer) as it finds the items and buildings.
         Set(BaseScene.Player.GetComponent<PlayerInteractionManager>(), "nearbyFinderLayers", (LayerMask)LayerMask.GetMask("Default", "Building", "Npc"));
         // The sword in hand finds the people to face (a guard to surrender to) on the Npc layer.
@@ -248,10 +248,21 @@ public static class BasePeople
         Set(ragdoll, "NormalNavMeshAgent", agent);
         Set(ragdoll, "NormalCollider", collider);
         Set(ragdoll, "NormalRigidbody", null);
+        // Five minutes after a death, away from the player, the person is back.
         var respawn = body.AddComponent<RespawnChecker>();
+        var restore = new UnityEngine.Events.UnityEvent();
+        restore.AddListener(npc.Restore);
+        Set(respawn, "restoreEvent", restore);
+        // Someone ahead on the way: the person steps aside by the waypoint's width.
         var caster = Node("SphareCaster", body.transform).AddComponent<SphareCaster>();
         Set(caster, "npcBehaviour", npc);
         Set(caster, "layers", (LayerMask)LayerMask.GetMask("Npc", "Player"));
+        var ahead = new UnityEngine.Events.UnityEvent();
+        ahead.AddListener(() => npc.LocalAvoidanceListener(true));
+        Set(caster, "positiveEvent", ahead);
+        var clear = new UnityEngine.Events.UnityEvent();
+        clear.AddListener(() => npc.LocalAvoidanceListener(false));
+        Set(caster, "negativeEvent", clear);
         var events = model.AddComponent<AnimationEventHandler>();
         Set(events, "npcBehaviour", npc);
         Set(events, "npcCombatAI", ai);
@@ -344,8 +355,10 @@ public static class BasePeople
     {
         var fence = Node("Fence", island);
         var link = fence.AddComponent<OffMeshLink>();
-        link.startTransform = Point("FenceStart", fence.transform, from).transform;
-        link.endTransform = Point("FenceEnd", fence.transform, to).transform;
+        link.startTransform = Node("FenceStart", fence.transform).transform;
+        link.startTransform.localPosition = from;
+        link.endTransform = Node("FenceEnd", fence.transform).transform;
+        link.endTransform.localPosition = to;
         Set(fence.AddComponent<NpcNavMeshLinkMover>(), "navMeshLink", link);
     }
 

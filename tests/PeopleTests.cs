@@ -5,6 +5,8 @@ using StandIn;
 using UnityEngine;
 using Xunit;
 
+// The people's jobs, each from the start as the player plays it: a save of a player standing at the
+// job's place (Continue), then keys, mouse and clicks.
 public class PeopleTests
 {
     static NpcBehaviour Person(NpcId id) => System.Array.Find(Object.FindObjectsOfType<NpcBehaviour>(), n => n.NpcId == id);
@@ -28,31 +30,27 @@ public class PeopleTests
     }
 
     [Fact]
-    public void TheQuestGiverTalksThenKeepsHerEveningGoingHomeOverTheFenceToBed()
+    public void TheQuestGiverGoesHomeOverTheFenceAtEightAndAsleepWillNotTalk()
     {
         TestGame.Continue(p =>
         {
             p.Level = 9;
             p.DayTime = 19.95f;
-            p.Position = At(8.3f, 8.4f);
-            p.ActiveQuestIds.Add(QuestId.Quest1);
-            p.TrackingQuestId = QuestId.Quest1;
+            p.Position = At(13.2f, 17.4f);
         });
         var woman = Person(NpcId.NatureWoman);
         TestGame.Wait(1);
-
-        Tap("<Keyboard>/e");
-        Assert.True(QuestManager.instance.IsAllCompleted(QuestId.Quest1));
-        Assert.Contains("Washed Ashore [Completed]", TestGame.Show("Canvas/HUD/QuestDetailManager"));
-        Tap("<Keyboard>/escape");
-        Assert.False(QuestDetailManager.instance.IsVisible());
         Assert.Equal(new Vector3(9, 1, 9), woman.transform.position);
 
         TestGame.Wait(10);
         Assert.True(TimeManager.instance.HourOfDay > 20);
-        Assert.True(woman.isSleeping);
-        Assert.Equal(new Vector3(14, 1, 17), woman.transform.position);
         Assert.Equal("FenceEnd", woman.transform.parent.name);
+        Assert.Equal(new Vector3(14, 1, 17), woman.transform.position);
+        Assert.True(woman.isSleeping);
+
+        Tap("<Keyboard>/e");
+        Assert.Contains("I can't do that right now.", TestGame.Show("Canvas/HUD/SubTitleManager"));
+        Assert.False(QuestDetailManager.instance.IsVisible());
     }
 
     [Fact]
@@ -139,6 +137,7 @@ public class PeopleTests
         TestGame.Wait(0.6f);
 
         Tap("<Keyboard>/e");
+        Assert.True(QuestManager.instance.IsAllCompleted(QuestId.Quest1));
         TestGame.Click("Canvas/HUD/QuestDetailManager/Complete");
         Assert.Contains(QuestId.Quest1, PlayerData.instance.CompletedQuestIds);
         Assert.Equal(201, PlayerData.instance.Experience);
@@ -204,7 +203,6 @@ public class PeopleTests
         Assert.True(Player.instance.isSurrendingAvaible);
 
         Tap("<Keyboard>/f");
-        TestGame.WaitForScene(Keys.Scenes.Base);
         TestGame.Wait(6);
         Assert.True(PlayerData.instance.HasBeenArrested);
         Assert.Equal(0, PlayerData.instance.WantedTimeSecLeft);
