@@ -122,13 +122,15 @@ public static class BasePeople
         Set(restricted, "maskPerc", 0f);
     }
 
-    /// <summary>The player's quest item finder: a 20 m box around the player with its highlighters.</summary>
+    /// <summary>The player's quest item finder: a 20 m box around the player, and the highlighters it puts
+    /// over the items the tracked quest misses.</summary>
     static void QuestHelper(Transform player)
     {
         var helper = Node("QuestHelper", player);
         helper.transform.localScale = new Vector3(20, 4, 20);
+        var pool = Node("QuestHighlighters").transform;
         var highlighters = new List<GameObject>();
-        for (int i = 0; i < 3; i++) highlighters.Add(Node("Passive", null, false));
+        for (int i = 0; i < 3; i++) highlighters.Add(Node("Passive", pool, false));
         Set(helper.AddComponent<PlayerQuestHelper>(), "highlighters", highlighters);
     }
 

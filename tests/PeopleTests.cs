@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Common;
 using Models;
 using StandIn;
@@ -149,6 +150,10 @@ public class PeopleTests
         Assert.Equal(QuestId.Quest4, PlayerData.instance.TrackingQuestId);
         Assert.Contains("Gather : Wood (0/5)", TestGame.Show("Canvas/HUD/ActiveQuestTracker"));
         Assert.DoesNotContain("talkIconSprite", TestGame.Show("Canvas/HUD/NavigationManager/Icons"));
+        // The wood it misses, by the start, is highlighted.
+        TestGame.Wait(1);
+        var highlighters = Script.Resolve("QuestHighlighters").transform.Cast<Transform>();
+        Assert.Contains(highlighters, h => h.gameObject.activeSelf && h.position == new Vector3(0, 1.25f, 3));
     }
 
     [Fact]
