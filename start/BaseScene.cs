@@ -33,8 +33,18 @@ public static class BaseScene
         Cache();
 
         Node("KeyHandler").AddComponent<KeyHandler>();
-        Player = PlayerObject();
         Canvas(uiAudio);
+        // GameManager wakes after the HUD it shows and before the player and the areas, whose scripts
+        // may ask it on waking (the player's quest helper starts its scan so).
+        var game = Node("GameManager").AddComponent<GameManager>();
+        Set(game, "playerStartPos", At("PlayerStartPos", new Vector3(0, 1, 0)));
+        Set(game, "playerRescueMePos", At("PlayerRescueMePos", SecondIslandPosition + new Vector3(-60, 1, 0)));
+        Set(game, "playerJailStartPos", At("PlayerJailStartPos", SecondIslandPosition + new Vector3(20, 1, 20)));
+        Set(game, "oldMansShipSpawnLoc", At("OldMansShipSpawnLoc", new Vector3(0, 0, -120)));
+        Zone(game.transform, ZoneId.Zone01, Vector3.zero);
+        Zone(game.transform, ZoneId.Zone02, SecondIslandPosition);
+        BaseProgress.MapZones(game.transform);
+        Player = PlayerObject();
         // The islands come before the areas' builders, which put their things on them.
         Island = IslandRoot(ZoneId.Zone01, Vector3.zero);
         SecondIsland = IslandRoot(ZoneId.Zone02, SecondIslandPosition);
@@ -45,15 +55,6 @@ public static class BaseScene
         BaseProgress.Build();
         BaseSea.Build();
         BaseStory.Build();
-
-        var game = Node("GameManager").AddComponent<GameManager>();
-        Set(game, "playerStartPos", At("PlayerStartPos", new Vector3(0, 1, 0)));
-        Set(game, "playerRescueMePos", At("PlayerRescueMePos", SecondIslandPosition + new Vector3(-60, 1, 0)));
-        Set(game, "playerJailStartPos", At("PlayerJailStartPos", SecondIslandPosition + new Vector3(20, 1, 20)));
-        Set(game, "oldMansShipSpawnLoc", At("OldMansShipSpawnLoc", new Vector3(0, 0, -120)));
-        Zone(game.transform, ZoneId.Zone01, Vector3.zero);
-        Zone(game.transform, ZoneId.Zone02, SecondIslandPosition);
-        BaseProgress.MapZones(game.transform);
     }
 
     static Transform At(string name, Vector3 position)
