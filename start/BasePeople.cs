@@ -23,10 +23,6 @@ public static class BasePeople
 
         // Thefts alarm the people within 20 m.
         Set(BaseScene.Player.GetComponent<Player>(), "alertRadius", 20f);
-        // The pointer finds the people (on the Npc layer) as it finds the items and buildings.
-        Set(BaseScene.Player.GetComponent<PlayerInteractionManager>(), "nearbyFinderLayers", (LayerMask)LayerMask.GetMask("Default", "Building", "Npc"));
-        // The sword in hand finds the people to face (a guard to surrender to) on the Npc layer.
-        Set(BaseScene.Player.GetComponent<MelraTo.ThirdPersonSystem.ClimbingSystem.SwordAbility>(), "targetLayerMask", (LayerMask)LayerMask.GetMask("Npc"));
         QuestHelper(BaseScene.Player.transform);
 
         People(BaseScene.Island);

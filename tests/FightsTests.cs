@@ -17,7 +17,7 @@ public class FightsTests
         p.Ammo = 1;
     });
 
-    static NpcBehaviour Pirate => Object.FindObjectOfType<NpcBehaviour>();
+    static NpcBehaviour Pirate => Script.Resolve("Pirate").GetComponent<NpcBehaviour>();
 
     static float DistanceToPirate => Vector3.Distance(Pirate.transform.position, Player.instance.transform.position);
 
