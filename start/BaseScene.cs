@@ -252,7 +252,7 @@ public static class BaseScene
         var loading = UINode("LoadingPanel", Screen);
         Set(Find<SceneLoader>(), "canvas", loading.AddComponent<CanvasGroup>());
         Set(Find<SceneLoader>(), "subMessage", UINode("Tip", loading.transform).AddComponent<TextMeshProUGUI>());
-        UINode("GameLoadingBar", loading.transform).AddComponent<GameLoadingBar>();
+        Hidden(UINode("GameLoadingBar", loading.transform).AddComponent<GameLoadingBar>(), "canvas");
         UINode("BlackBorder", Screen).AddComponent<BlackBorderManager>();
         var black = UINode("BlackScreen", Screen);
         Set(black.AddComponent<BlackScreenManager>(), "canvas", black.AddComponent<CanvasGroup>().Transparent());

@@ -4,16 +4,29 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The cargo chest aboard an NPC ship. What it holds is kept on its ItemBase: the loot taken through
-/// the ViewBag (DropItemList) and the stored items (storageItems, storageItemDatas); when the ship
-/// sinks, whatever is still in it goes into the floating barrel.
+/// A ship's cargo chest. Aboard an NPC ship what it holds is kept on its ItemBase: the loot taken
+/// through the ViewBag (DropItemList) and the stored items (storageItems, storageItemDatas); when the
+/// ship sinks, whatever is still in it goes into the floating barrel. Aboard the player's ship its
+/// Interaction, wired to the chest's interaction event, opens the storage panel on the ship's hold.
 /// </summary>
 public class StorageBox : MonoBehaviour
 {
     [Header("Referances")]
     [SerializeField] private ItemBase itemBase;
 
+    [Header("Settings")]
+    [SerializeField] private StorageBoxSettings settings = new StorageBoxSettings();
+
     private List<Item> _sunkItems;
+
+    /// <summary>
+    /// The hold is the ship's inventory itself, handed over by reference, so what is put in or taken
+    /// out is in the ship's data, saved with the player.
+    /// </summary>
+    public void Interaction()
+    {
+        StorageBoxManager.instance.ShowPanel(ref PlayerData.instance.Ship.Data.Inventory, ref itemBase, settings);
+    }
 
     /// <summary>
     /// Copies of the stacks still in the chest, empty ones left out. The chest itself is emptied,

@@ -1,7 +1,7 @@
 // What a scene builder says of an Animator's controller and clips, which the scene file and the clips
-// would hold: each state's clip (length, looping, tag), the animation events a clip fires, the transitions
-// that parameters and finished states take, each layer's default state, and the bones of a humanoid. Set
-// on a prefab's Animator, they carry over to its copies.
+// would hold: each state's clip (length, looping, tag, root motion), the animation events a clip fires,
+// the transitions that parameters and finished states take, each layer's default state, and the bones
+// of a humanoid. Set on a prefab's Animator, they carry over to its copies.
 using UnityEngine;
 
 namespace StandIn
@@ -16,6 +16,10 @@ namespace StandIn
             setup.loop = loop;
             if (tag != null) setup.tag = tag;
         }
+
+        /// <summary>The root motion of the state's clip: how fast, in the object's own axes, it moves the
+        /// root (a walk's clip, say, 1.5 m/s forward).</summary>
+        public static void SetRootMotion(Animator animator, string state, Vector3 velocity) => animator.Setup(state).rootMotion = velocity;
 
         /// <summary>An animation event: when the state plays past time (seconds into its clip), the function is
         /// called on every script of the Animator's object that has it, with arg.</summary>

@@ -16,5 +16,7 @@ namespace Common
         NavyShip = 7,
         TradeShip = 8,
         SmugglerShip = 9,
+        Crew = 10,
+        ShipMerchant = 11,
     }
 }

@@ -4,9 +4,9 @@
 // transitions and the animation events that the scene file and the clips would hold are kept in its setup
 // (StandIn.Animations: a scene builder's; a clip lasts 1 s unless it says otherwise) and taken and sent
 // as the states pass them. It is driven once a frame after Update, when it also sends OnAnimatorMove and
-// OnAnimatorIK(layer) to its object's scripts. No pose is computed: root motion is zero, IK goals and the
-// look-at target are kept values, and a bone is the transform the builder names, else the one under the
-// Animator named after it.
+// OnAnimatorIK(layer) to its object's scripts. No pose is computed: root motion is the base layer clip's
+// own (zero unless the setup gives it), IK goals and the look-at target are kept values, and a bone is
+// the transform the builder names, else the one under the Animator named after it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -79,6 +79,7 @@ namespace UnityEngine
             public float length = 1f;
             public bool loop;
             public string tag = "";
+            public Vector3 rootMotion;
             public int layer = -1;
             public List<EventSetup> events = new List<EventSetup>();
             public AnimationClip clip;
@@ -135,6 +136,7 @@ namespace UnityEngine
         Vector3 body;
         bool bodySet;
         float animatorSpeed = 1f;
+        float stepTime;
         bool rootMotion;
 
         static Animator() => Host.AfterUpdate += StepAll;
@@ -159,8 +161,9 @@ namespace UnityEngine
 
         public bool applyRootMotion { get => rootMotion; set => rootMotion = value; }
 
-        /// <summary>No pose is computed, so the root never moves by itself.</summary>
-        public Vector3 deltaPosition => Vector3.zero;
+        /// <summary>No pose is computed: the root moves only by the root motion the base layer's clip has
+        /// (StandIn.Animations), turned with the object, over the last step.</summary>
+        public Vector3 deltaPosition => states.TryGetValue(layers[0].state, out var s) ? transform.rotation * s.rootMotion * stepTime : Vector3.zero;
 
         public Quaternion deltaRotation => Quaternion.identity;
 
@@ -412,6 +415,7 @@ namespace UnityEngine
         {
             ResetPose();
             float d = deltaTime * animatorSpeed;
+            stepTime = d;
             for (int i = 0; i < layers.Count; i++)
             {
                 TakeTransitions(i);

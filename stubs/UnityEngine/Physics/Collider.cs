@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Collider, the base of the collider shapes: enabled, isTrigger, its world bounds
 // (which follow the transform), the rigidbody it belongs to and the closest points. The physics queries
-// and the trigger and collision messages test against the bounds.
+// and the trigger and collision messages test against the bounds, and a box against its oriented box.
 namespace UnityEngine
 {
     public class Collider : Component
@@ -36,6 +36,23 @@ namespace UnityEngine
         internal virtual Bounds WorldBounds() => new Bounds(transform.position, Vector3.zero);
 
         internal virtual Vector3 ClosestOnShape(Vector3 position) => WorldBounds().ClosestPoint(position);
+
+        /// <summary>The shape as a box: its centre, axes and half extents; a box's own, turned with its
+        /// transform, else its world bounds.</summary>
+        internal virtual (Vector3 center, Vector3[] axes, Vector3 half) OrientedBox()
+        {
+            var b = WorldBounds();
+            return (b.center, new[] { Vector3.right, Vector3.up, Vector3.forward }, b.extents);
+        }
+
+        /// <summary>A local box (center, size) under the transform as an oriented box.</summary>
+        internal (Vector3, Vector3[], Vector3) OrientedBox(Vector3 center, Vector3 size)
+        {
+            var t = transform;
+            var s = t.lossyScale;
+            var half = new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), Mathf.Abs(size.z * s.z)) * 0.5f;
+            return (t.TransformPoint(center), new[] { t.rotation * Vector3.right, t.rotation * Vector3.up, t.rotation * Vector3.forward }, half);
+        }
 
         internal override void OnAwakeInternal() => PhysicsWorld.Add(this);
 

@@ -11,6 +11,8 @@ namespace UnityEngine
 
         internal override Bounds WorldBounds() => BoxBounds(center, size);
 
+        internal override (Vector3, Vector3[], Vector3) OrientedBox() => OrientedBox(center, size);
+
         internal override Vector3 ClosestOnShape(Vector3 position)
         {
             var local = transform.InverseTransformPoint(position) - center;
@@ -66,6 +68,8 @@ namespace UnityEngine
         public bool convex { get; set; }
 
         internal override Bounds WorldBounds() => BoxBounds(Vector3.zero, Vector3.one);
+
+        internal override (Vector3, Vector3[], Vector3) OrientedBox() => OrientedBox(Vector3.zero, Vector3.one);
     }
 
     public class WheelCollider : Collider

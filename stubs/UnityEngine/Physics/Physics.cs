@@ -103,7 +103,7 @@ namespace UnityEngine
 
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask = AllLayers,
             QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-            Candidates(layerMask, queryTriggerInteraction).Where(c => BoxOverlaps(center, halfExtents, orientation, c.WorldBounds())).ToArray();
+            Candidates(layerMask, queryTriggerInteraction).Where(c => BoxOverlaps(center, new[] { orientation * Vector3.right, orientation * Vector3.up, orientation * Vector3.forward }, halfExtents, c.OrientedBox())).ToArray();
 
         public static Collider[] OverlapCapsule(Vector3 point0, Vector3 point1, float radius, int layerMask = AllLayers,
             QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
@@ -178,17 +178,15 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>Separating-axis test of an oriented box against axis-aligned bounds.</summary>
-        static bool BoxOverlaps(Vector3 center, Vector3 halfExtents, Quaternion orientation, Bounds b)
+        /// <summary>Separating-axis test of two oriented boxes (centre, axes, half extents).</summary>
+        internal static bool BoxOverlaps(Vector3 center, Vector3[] u, Vector3 halfExtents, (Vector3 center, Vector3[] axes, Vector3 half) b)
         {
-            var u = new[] { orientation * Vector3.right, orientation * Vector3.up, orientation * Vector3.forward };
             var h = new[] { Mathf.Abs(halfExtents.x), Mathf.Abs(halfExtents.y), Mathf.Abs(halfExtents.z) };
-            var world = new[] { Vector3.right, Vector3.up, Vector3.forward };
             var offset = b.center - center;
             var axes = new List<Vector3>(15);
-            axes.AddRange(world);
+            axes.AddRange(b.axes);
             axes.AddRange(u);
-            foreach (var a in world)
+            foreach (var a in b.axes)
                 foreach (var v in u)
                 {
                     var cross = Vector3.Cross(a, v);
@@ -197,7 +195,7 @@ namespace UnityEngine
             foreach (var axis in axes)
             {
                 float ra = h[0] * Math.Abs(Vector3.Dot(u[0], axis)) + h[1] * Math.Abs(Vector3.Dot(u[1], axis)) + h[2] * Math.Abs(Vector3.Dot(u[2], axis));
-                float rb = b.extents.x * Math.Abs(axis.x) + b.extents.y * Math.Abs(axis.y) + b.extents.z * Math.Abs(axis.z);
+                float rb = b.half.x * Math.Abs(Vector3.Dot(b.axes[0], axis)) + b.half.y * Math.Abs(Vector3.Dot(b.axes[1], axis)) + b.half.z * Math.Abs(Vector3.Dot(b.axes[2], axis));
                 if (Math.Abs(Vector3.Dot(offset, axis)) > ra + rb + 1e-6f) return false;
             }
             return true;

@@ -1,7 +1,7 @@
 // The physics step the engine would run after each fixed update (StandIn.Host.FixedStep): it moves the
 // rigidbodies, then finds the overlapping pairs (a rigidbody's colliders against the others, by their
-// bounds) and sends OnTriggerEnter/Stay/Exit and OnCollisionEnter/Stay/Exit to the scripts on both
-// objects and on their bodies' objects, disabled scripts included, as the engine does. A pair whose side
+// bounds, a box by its turned box) and sends OnTriggerEnter/Stay/Exit and OnCollisionEnter/Stay/Exit to
+// the scripts on both objects and on their bodies' objects, disabled scripts included, as the engine does. A pair whose side
 // is disabled, deactivated or destroyed exits.
 using System.Collections.Generic;
 using System.Linq;
@@ -66,6 +66,8 @@ namespace UnityEngine
                     bool trigger = live[i].isTrigger || live[j].isTrigger;
                     if (!trigger && body[i].isKinematic && (body[j] == null || body[j].isKinematic)) continue;
                     if (!box[i].Intersects(box[j])) continue;
+                    var (center, axes, half) = live[i].OrientedBox();
+                    if (!Physics.BoxOverlaps(center, axes, half, live[j].OrientedBox())) continue;
                     Collider a = live[i], b = live[j];
                     if (a.GetInstanceID() > b.GetInstanceID()) (a, b) = (b, a);
                     now[(a.GetInstanceID(), b.GetInstanceID(), trigger)] = (a, b);
