@@ -269,6 +269,10 @@ public static class BaseScene
         var cursor = Find<CursorController>();
         Set(cursor, "hudScreenRect", (RectTransform)Screen);
         Set(cursor, "canvas", UINode("Cursor", Screen).AddComponent<CanvasGroup>().Transparent());
+        var itemInfo = UINode("ItemInfoPopup", Screen);
+        Set(cursor, "infoPopupTrans", itemInfo.transform);
+        Set(cursor, "infoPopupBackground", UINode("Background", itemInfo.transform).AddComponent<Image>());
+        Set(cursor, "infoPopupContentText", UINode("Content", itemInfo.transform).AddComponent<TextMeshProUGUI>());
     }
 
     /// <summary>The scene's object of that type, made so far.</summary>

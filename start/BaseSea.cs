@@ -19,7 +19,7 @@ public static class BaseSea
     /// <summary>Where things stand: the raft in the water off the north shore (the island's edge is at
     /// z 100), the dock west of it with the ships' berth, and the pirate ship's patrol out at sea.</summary>
     public static readonly Vector3 RaftPosition = new Vector3(-10, 0, 101.6f), DockPosition = new Vector3(10, 0, 100),
-        ShipBerth = new Vector3(16, 0, 112), EnemyShipPosition = new Vector3(0, 0, 320);
+        ShipBerth = new Vector3(16, 0, 112), RockPosition = new Vector3(40, 0, 135), EnemyShipPosition = new Vector3(0, 0, 320);
 
     static int npcLayer => LayerMask.NameToLayer("Npc");
 
@@ -134,6 +134,7 @@ public static class BaseSea
         for (int i = 0; i < count; i++)
         {
             var row = UINode("Required" + i, parent).AddComponent<CraftRequiredItemManager>();
+            Set(row, "image", row.gameObject.AddComponent<Image>());
             Set(row, "itemNameText", Text("Name", row.transform));
             Set(row, "itemAmountText", Text("Amount", row.transform));
             Set(row, "highlighter", row.gameObject.AddComponent<CanvasGrupHighlighter>());
@@ -148,10 +149,12 @@ public static class BaseSea
         for (int i = 0; i < count; i++)
         {
             var row = UINode(name + i, parent);
-            row.AddComponent<Image>();
             row.AddComponent<Button>();
             var item = row.AddComponent<TradeItemManager>();
             item.tradeItemType = type;
+            Set(item, "imageBackground", row.AddComponent<Image>());
+            Set(item, "iconBg", UINode("IconBg", row.transform).AddComponent<Image>());
+            Set(item, "icon", UINode("Icon", row.transform).AddComponent<Image>());
             Set(item, "countText", Text("Count", row.transform));
             list.Add(item);
         }
@@ -409,6 +412,9 @@ public static class BaseSea
         Set(raft, "wind", Node("Wind", go.transform, false));
         Set(raft, "sail", Point("Sail", go.transform, new Vector3(0, 1.5f, 0)));
         Set(raft, "floater", floater);
+        Set(raft, "raftRotationSpeed", 3f);
+        Set(raft, "maxRotationSpeed", 6f);
+        Set(raft, "rotationResistanceForce", 1f);
         Set(raft, "repairPoint", RepairPoint(go.transform, "RepairPoint", new Vector3(0.8f, 0.4f, 1), ItemId.Raft));
         Set(raft, "colliders", new Collider[] { hull });
         Set(raft, "biteManager", new SharkBiteManager { bitePoints = { new SharkBitePoint { point = Point("BitePoint", go.transform, new Vector3(1.4f, 0, 0)) } } });
@@ -436,6 +442,7 @@ public static class BaseSea
         var berth = Node("DockPoint", dock.transform);
         berth.tag = "DockPoint";
         berth.transform.localPosition = new Vector3(1.5f, 0.5f, 12);
+        berth.transform.localRotation = Quaternion.Euler(0, 90, 0);
         Box(berth, Vector3.zero, Vector3.one, true);
 
         var merchant = Sailor("ShipMerchant", dock.transform, NpcId.ShipMerchant, new Vector3(0, 1, 4));
@@ -455,6 +462,12 @@ public static class BaseSea
         var sailor = Sailor("SailorForHire", dock.transform, NpcId.Crew, new Vector3(-1, 1, 8));
         Set(sailor, "isStaticNpc", true);
         Use(sailor, Keyword.HireCrewMemberInteraction, sailor.referances.itemBase.BuyCrewMember);
+
+        // A rock standing out of the sea off the shore.
+        var rock = Node("Rock", BaseScene.Island);
+        rock.transform.localPosition = RockPosition;
+        rock.layer = LayerMask.NameToLayer("Ground");
+        Box(rock, Vector3.zero, new Vector3(6, 6, 6));
 
         // Wood and branches on the shore by the raft, enough to build it.
         Pile(ItemId.Wood, 10, RaftPosition + new Vector3(-2, 1, -4));
@@ -496,7 +509,7 @@ public static class BaseSea
         itemBase.itemId = id;
         var rb = go.AddComponent<Rigidbody>();
         rb.useGravity = false;
-        Box(go, new Vector3(0, 0.5f, 0), new Vector3(4, 1, length));
+        Box(Node("Hull", go.transform), new Vector3(0, 0.5f, 0), new Vector3(4, 1, length));
         go.AddComponent<MeshRenderer>();
         var floater = go.AddComponent<MyFloater>();
         go.AddComponent<MySimpleFloater>().enabled = false;
@@ -563,6 +576,10 @@ public static class BaseSea
         Set(ship, "forwardSensorOffset", new Vector3(0, 0.5f, length / 2f + 2));
         Set(ship, "forwardSensorHalfExtents", new Vector3(1.5f, 0.5f, 1.5f));
         Set(ship, "sailRotationLimits", new Vector2(-60, 60));
+        Set(ship, "maxDistanceToPlayer", length / 2f + 2);
+        Set(ship, "raftRotationSpeed", 4f);
+        Set(ship, "maxRotationSpeed", 3f);
+        Set(ship, "rotationResistanceForce", 2f);
         Set(ship, "TrajectorWidthList", new List<float> { 1, 2, 3 });
 
         // The deck the player stands on, whose area makes the player aboard.
@@ -619,9 +636,9 @@ public static class BaseSea
         var rb = go.AddComponent<Rigidbody>();
         rb.isKinematic = true;
         rb.useGravity = false;
-        Box(go, new Vector3(0, 1, 0), new Vector3(5, 2, 16));
+        Box(go, new Vector3(0, 3, 0), new Vector3(5, 6, 16));
         var hull = Node("Hull", go.transform).AddComponent<MeshCollider>();
-        hull.transform.localScale = new Vector3(5, 2, 16);
+        hull.transform.localScale = new Vector3(5, 6, 16);
         var floater = go.AddComponent<MyFloater>();
         var ship = go.AddComponent<NpcShipController>();
         ship.npcId = NpcId.PirateShip;
@@ -634,6 +651,7 @@ public static class BaseSea
         var dockPoint = Node("DockPoint", plunderPoints.transform);
         dockPoint.tag = "NpcShipDockPoint";
         dockPoint.transform.localPosition = new Vector3(2.5f, 1, 0);
+        dockPoint.transform.localRotation = Quaternion.Euler(0, 90, 0);
         Box(dockPoint, Vector3.zero, Vector3.one, true);
         Node("LinkPoint", plunderPoints.transform).tag = "LinkPoint";
         Set(ship, "shipPlunderPoints", plunderPoints);
@@ -658,12 +676,14 @@ public static class BaseSea
         Set(ship, "captainNpc", captain);
         ship.crewAndCaptain = new List<NpcBehaviour> { captain, Sailor("Pirate", go.transform, NpcId.Pirate, new Vector3(0, 1, 3)) };
         Set(ship, "disableWhenSunkList", new List<GameObject> { sails });
+        Set(ship, "health", 60f);
+        Set(ship, "patrolArriveDist", 5f);
         Set(ship, "shipVisionRange", 150f);
         Set(ship, "crashSpeed", 2f);
         Set(ship, "slowSpeed", 3f);
         Set(ship, "normalSpeed", 5f);
         Set(ship, "fastSpeed", 7f);
-        Set(ship, "fireRange", 30f);
+        Set(ship, "fireRange", 20f);
         Set(ship, "sideFireWidth", 12f);
         Set(ship, "censorViewDistance", 25f);
         Set(ship, "obstacleLayers", (LayerMask)LayerMask.GetMask("Ground"));

@@ -837,6 +837,8 @@ public class NpcShipController : MonoBehaviour
     private float _healthPerc;
     public void Damaged(float damageAmount)
     {
+        // A sinking ship takes no more hits, so it sinks and is counted once.
+        if (health <= 0) return;
         isAttacked = true;
         health -= damageAmount;
 
