@@ -35,6 +35,8 @@ public static class BaseScene
         Node("KeyHandler").AddComponent<KeyHandler>();
         Player = PlayerObject();
         Canvas(uiAudio);
+        Island = IslandRoot(ZoneId.Zone01, Vector3.zero);
+        SecondIsland = IslandRoot(ZoneId.Zone02, SecondIslandPosition);
 
         BaseItems.Build();
         BasePeople.Build();
@@ -50,8 +52,6 @@ public static class BaseScene
         Set(game, "oldMansShipSpawnLoc", At("OldMansShipSpawnLoc", new Vector3(0, 0, -120)));
         Zone(game.transform, ZoneId.Zone01, Vector3.zero);
         Zone(game.transform, ZoneId.Zone02, SecondIslandPosition);
-        Island = IslandRoot(ZoneId.Zone01, Vector3.zero);
-        SecondIsland = IslandRoot(ZoneId.Zone02, SecondIslandPosition);
     }
 
     static Transform At(string name, Vector3 position)

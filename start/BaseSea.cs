@@ -70,8 +70,8 @@ public static class BaseSea
         Set(trade, "panel", UINode("panel", trade.transform, false));
         Set(trade, "TraderNameTitle", Text("TraderName", trade.transform));
         Set(trade, "InstructionMesege", Text("Instruction", trade.transform));
-        Set(trade, "TraderItems", TradeRows(trade.transform.Find("panel"), "Trader", TradeItemType.Trader, 8));
-        Set(trade, "PlayerItems", TradeRows(trade.transform.Find("panel"), "Player", TradeItemType.Player, 16));
+        Set(trade, "TraderItems", TradeRows(trade.transform.Find("panel"), "Trader", TradeItemType.Trader, 4));
+        Set(trade, "PlayerItems", TradeRows(trade.transform.Find("panel"), "Player", TradeItemType.Player, 8));
 
         var upgrades = UINode("ShipUpgradePanel", panels.transform).AddComponent<ShipUpgradePanel>();
         Set(upgrades, "canvas", upgrades.gameObject.AddComponent<CanvasGroup>().Transparent());
@@ -122,8 +122,8 @@ public static class BaseSea
         // The hold's panel: the storage panel's rows, the ship's slots and the player's.
         var storage = BaseScene.Find<StorageBoxManager>();
         Set(storage, "TraderNameTitle", Text("Title", storage.transform));
-        Set(storage, "StorageItems", TradeRows(storage.transform.Find("panel"), "Storage", TradeItemType.Trader, 10));
-        Set(storage, "PlayerItems", TradeRows(storage.transform.Find("panel"), "Player", TradeItemType.Player, 16));
+        Set(storage, "StorageItems", TradeRows(storage.transform.Find("panel"), "Storage", TradeItemType.Trader, 6));
+        Set(storage, "PlayerItems", TradeRows(storage.transform.Find("panel"), "Player", TradeItemType.Player, 8));
     }
 
     static TextMeshProUGUI Text(string name, Transform parent) => UINode(name, parent).AddComponent<TextMeshProUGUI>();
@@ -393,7 +393,7 @@ public static class BaseSea
         var rb = go.AddComponent<Rigidbody>();
         rb.isKinematic = true;
         rb.useGravity = false;
-        var hull = Box(go, new Vector3(0, 0.5f, 0), new Vector3(2.5f, 1, 3.5f));
+        var hull = Box(go, new Vector3(0, 0.3f, 0), new Vector3(2.5f, 0.6f, 3.5f));
         go.AddComponent<MeshRenderer>();
         var floater = go.AddComponent<MyFloater>();
         floater.enabled = false;
@@ -402,11 +402,11 @@ public static class BaseSea
         Set(raft, "info", Interactive(go, Keyword.BuildInteraction, raft.Interaction, itemBase));
         Set(raft, "mainAudioSource", go.AddComponent<AudioSource>());
         Set(raft, "raftEffectsAudioPlayer", Audio("Effects", go.transform));
-        Set(raft, "drivingLocation", Point("DrivingLocation", go.transform, new Vector3(0, 0.4f, -1.2f)));
-        Set(raft, "leftHandPoint", Point("LeftHandPoint", go.transform, new Vector3(-0.3f, 1.2f, -0.8f)));
-        Set(raft, "rightHandPoint", Point("RightHandPoint", go.transform, new Vector3(0.3f, 1.2f, -0.8f)));
-        Set(raft, "leftFootPoint", Point("LeftFootPoint", go.transform, new Vector3(-0.2f, 0.4f, -1.2f)));
-        Set(raft, "rightFootPoint", Point("RightFootPoint", go.transform, new Vector3(0.2f, 0.4f, -1.2f)));
+        Set(raft, "drivingLocation", Point("DrivingLocation", go.transform, new Vector3(0, 0.6f, -0.7f)));
+        Set(raft, "leftHandPoint", Point("LeftHandPoint", go.transform, new Vector3(-0.3f, 1.4f, -0.3f)));
+        Set(raft, "rightHandPoint", Point("RightHandPoint", go.transform, new Vector3(0.3f, 1.4f, -0.3f)));
+        Set(raft, "leftFootPoint", Point("LeftFootPoint", go.transform, new Vector3(-0.2f, 0.6f, -0.7f)));
+        Set(raft, "rightFootPoint", Point("RightFootPoint", go.transform, new Vector3(0.2f, 0.6f, -0.7f)));
         Set(raft, "AfterBuildObjects", Node("AfterBuildObjects", go.transform, false));
         Set(raft, "rb", rb);
         Set(raft, "wind", Node("Wind", go.transform, false));
@@ -415,7 +415,7 @@ public static class BaseSea
         Set(raft, "raftRotationSpeed", 3f);
         Set(raft, "maxRotationSpeed", 6f);
         Set(raft, "rotationResistanceForce", 1f);
-        Set(raft, "repairPoint", RepairPoint(go.transform, "RepairPoint", new Vector3(0.8f, 0.4f, 1), ItemId.Raft));
+        Set(raft, "repairPoint", RepairPoint(go.transform, "RepairPoint", new Vector3(0.8f, 0.6f, 1.2f), ItemId.Raft));
         Set(raft, "colliders", new Collider[] { hull });
         Set(raft, "biteManager", new SharkBiteManager { bitePoints = { new SharkBitePoint { point = Point("BitePoint", go.transform, new Vector3(1.4f, 0, 0)) } } });
         var oar = Node("Oar", go.transform).AddComponent<Oar>();
@@ -423,7 +423,7 @@ public static class BaseSea
         Set(raft, "oar", oar);
         var deck = Node("Deck", go.transform);
         var area = deck.AddComponent<ParentTriggerArea>();
-        Box(deck, new Vector3(0, 1, 0), new Vector3(2.4f, 2, 3.4f), true);
+        Box(deck, new Vector3(0, 1, 0.35f), new Vector3(2.4f, 2, 2.7f), true);
         Set(area, "parentObj", go.transform);
         Set(area, "parentAreaType", ParentAreaType.Raft);
     }
@@ -469,9 +469,9 @@ public static class BaseSea
         rock.layer = LayerMask.NameToLayer("Ground");
         Box(rock, Vector3.zero, new Vector3(6, 6, 6));
 
-        // Wood and branches on the shore by the raft, enough to build it.
-        Pile(ItemId.Wood, 10, RaftPosition + new Vector3(-2, 1, -4));
-        Pile(ItemId.Branch, 5, RaftPosition + new Vector3(2, 1, -4));
+        // Wood and branches a few steps from the start, on the way to the raft: enough to build it.
+        Pile(ItemId.Wood, 10, new Vector3(-0.5f, 1, 5));
+        Pile(ItemId.Branch, 5, new Vector3(-0.8f, 1, 8));
     }
 
     /// <summary>An NPC's interaction: E calls the handler.</summary>
@@ -567,7 +567,7 @@ public static class BaseSea
         for (int i = 0; i < cannonCount; i++)
         {
             var side = i % 2 == 0 ? DirectionSide.Right : DirectionSide.Left;
-            var cannon = Cannon(go.transform, "Cannon" + i, new Vector3(side == DirectionSide.Right ? 1.2f : -1.2f, 1, length / 4f - i / 2 * 3), side, true);
+            var cannon = Cannon(go.transform, "Cannon" + i, new Vector3(side == DirectionSide.Right ? 1.6f : -1.6f, 1, length / 4f - i / 2 * 3), side, true);
             cannons.Add(cannon);
             crew.Add(Sailor("Crew" + i, go.transform, NpcId.Crew, cannon.holdPos.position - go.transform.position, false, true).referances.combatAI);
         }
@@ -577,9 +577,9 @@ public static class BaseSea
         Set(ship, "forwardSensorHalfExtents", new Vector3(1.5f, 0.5f, 1.5f));
         Set(ship, "sailRotationLimits", new Vector2(-60, 60));
         Set(ship, "maxDistanceToPlayer", length / 2f + 2);
-        Set(ship, "raftRotationSpeed", 4f);
+        Set(ship, "raftRotationSpeed", 6f);
         Set(ship, "maxRotationSpeed", 3f);
-        Set(ship, "rotationResistanceForce", 2f);
+        Set(ship, "rotationResistanceForce", 1.5f);
         Set(ship, "TrajectorWidthList", new List<float> { 1, 2, 3 });
 
         // The deck the player stands on, whose area makes the player aboard.
@@ -604,7 +604,7 @@ public static class BaseSea
         Set(dock, "dockHorizontalDistance", 3f);
         Set(dock, "dockVerticalDistanceLeft", 0f);
         Set(dock, "dockVerticalDistanceRight", 0f);
-        Set(dock, "sensorSize", new Vector3(2, 2, length / 2f));
+        Set(dock, "sensorSize", new Vector3(3, 2, length / 2f));
         refs.dockManager = dock;
         var plunder = go.AddComponent<PlayerShipPlunderSystem>();
         Set(plunder, "offMeshLink", go.AddComponent<OffMeshLink>());
@@ -636,9 +636,10 @@ public static class BaseSea
         var rb = go.AddComponent<Rigidbody>();
         rb.isKinematic = true;
         rb.useGravity = false;
+        // The hull's shape is its box: the mesh collider, a unit cube here, takes no part.
         Box(go, new Vector3(0, 3, 0), new Vector3(5, 6, 16));
-        var hull = Node("Hull", go.transform).AddComponent<MeshCollider>();
-        hull.transform.localScale = new Vector3(5, 6, 16);
+        var hull = go.AddComponent<MeshCollider>();
+        hull.enabled = false;
         var floater = go.AddComponent<MyFloater>();
         var ship = go.AddComponent<NpcShipController>();
         ship.npcId = NpcId.PirateShip;
@@ -647,13 +648,20 @@ public static class BaseSea
         Set(ship, "mainCollider", hull);
         Set(ship, "smallFires", Node("SmallFires", go.transform, false));
         Set(ship, "bigFires", Node("BigFires", go.transform, false));
+        // The plunder points on either beam: where a ship docks alongside, and where the crew boards.
         var plunderPoints = Node("PlunderPoints", go.transform, false);
-        var dockPoint = Node("DockPoint", plunderPoints.transform);
-        dockPoint.tag = "NpcShipDockPoint";
-        dockPoint.transform.localPosition = new Vector3(2.5f, 1, 0);
-        dockPoint.transform.localRotation = Quaternion.Euler(0, 90, 0);
-        Box(dockPoint, Vector3.zero, Vector3.one, true);
-        Node("LinkPoint", plunderPoints.transform).tag = "LinkPoint";
+        foreach (var side in new[] { 1, -1 })
+        {
+            var dockPoint = Node(side > 0 ? "DockPointRight" : "DockPointLeft", plunderPoints.transform);
+            dockPoint.tag = "NpcShipDockPoint";
+            dockPoint.transform.localPosition = new Vector3(2.5f * side, 1, 0);
+            dockPoint.transform.localRotation = Quaternion.Euler(0, 90 * side, 0);
+            Box(dockPoint, Vector3.zero, Vector3.one, true);
+            var link = Node(side > 0 ? "LinkPointRight" : "LinkPointLeft", plunderPoints.transform);
+            link.tag = "LinkPoint";
+            link.transform.localPosition = new Vector3(2.2f * side, 1, 1);
+            Box(link, Vector3.zero, Vector3.one * 0.5f, true);
+        }
         Set(ship, "shipPlunderPoints", plunderPoints);
         var respawn = go.AddComponent<RespawnChecker>();
         Set(respawn, "restoreEvent", Event(ship.Restore));

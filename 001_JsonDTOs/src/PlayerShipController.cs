@@ -357,6 +357,9 @@ public class PlayerShipController : MonoBehaviour
         Player.instance.isSailing = false;
         Player.instance.isShipAiming = false;
         CameraController.instance.SetTargetToDefault();
+        // The lockout the stop blend held at 1 is cleared, or SetMastState would drop the call and
+        // leave the sails open.
+        controlChangeWaitTime = 0;
         SetMastState(false);
         refs.wind.SetActive(false);
         SetVisibilityOfAimingObstacles(true);

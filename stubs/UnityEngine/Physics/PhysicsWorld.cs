@@ -84,6 +84,9 @@ namespace UnityEngine
 
         static void Notify(Collider a, Collider b, bool trigger, string phase)
         {
+            // A collider disabled by an earlier message of this step (a ball that exploded) takes no
+            // further part in it.
+            if (phase != "Exit" && (!a.TakesPart || !b.TakesPart)) return;
             if (trigger)
             {
                 Send(a, "OnTrigger" + phase, b);
