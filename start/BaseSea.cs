@@ -17,17 +17,16 @@ using static SceneKit;
 public static class BaseSea
 {
     /// <summary>Where things stand: the raft in the water off the north shore (the island's edge is at
-    /// z 100), the dock west of it with the ships' berth, and the pirate ship's patrol out at sea.</summary>
+    /// z 100), the pier east of it with the ships' berth, a rock off the shore, and the pirate ship's
+    /// patrol out at sea.</summary>
     public static readonly Vector3 RaftPosition = new Vector3(-10, 0, 101.6f), DockPosition = new Vector3(10, 0, 100),
         ShipBerth = new Vector3(16, 0, 112), RockPosition = new Vector3(40, 0, 135), EnemyShipPosition = new Vector3(0, 0, 320);
-
-    static int npcLayer => LayerMask.NameToLayer("Npc");
 
     public static void Build()
     {
         Hud();
         Raft();
-        Dock();
+        Shore();
         var ships = Node("PlayerShipsManager").AddComponent<PlayerShipsManager>();
         Set(ships, "PlayerShipList", new List<PlayerShipItem>
         {
@@ -37,6 +36,7 @@ public static class BaseSea
         EnemyShip();
         // The walk to the wheel, the oar or a cannon: the walk clip carries the player forward.
         Animations.SetRootMotion(BaseScene.Player.GetComponent<Animator>(), "Action.Walk", new Vector3(0, 0, 1.5f));
+        // The pointer finds the sea's things on their layers too.
         var interaction = BaseScene.Player.GetComponent<PlayerInteractionManager>();
         Set(interaction, "nearbyFinderLayers", (LayerMask)(Mask(interaction, "nearbyFinderLayers") | LayerMask.GetMask("Default", "RaftOrShip", "Npc")));
         // The repair points' and the ships' models keep their materials when repaired.
@@ -223,13 +223,9 @@ public static class BaseSea
 
     /// <summary>What the player's pointer finds and E uses: a collider with an ItemBase, and the
     /// InteractionInfo whose event the scene wires to the handler.</summary>
-    static InteractionInfo Interactive(GameObject go, Keyword action, UnityAction handler, ItemBase itemBase = null)
+    static InteractionInfo Interactive(GameObject go, Keyword action, UnityAction handler)
     {
         if (go.GetComponent<Collider>() == null) Box(go, Vector3.up * 0.5f, Vector3.one, true);
-        if (itemBase == null)
-        {
-            itemBase = go.AddComponent<ItemBase>();
-        }
         var info = go.AddComponent<InteractionInfo>();
         info.Messege = Keyword.PressButtonToAction;
         info.Action = action;
@@ -248,7 +244,7 @@ public static class BaseSea
         itemBase.itemId = id;
         itemBase.hidenForPointer = true;
         var point = go.AddComponent<ShipRepairPoint>();
-        Interactive(go, Keyword.RepairInteraction, point.Interaction, itemBase);
+        Interactive(go, Keyword.RepairInteraction, point.Interaction);
         Set(point, "itemBase", itemBase);
         var icon = go.AddComponent<CustomNavIcon>();
         Set(icon, "trackingObj", go.transform);
@@ -265,7 +261,7 @@ public static class BaseSea
     {
         var go = Node(name, parent, active);
         go.tag = "Npc";
-        go.layer = npcLayer;
+        go.layer = LayerMask.NameToLayer("Npc");
         go.transform.localPosition = local;
         var itemBase = go.AddComponent<ItemBase>();
         itemBase.itemId = ItemId.NPC;
@@ -349,7 +345,7 @@ public static class BaseSea
         Set(cannon, "isPlayerShipCannon", isPlayerShip);
         Set(cannon, "cameraAimOffset", new Vector3(0, 0.3f, 0));
         Set(cannon, "itemBase", itemBase);
-        Set(cannon, "info", Interactive(go, Keyword.ControlInteraction, cannon.Interaction, itemBase));
+        Set(cannon, "info", Interactive(go, Keyword.ControlInteraction, cannon.Interaction));
         Set(cannon, "audioPlayer", Audio("Audio", go.transform));
         var fire = Point("FireStartPoint", go.transform, new Vector3(0, 0.6f, 1.2f));
         Set(cannon, "fireStartPoint", fire);
@@ -399,7 +395,7 @@ public static class BaseSea
         floater.enabled = false;
         var raft = go.AddComponent<Raft>();
         Set(raft, "itemBase", itemBase);
-        Set(raft, "info", Interactive(go, Keyword.BuildInteraction, raft.Interaction, itemBase));
+        Set(raft, "info", Interactive(go, Keyword.BuildInteraction, raft.Interaction));
         Set(raft, "mainAudioSource", go.AddComponent<AudioSource>());
         Set(raft, "raftEffectsAudioPlayer", Audio("Effects", go.transform));
         Set(raft, "drivingLocation", Point("DrivingLocation", go.transform, new Vector3(0, 0.6f, -0.7f)));
@@ -429,11 +425,12 @@ public static class BaseSea
     }
 
     // ---------------------------------------------------------------------------------------------
-    // The dock
+    // The shore
 
-    /// <summary>The pier from the shore out to sea, with the berth the ships dock to, and the ship
-    /// merchant standing on it.</summary>
-    static void Dock()
+    /// <summary>The pier from the shore out to sea, with the berth the ships dock to, the ship
+    /// merchant and a sailor for hire standing on it; a rock off the shore; the wood and branches the
+    /// raft is built from.</summary>
+    static void Shore()
     {
         var dock = Node("Dock", BaseScene.Island);
         dock.transform.localPosition = DockPosition;
@@ -523,7 +520,7 @@ public static class BaseSea
         var wheelItem = wheel.AddComponent<ItemBase>();
         wheelItem.isReferenceItemBase = true;
         wheelItem.referencingItemBase = itemBase;
-        refs.info = Interactive(wheel, Keyword.ControlInteraction, ship.Interaction, wheelItem);
+        refs.info = Interactive(wheel, Keyword.ControlInteraction, ship.Interaction);
         refs.shipWheelTrans = Point("WheelModel", wheel.transform, new Vector3(0, 1, 0.3f));
         refs.shipTaleTrans = Point("Tale", go.transform, new Vector3(0, 0.5f, -length / 2f));
         refs.drivingLocation = Point("DrivingLocation", go.transform, new Vector3(0, 1, -length / 2f + 1.2f));
@@ -596,7 +593,7 @@ public static class BaseSea
         chestItem.itemId = ItemId.StorageChest;
         var box = chest.AddComponent<StorageBox>();
         Set(box, "itemBase", chestItem);
-        Interactive(chest, Keyword.StorageChest, box.Interaction, chestItem);
+        Interactive(chest, Keyword.StorageChest, box.Interaction);
 
         Node("LinkPoint", go.transform).AddComponent<ShipLinkPoint>().tag = "LinkPoint";
         var dock = go.AddComponent<PlayerShipDockManager>();
@@ -701,7 +698,7 @@ public static class BaseSea
         chest.transform.localPosition = new Vector3(0, 1, 5);
         var chestItem = chest.AddComponent<ItemBase>();
         chestItem.itemId = ItemId.TreasureChest;
-        Interactive(chest, Keyword.LootIInteraction, chestItem.Interaction, chestItem);
+        Interactive(chest, Keyword.LootIInteraction, chestItem.Interaction);
         Set(chest.AddComponent<StorageBox>(), "itemBase", chestItem);
         Set(ship, "storageBox", chest.GetComponent<StorageBox>());
         var renewer = chest.AddComponent<StorageBoxRenewer>();
@@ -718,7 +715,7 @@ public static class BaseSea
         Box(barrel, Vector3.zero, Vector3.one);
         var itemBase = barrel.AddComponent<ItemBase>();
         itemBase.itemId = ItemId.StorageChest;
-        Interactive(barrel, Keyword.LootIInteraction, itemBase.Interaction, itemBase);
+        Interactive(barrel, Keyword.LootIInteraction, itemBase.Interaction);
         barrel.AddComponent<MySimpleFloater>();
         return barrel;
     }

@@ -458,12 +458,14 @@ public class SeaTests
     [Fact]
     public void TheShipIsUpgradedAtTheMerchant()
     {
-        // On the pier before the ship merchant, at level 15, with gold and wood for one upgrade.
+        // On the pier before the ship merchant, at level 15 and on the quest that brings cannons,
+        // with gold and wood for two upgrades.
         ContinueWith(V(10, 1, 103), ItemId.SmallSailboat, p =>
         {
             p.Level = 15;
-            p.Gold = 100;
-            p.inventory = new List<ItemData> { new ItemData(ItemId.Wood, 10) };
+            p.Gold = 160;
+            p.ActiveQuestIds.Add(QuestId.Quest23);
+            p.inventory = new List<ItemData> { new ItemData(ItemId.Wood, 18) };
         });
         Press("<Keyboard>/e");
         Assert.True(ShipTradeManager.instance.IsVisible());
@@ -475,15 +477,22 @@ public class SeaTests
         Hover("Canvas/HUD/ShipPanelsManager/ShipUpgradePanel/ShipSpeed");
         var info = TestGame.Show("Canvas/HUD/ShipPanelsManager/ShipUpgradePanel/ShipUpgradeInfoPanel");
         Assert.Contains("Benefit : +1 Speed", info);
-        Assert.Contains("10/8", info);
-        Assert.Contains("100/60", info);
-
+        Assert.Contains("18/8", info);
+        Assert.Contains("160/60", info);
         Press("<Mouse>/leftButton");
         Assert.Equal(8, PlayerData.instance.Ship.Stats.ShipSpeed);
         Assert.Equal(1, PlayerData.instance.Ship.Levels.ShipSpeed);
-        Assert.Equal(40, PlayerData.instance.Gold);
         Assert.Contains("Speed: <color=#FFFFFF>8</color>", TestGame.Show("Canvas/HUD/ShipPanelsManager/ShipUpgradePanel/shipPropsText"));
-        Press("<Mouse>/leftButton");
+
+        // Two cannons, mounted at once.
+        Assert.All(PlayerShipsManager.instance.currentShipItem.cannons, c => Assert.False(c.gameObject.activeSelf));
+        Click("Canvas/HUD/ShipPanelsManager/ShipUpgradePanel/CannonAmount", "<Mouse>/leftButton");
+        Assert.Equal(2, PlayerData.instance.Ship.Stats.CannonAmount);
+        Assert.All(PlayerShipsManager.instance.currentShipItem.cannons, c => Assert.True(c.gameObject.activeSelf));
+        Assert.Equal(0, PlayerData.instance.Gold);
+
+        // The next level is refused, short of gold and wood.
+        Click("Canvas/HUD/ShipPanelsManager/ShipUpgradePanel/ShipSpeed", "<Mouse>/leftButton");
         Assert.Equal(8, PlayerData.instance.Ship.Stats.ShipSpeed);
         Assert.Equal("I don't have all the requirements.", SubTitle());
     }
