@@ -295,7 +295,7 @@ public static class BaseFights
         }
 
         var trap = Node("SharkTrap", island);
-        trap.transform.localPosition = new Vector3(-128.5f, -0.5f, -15);
+        trap.transform.localPosition = new Vector3(-110, -0.5f, -15);
         var sharkTrap = trap.AddComponent<SharkTrap>();
         var area = trap.AddComponent<BoxCollider>();
         area.isTrigger = true;

@@ -46,15 +46,9 @@ public static class BaseItems
         return row.AddComponent<Button>();
     }
 
-    /// <summary>The pointer over the target and its prompt; the cursor's popup of the item it is over.</summary>
+    /// <summary>The pointer over the target and its prompt.</summary>
     static void Pointer()
     {
-        var cursor = BaseScene.Find<CursorController>();
-        var popup = UINode("ItemInfo", BaseScene.Screen.Find("Cursor"), false);
-        Set(cursor, "infoPopupTrans", popup.transform);
-        Set(cursor, "infoPopupBackground", popup.AddComponent<Image>());
-        Set(cursor, "infoPopupContentText", Text("Text", popup.transform));
-
         var pointer = UINode("InteractionPointer", Hud).AddComponent<InteractionPointer>();
         var panel = Group("Pointer", pointer.transform);
         Set(pointer, "pointerPanel", panel);

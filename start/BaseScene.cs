@@ -107,7 +107,7 @@ public static class BaseScene
         Set(time, "dayTimeHours", new MinMax { Min = 6, Max = 18 });
         Set(time, "timeManagerData", new TimeColorProfile { SunIntensity = Curve(0, 0, 6, 0, 12, 1, 18, 0, 24, 0) });
         Node("Moon").AddComponent<Moon>();
-        Set(Node("WindManager").AddComponent<WindManager>(), "rotationCurve", Curve(0, 30, 6, 90, 12, 150, 18, 90, 24, 30));
+        Set(Node("WindManager").AddComponent<WindManager>(), "rotationCurve", Curve(0, 60, 9, 0, 15, 90, 24, 60));
         Node("WindFlag").AddComponent<WindRotator>();
 
         var music = Node("MusicManager");
@@ -181,16 +181,16 @@ public static class BaseScene
         var ground = Node("Ground", island.transform);
         ground.tag = "Ground";
         ground.layer = LayerMask.NameToLayer("Ground");
-        // The flat top, then the shore: rings 5 m wide, each 0.4 m lower, down to the deep sea; a ring is
-        // four strips around the one inside it.
+        // The flat top, then the shore: rings 1.5 m wide, each 0.4 m lower, down to the deep sea; a ring
+        // is four strips around the one inside it.
         Ground(ground, Vector3.zero, new Vector3(200, 4, 200), 1);
         for (int i = 1; i < 6; i++)
         {
-            float inner = 95 + 5 * i, middle = inner + 2.5f, top = 1 - 0.4f * i;
-            Ground(ground, new Vector3(0, 0, middle), new Vector3(2 * inner + 10, 4, 5), top);
-            Ground(ground, new Vector3(0, 0, -middle), new Vector3(2 * inner + 10, 4, 5), top);
-            Ground(ground, new Vector3(middle, 0, 0), new Vector3(5, 4, 2 * inner), top);
-            Ground(ground, new Vector3(-middle, 0, 0), new Vector3(5, 4, 2 * inner), top);
+            float inner = 98.5f + 1.5f * i, middle = inner + 0.75f, top = 1 - 0.4f * i;
+            Ground(ground, new Vector3(0, 0, middle), new Vector3(2 * inner + 3, 4, 1.5f), top);
+            Ground(ground, new Vector3(0, 0, -middle), new Vector3(2 * inner + 3, 4, 1.5f), top);
+            Ground(ground, new Vector3(middle, 0, 0), new Vector3(1.5f, 4, 2 * inner), top);
+            Ground(ground, new Vector3(-middle, 0, 0), new Vector3(1.5f, 4, 2 * inner), top);
         }
         if (id == ZoneId.Zone02)
         {
@@ -338,6 +338,10 @@ public static class BaseScene
         var cursor = Find<CursorController>();
         Set(cursor, "hudScreenRect", (RectTransform)Screen);
         Set(cursor, "canvas", UINode("Cursor", Screen).AddComponent<CanvasGroup>().Transparent());
+        var itemInfo = UINode("ItemInfoPopup", Screen);
+        Set(cursor, "infoPopupTrans", itemInfo.transform);
+        Set(cursor, "infoPopupBackground", UINode("Background", itemInfo.transform).AddComponent<Image>());
+        Set(cursor, "infoPopupContentText", UINode("Content", itemInfo.transform).AddComponent<TextMeshProUGUI>());
     }
 
     /// <summary>The scene's object of that type, made so far.</summary>

@@ -191,7 +191,7 @@ public class FightsTests
     [Fact]
     public void ASharkSwimsToTheSwimmerAndBites()
     {
-        ContinueAt(new Vector3(-128, -0.5f, -10));
+        ContinueAt(new Vector3(-112, -0.5f, -10));
         TestGame.Wait(0.5f);
         Assert.True(Player.instance.isSwimming);
 
@@ -204,7 +204,7 @@ public class FightsTests
     [Fact]
     public void CalledFromTheShoreTheTrapDrawsASharkThatBitesItAndDies()
     {
-        ContinueAt(new Vector3(-124.8f, -1, -15));
+        ContinueAt(new Vector3(-106.5f, -1, -15));
         TestGame.Wait(1);
         Assert.Contains("to Shark Trap", TestGame.Show("Canvas/HUD/InteractionPointer"));
         Script.Execute("tap <Keyboard>/e");

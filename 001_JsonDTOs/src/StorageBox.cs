@@ -4,10 +4,11 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A storage chest, on an island or as the cargo chest aboard an NPC ship. What it holds is kept on
-/// its ItemBase: the loot taken through the ViewBag (DropItemList) and the stored items (storageItems,
-/// storageItemDatas, which the storage panel fills and empties); when the ship sinks, whatever is
-/// still in it goes into the floating barrel.
+/// A storage chest, on an island or as a ship's cargo chest. What it holds is kept on its ItemBase: the
+/// loot taken through the ViewBag (DropItemList) and the stored items (storageItems, storageItemDatas,
+/// which the storage panel fills and empties through Open); aboard an NPC ship, when the ship sinks,
+/// whatever is still in it goes into the floating barrel. Aboard the player's ship its Interaction opens
+/// the storage panel on the ship's hold.
 /// </summary>
 public class StorageBox : MonoBehaviour
 {
@@ -15,7 +16,7 @@ public class StorageBox : MonoBehaviour
     [SerializeField] private ItemBase itemBase;
 
     [Header("Settings")]
-    [SerializeField] private StorageBoxSettings settings;
+    [SerializeField] private StorageBoxSettings settings = new StorageBoxSettings();
 
     private List<Item> _sunkItems;
 
@@ -26,6 +27,15 @@ public class StorageBox : MonoBehaviour
     public void Open()
     {
         StorageBoxManager.instance.ShowPanel(ref itemBase.storageItemDatas, ref itemBase, settings);
+    }
+
+    /// <summary>
+    /// The hold is the ship's inventory itself, handed over by reference, so what is put in or taken
+    /// out is in the ship's data, saved with the player.
+    /// </summary>
+    public void Interaction()
+    {
+        StorageBoxManager.instance.ShowPanel(ref PlayerData.instance.Ship.Data.Inventory, ref itemBase, settings);
     }
 
     /// <summary>

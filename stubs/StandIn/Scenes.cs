@@ -56,6 +56,7 @@ namespace StandIn
         static void LoadNow(int index)
         {
             Host.UnloadScene(Active);
+            UnityEngine.InputSystem.InputRuntime.UnloadUnused();
             var (name, build) = registry[index];
             Active = new Scene { handle = nextHandle++, sceneName = name, index = index };
             Host.Building = true;

@@ -19,5 +19,7 @@ namespace Common
         WeaponMerchant = 10,
         Soldier = 11,
         Barber = 12,
+        Crew = 13,
+        ShipMerchant = 14,
     }
 }

@@ -86,6 +86,21 @@ namespace UnityEngine.InputSystem
             InputRuntime.enabledActions.Remove(this);
         }
 
+        /// <summary>Whether every callback is a destroyed object's: nothing alive uses the action.</summary>
+        internal bool IsUnused()
+        {
+            var handlers = new Delegate[] { started, performed, canceled }.Where(d => d != null).SelectMany(d => d.GetInvocationList()).ToList();
+            return handlers.Count > 0 && handlers.All(h => h.Target is Object o && Object.IsNull(o));
+        }
+
+        /// <summary>The asset is gone: the action stops, firing nothing.</summary>
+        internal void Unload()
+        {
+            enabled = false;
+            m_Phase = InputActionPhase.Waiting;
+            InputRuntime.enabledActions.Remove(this);
+        }
+
         public override string ToString() => map != null ? map.name + "/" + m_Name : m_Name;
 
         /// <summary>One input update: compares the bound controls' state with the last one and fires.</summary>

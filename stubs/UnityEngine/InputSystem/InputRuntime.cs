@@ -4,7 +4,8 @@
 // the enabled actions' callbacks, then onAfterUpdate. Control paths are read from StandIn.Devices; a
 // mouse's delta and scroll hold for one update, as a mouse's motion does. States written directly
 // (InputState.Change) move the actions but, as they are no device events, neither rebinds nor switch
-// control schemes.
+// control schemes. When a scene is unloaded, the actions that only its destroyed objects listened to stop,
+// as their asset is unloaded with it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,6 +35,13 @@ namespace UnityEngine.InputSystem
         static int nextDeviceId = 1;
 
         static readonly string[] vectorControls = { "leftstick", "rightstick", "dpad", "delta", "position", "scroll" };
+
+        /// <summary>After a scene is unloaded, as the engine then unloads the assets nothing alive refers to:
+        /// the actions only the scene's destroyed objects listened to stop.</summary>
+        internal static void UnloadUnused()
+        {
+            foreach (var action in enabledActions.Where(a => a.IsUnused()).ToList()) action.Unload();
+        }
 
         /// <summary>Device layouts the input script can bring in by touching one of their controls.</summary>
         static readonly string[] pluggable = { "Gamepad", "DualShockGamepad" };
