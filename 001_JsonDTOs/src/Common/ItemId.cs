@@ -68,5 +68,9 @@ namespace Common
         CursedGate = 58,
         CursedMedallion = 59,
         TreasureMap = 62,
+        TempleSymbolRunner = 63,
+        TempleSymbolLion = 64,
+        TempleSymbolMonster = 65,
+        TempleSymbolWorrior = 66,
     }
 }

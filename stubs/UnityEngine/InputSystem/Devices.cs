@@ -1,6 +1,8 @@
 // Stand-in for the Input System's devices: InputDevice and the Keyboard, Mouse and Gamepad the game reads
-// (current, the controls it names, the mouse's warp, the gamepad's motor speeds and haptics). The keyboard
-// and the mouse are always there; a gamepad comes when the input script first touches one of its controls.
+// (current, the controls it names, the mouse's warp, the gamepad's motor speeds, printed as they change, and
+// haptics). The keyboard and the mouse are always there; a gamepad comes when the input script first touches
+// one of its controls.
+using System;
 using UnityEngine.InputSystem.Controls;
 using UnityEngine.InputSystem.LowLevel;
 
@@ -126,8 +128,11 @@ namespace UnityEngine.InputSystem
         internal float lowFrequencyMotorSpeed, highFrequencyMotorSpeed;
         internal bool hapticsPaused;
 
+        /// <summary>A change of the motors' speeds is printed: what the player would feel.</summary>
         public void SetMotorSpeeds(float lowFrequency, float highFrequency)
         {
+            if (lowFrequency != lowFrequencyMotorSpeed || highFrequency != highFrequencyMotorSpeed)
+                Debug.Log(FormattableString.Invariant($"Gamepad: motors at {lowFrequency:0.##}, {highFrequency:0.##}"));
             lowFrequencyMotorSpeed = lowFrequency;
             highFrequencyMotorSpeed = highFrequency;
         }
@@ -139,7 +144,7 @@ namespace UnityEngine.InputSystem
         public void ResetHaptics()
         {
             hapticsPaused = false;
-            lowFrequencyMotorSpeed = highFrequencyMotorSpeed = 0f;
+            SetMotorSpeeds(0f, 0f);
         }
 
         internal override void MakeCurrent() => current = this;
