@@ -145,7 +145,9 @@ public class StoryTests
     {
         var at = new Vector3(50, 1, -29.4f);
         ContinueAt(at, 180, p => { });
+        int from = Log.Lines.Count;
         Tap("<Keyboard>/e");
+        Assert.Equal(1, Logged(from, "I need a key."));
         Assert.Contains("I need Rune Symbol of Dark.", TestGame.Show("Canvas/HUD/SubTitleManager"));
         Assert.False(Find("Island_Zone01/CursedGatePortal").activeSelf);
 
