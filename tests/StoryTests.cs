@@ -259,4 +259,26 @@ public class StoryTests
         TestGame.Wait(30);
         TestGame.WaitForScene(Keys.Scenes.MainMenu);
     }
+
+    [Fact]
+    public void TheCursedPlayerOpensTheDaughtersCellRescuesHerCompletesQuest18AndIsTakenToTheShip()
+    {
+        ContinueInTheFullGame(Jail + new Vector3(4, 0, -3.8f), 0, p =>
+        {
+            p.Level = 8;
+            p.HasBeenCursed = true;
+            p.ActiveQuestIds.Add(QuestId.Quest18);
+            p.QuestObjectiveProgress.Add(new QuestData { Id = 9, Amount = 1 });
+            p.Ship.ShipId = ItemId.SmallSailboat;
+        });
+        var daughter = Find("Island_Zone02/Jail/OldMansDaughter");
+
+        Tap("<Keyboard>/e", 6.5f);
+
+        Assert.Equal(1, Progress(10));
+        Assert.Contains(QuestId.Quest18, PlayerData.instance.CompletedQuestIds);
+        Assert.Equal(PlayerShipsManager.instance.currentShipController.GetPlayerDrivingLocation().position, Player.instance.transform.position);
+        Assert.Contains(QuestId.Quest18, SaveSystem.LoadPlayer().CompletedQuestIds);
+        Assert.Contains(SaveSystem.LoadEnvironment(ZoneId.Zone02), r => r.DataType == ItemDataType.Delete && r.Position.ToVector3() == daughter.transform.position);
+    }
 }
