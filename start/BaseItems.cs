@@ -182,11 +182,11 @@ public static class BaseItems
         Set(crafting, "reqsPanelMng", requirements);
     }
 
-    /// <summary>The rows of what a craft or a building needs.</summary>
-    static List<CraftRequiredItemManager> Requirements(Transform parent)
+    /// <summary>The rows of what a craft, a building, a repair or an upgrade needs.</summary>
+    public static List<CraftRequiredItemManager> Requirements(Transform parent, int count = 4)
     {
         var rows = new List<CraftRequiredItemManager>();
-        for (int i = 1; i <= 4; i++)
+        for (int i = 1; i <= count; i++)
         {
             var row = UINode("Requirement" + i, parent, false).AddComponent<CraftRequiredItemManager>();
             Set(row, "image", row.gameObject.AddComponent<Image>());

@@ -59,7 +59,7 @@ public static class BaseSea
         Set(repair, "TitleText", Text("Title", repair.transform));
         Set(repair, "NeedText", Text("Need", repair.transform));
         Set(repair, "instructionText", Text("Instruction", repair.transform));
-        Set(repair, "reqItemList", Requirements(repair.transform, 3));
+        Set(repair, "reqItemList", BaseItems.Requirements(repair.transform, 3));
 
         var panels = UINode("ShipPanelsManager", hud).AddComponent<ShipPanelsManager>();
         Set(panels, "canvas", panels.gameObject.AddComponent<CanvasGroup>());
@@ -80,7 +80,7 @@ public static class BaseSea
         Set(info, "titleText", Text("Title", info.transform));
         Set(info, "descText", Text("Desc", info.transform));
         Set(info, "benefitText", Text("Benefit", info.transform));
-        Set(info, "requiredItems", Requirements(info.transform, 2));
+        Set(info, "requiredItems", BaseItems.Requirements(info.transform, 2));
         Set(info, "panelHeightsForItemNumbers", new List<float> { 120, 160, 200 });
         Set(upgrades, "popupManager", info);
         foreach (var field in new[] { "shipPropsText", "cannonPropsText", "crewPropsText", "instructionText", "txtNextShipWarning" })
@@ -121,21 +121,6 @@ public static class BaseSea
     }
 
     static TextMeshProUGUI Text(string name, Transform parent) => UINode(name, parent).AddComponent<TextMeshProUGUI>();
-
-    static List<CraftRequiredItemManager> Requirements(Transform parent, int count)
-    {
-        var list = new List<CraftRequiredItemManager>();
-        for (int i = 0; i < count; i++)
-        {
-            var row = UINode("Required" + i, parent).AddComponent<CraftRequiredItemManager>();
-            Set(row, "image", row.gameObject.AddComponent<Image>());
-            Set(row, "itemNameText", Text("Name", row.transform));
-            Set(row, "itemAmountText", Text("Amount", row.transform));
-            Set(row, "highlighter", row.gameObject.AddComponent<CanvasGrupHighlighter>());
-            list.Add(row);
-        }
-        return list;
-    }
 
     static List<TradeItemManager> TradeRows(Transform parent, string name, TradeItemType type, int count)
     {

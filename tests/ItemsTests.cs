@@ -7,6 +7,7 @@ using Models;
 using StandIn;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class ItemsTests
 {
@@ -23,21 +24,6 @@ public class ItemsTests
         });
 
     static ItemData Slot(ItemId id, int amount = 1) => new ItemData(id, amount, 0);
-
-    static void Tap(string control, float wait = 0.2f)
-    {
-        Script.Execute("tap " + control);
-        TestGame.Wait(wait);
-    }
-
-    /// <summary>The key held for the seconds, then a moment to stop.</summary>
-    static void Walk(string key, float seconds)
-    {
-        Script.Execute("press " + key);
-        TestGame.Wait(seconds);
-        Script.Execute("release " + key);
-        TestGame.Wait(0.6f);
-    }
 
     /// <summary>The pointer over the UI object for a moment.</summary>
     static void Hover(string path)

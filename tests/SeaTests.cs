@@ -319,9 +319,13 @@ public class SeaTests
         // Alongside its beam with the sails in: F docks to it.
         var dockPoint = pirates.transform.Find("PlunderPoints/DockPointRight");
         if (Vector3.Dot(Ship.transform.position - pirates.transform.position, pirates.transform.right) < 0) dockPoint = pirates.transform.Find("PlunderPoints/DockPointLeft");
-        SailTo(() => dockPoint.position + dockPoint.forward * 5, 2);
-        for (int i = 0; i < 40 && Vector3.Dot(Ship.transform.forward, pirates.transform.forward) < 0.97f; i++) TurnTo(pirates.transform.forward);
-        TestGame.Wait(1);
+        // The beaten ship drifts: the helmsman comes alongside again until the ships lie together.
+        for (int tries = 0; tries < 3 && !Ship.refs.dockManager.IsShipDock(); tries++)
+        {
+            SailTo(() => dockPoint.position + dockPoint.forward * 5, 2);
+            for (int i = 0; i < 40 && Vector3.Dot(Ship.transform.forward, pirates.transform.forward) < 0.97f; i++) TurnTo(pirates.transform.forward);
+            TestGame.Wait(1);
+        }
         Assert.True(Ship.refs.dockManager.IsShipDock());
         Press("<Keyboard>/f");
         TestGame.Wait(8);

@@ -7,6 +7,7 @@ using StandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestGame;
 
 public class StoryTests
 {
@@ -43,21 +44,6 @@ public class StoryTests
         {
             SceneManager.sceneLoaded -= full;
         }
-    }
-
-    static void Tap(string control, float wait = 0.2f)
-    {
-        Script.Execute("tap " + control);
-        TestGame.Wait(wait);
-    }
-
-    /// <summary>The key held for the seconds, then a moment to stop.</summary>
-    static void Walk(string key, float seconds)
-    {
-        Script.Execute("press " + key);
-        TestGame.Wait(seconds);
-        Script.Execute("release " + key);
-        TestGame.Wait(0.6f);
     }
 
     static int Logged(int from, string text) => Log.Lines.Skip(from).Count(l => l.Contains(text));

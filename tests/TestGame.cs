@@ -23,6 +23,7 @@ public static class TestGame
             started = true;
         }
         Devices.ReleaseAll();
+        UnityEngine.Random.InitState(0);
         if (!keepSave) SaveSystem.DeleteExistingGameDatas();
         Scenes.LoadNow(Keys.Scenes.MainMenu);
         Host.Frames(5);
@@ -64,6 +65,22 @@ public static class TestGame
         for (int i = 0; i < 600 && !GameManager.instance.isLoaded; i++) Host.Frame();
         Assert.True(GameManager.instance.isLoaded);
         Host.Frames(5);
+    }
+
+    /// <summary>A control tapped, then the seconds of game time.</summary>
+    public static void Tap(string control, float wait = 0.2f)
+    {
+        Script.Execute("tap " + control);
+        Wait(wait);
+    }
+
+    /// <summary>The key held for the seconds, then a moment to stop.</summary>
+    public static void Walk(string key, float seconds)
+    {
+        Script.Execute("press " + key);
+        Wait(seconds);
+        Script.Execute("release " + key);
+        Wait(0.6f);
     }
 
     /// <summary>Runs the seconds of game time.</summary>

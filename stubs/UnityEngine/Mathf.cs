@@ -70,6 +70,8 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random(0);
 
+        public static void InitState(int seed) => rng = new System.Random(seed);
+
         public static float value => (float)rng.NextDouble();
 
         public static float Range(float min, float max) => min + (max - min) * value;
