@@ -294,6 +294,12 @@ public static class BaseItems
             Set(fire, "delayBeforeBurnDamage", 1f);
             Set(fire, "firstBurningTimeMin", 3);
             Interaction(model, Keyword.BuildInteraction, fire.Interaciton);
+            // The flames, a body of their own: what touches them, the fire burns (their collisions forwarded
+            // to it).
+            var flames = Node("Flames", model.transform);
+            flames.AddComponent<BoxCollider>().size = Vector3.one * 0.6f;
+            flames.AddComponent<Rigidbody>().isKinematic = true;
+            flames.AddComponent<CollisionEventBroadcaster>().target = model;
         }
 
         var grill = Structure(ItemId.CookingGrill);

@@ -354,6 +354,12 @@ public class ItemsTests
         Assert.Contains("Zone Saved!", Log.Lines);
         Assert.Contains(ItemId.CookedFish, SaveSystem.LoadPlayer().inventory.Select(x => x.Id));
         Assert.Contains(SaveSystem.LoadEnvironment(ZoneId.Zone01), r => r.Id == ItemId.CampFire && r.IsBuilded);
+
+        // Who stands in the flames is burnt.
+        var health = PlayerData.instance.Health;
+        Walk("<Keyboard>/s", 0.2f);
+        TestGame.Wait(2);
+        Assert.True(PlayerData.instance.Health < health);
     }
 
     [Fact]
