@@ -139,65 +139,22 @@ public static class BaseFights
         Set(spear, "holdingOffset", new Vector3(0.2f, 1.6f, 0));
     }
 
-    /// <summary>A pirate with a sword (NpcCombatAI, aggressive), standing in an open place to fight it,
-    /// looking away from the start.</summary>
+    /// <summary>A pirate with a sword (NpcCombatAI, aggressive): a person of the island's kind, standing in an
+    /// open place to fight it, looking away from the start.</summary>
     static void Pirate(Transform parent, Vector3 position)
     {
-        var npc = Node("Pirate", parent);
-        npc.transform.localPosition = position;
-        npc.transform.localRotation = Quaternion.Euler(0, 180, 0);
-        npc.layer = LayerMask.NameToLayer("Npc");
-        var capsule = npc.AddComponent<CapsuleCollider>();
-        capsule.height = 1.8f;
-        capsule.radius = 0.3f;
-        capsule.center = new Vector3(0, 0.9f, 0);
-        var body = npc.AddComponent<Rigidbody>();
+        var behaviour = BasePeople.Person("Pirate", NpcId.Pirate, parent, position, false);
+        behaviour.transform.localRotation = Quaternion.Euler(0, 180, 0);
+        var body = behaviour.gameObject.AddComponent<Rigidbody>();
         body.isKinematic = true;
-        var animator = npc.AddComponent<Animator>();
-        var agent = npc.AddComponent<NavMeshAgent>();
-        agent.speed = 1.5f;
-        var itemBase = npc.AddComponent<ItemBase>();
-        itemBase.itemId = ItemId.NPC;
-        var info = npc.AddComponent<InteractionInfo>();
-        info.isDisabled = true;
-        info.ItemBaseEvent.AddListener(itemBase.Interaction);
-        var audio = npc.AddComponent<RandomAudioPlayer>();
-        var behaviour = npc.AddComponent<NpcBehaviour>();
-        var combat = npc.AddComponent<NpcCombatAI>();
-        var ragdoll = npc.AddComponent<RagdollManager>();
-        ragdoll.NormalAnimator = animator;
-        Set(ragdoll, "behaviour", behaviour);
-        Set(ragdoll, "NormalNavMeshAgent", agent);
-        Set(ragdoll, "NormalRigidbody", body);
-        Set(ragdoll, "NormalCollider", capsule);
-        var respawn = npc.AddComponent<RespawnChecker>();
-        var restore = new UnityEngine.Events.UnityEvent();
-        restore.AddListener(behaviour.Restore);
-        Set(respawn, "restoreEvent", restore);
-        var caster = npc.AddComponent<SphareCaster>();
-        Set(caster, "npcBehaviour", behaviour);
-        var hips = Node("Hips", npc.transform);
-        var rightHand = Node("RightHand", hips.transform);
-        var leftHand = Node("LeftHand", hips.transform);
-
-        behaviour.NpcId = NpcId.Pirate;
+        Set(behaviour.referances.ragdollManager, "NormalRigidbody", body);
         Set(behaviour, "overideDefaultHealth", true);
         Set(behaviour, "overidedMaxHealth", 60f);
         Set(behaviour, "arrivingDistanceDefault", 0.5f);
         var refs = behaviour.referances;
-        refs.animator = animator;
-        refs.audioPlayer = audio;
-        refs.itemBase = itemBase;
-        refs.ragdollManager = ragdoll;
-        refs.RightHand = rightHand;
-        refs.LeftHand = leftHand;
-        refs.Hips = hips;
-        refs.agent = agent;
-        refs.mainCollider = capsule;
-        refs.sphareCaster = caster;
-        refs.interactionInfo = info;
-        refs.combatAI = combat;
-        refs.respawnChecker = respawn;
+        var combat = refs.combatAI;
+        var rightHand = refs.RightHand;
+        var hips = refs.Hips;
 
         // The drawn sword in the hand (its blade in front of the pirate) and the sheathed one at the hip.
         var drawn = Object.Instantiate(BaseScene.Find<CacheManager>().GetItemModel(ItemId.WoodenSword), rightHand.transform);
@@ -207,7 +164,6 @@ public static class BaseFights
         drawn.GetComponent<ItemBase>().isHanded = true;
         drawn.GetComponent<ItemBase>().hidenForPointer = true;
         drawn.SetActive(false);
-        combat.behaviour = behaviour;
         combat.settings.canMeleeAttack = true;
         combat.settings.MeleeWeaponActiveObj = drawn;
         combat.settings.MeleeWeaponPassiveObj = Node("SheathedSword", hips.transform);
@@ -218,12 +174,7 @@ public static class BaseFights
         combat.settings.MinWaitTime = 1.5f;
         combat.settings.MaxWaitTime = 2.5f;
 
-        var events = npc.AddComponent<AnimationEventHandler>();
-        Set(events, "animator", animator);
-        Set(events, "npcBehaviour", behaviour);
-        Set(events, "npcCombatAI", combat);
-        Set(events, "audioPlayer", audio);
-        NpcAnimations(animator);
+        NpcAnimations(refs.animator);
     }
 
     /// <summary>The fighter's animator: idle, drawing and sheathing the sword as IsHoldingSword says, the

@@ -203,7 +203,7 @@ public static class BasePeople
 
     /// <summary>A person: the body (its collider on the Npc layer, agent, item, interaction, sounds, combat
     /// and respawn), the model with its animator and hands, and the sphere caster ahead of it.</summary>
-    static NpcBehaviour Person(string name, NpcId id, Transform island, Vector3 at, bool female)
+    public static NpcBehaviour Person(string name, NpcId id, Transform island, Vector3 at, bool female)
     {
         var body = Node(name, island);
         body.layer = LayerMask.NameToLayer("Npc");
