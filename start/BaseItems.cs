@@ -34,8 +34,6 @@ public static class BaseItems
 
     static CanvasGroup Group(string name, Transform parent) => UINode(name, parent).AddComponent<CanvasGroup>().Transparent();
 
-    static TextMeshProUGUI Text(string name, Transform parent) => UINode(name, parent).AddComponent<TextMeshProUGUI>();
-
     static Image Picture(string name, Transform parent) => UINode(name, parent).AddComponent<Image>();
 
     /// <summary>A UI row the cursor can point at: an image with a Button.</summary>

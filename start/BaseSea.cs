@@ -120,8 +120,6 @@ public static class BaseSea
         Set(bars, "shipRadarLayerMask", (LayerMask)LayerMask.GetMask("RaftOrShip"));
     }
 
-    static TextMeshProUGUI Text(string name, Transform parent) => UINode(name, parent).AddComponent<TextMeshProUGUI>();
-
     static List<TradeItemManager> TradeRows(Transform parent, string name, TradeItemType type, int count)
     {
         var list = new List<TradeItemManager>();
