@@ -19,7 +19,7 @@ public static class BaseSea
     /// <summary>Where things stand: the raft in the water off the north shore (the island's edge is at
     /// z 100), the pier east of it with the ships' berth, a rock off the shore, and the pirate ship's
     /// patrol out at sea.</summary>
-    public static readonly Vector3 RaftPosition = new Vector3(-10, 0, 101.6f), DockPosition = new Vector3(10, 0, 100),
+    public static readonly Vector3 RaftPosition = new Vector3(-10, 0, 106.3f), DockPosition = new Vector3(10, 0, 100),
         ShipBerth = new Vector3(16, 0, 112), RockPosition = new Vector3(40, 0, 135), EnemyShipPosition = new Vector3(0, 0, 320);
 
     public static void Build()

@@ -47,7 +47,7 @@ public class SeaTests
     [Fact]
     public void TheRaftIsBuiltBoardedPaddledAndLeft()
     {
-        ContinueWith(V(-10, 1, 99.5f), ItemId.None, p => p.inventory = new List<ItemData> { new ItemData(ItemId.Wood, 10), new ItemData(ItemId.Branch, 5) });
+        ContinueWith(V(-10, -0.2f, 104.2f), ItemId.None, p => p.inventory = new List<ItemData> { new ItemData(ItemId.Wood, 10), new ItemData(ItemId.Branch, 5) });
         var raft = Object.FindObjectOfType<Raft>();
 
         Press("<Keyboard>/e");
@@ -63,7 +63,7 @@ public class SeaTests
         Press("<Keyboard>/a", 1);
         TestGame.Wait(3);
         var item = raft.GetComponent<ItemBase>().item;
-        Assert.True(raft.transform.position.z > 104);
+        Assert.True(raft.transform.position.z > 108);
         Assert.True(raft.transform.eulerAngles.y > 180);
         Assert.StartsWith("Sails: ", item.SpecialInfo);
         Assert.True(item.CurrentLifeTime < item.TotalLifeTime);
@@ -79,7 +79,7 @@ public class SeaTests
     {
         TestGame.Continue(p =>
         {
-            p.Position = Converter.ToVector3Data(V(-10, 1, 99.5f));
+            p.Position = Converter.ToVector3Data(V(-10, -0.2f, 104.2f));
             SaveTheRaft(1);
         });
         TestGame.Wait(1);
@@ -440,7 +440,7 @@ public class SeaTests
         // On the raft, worn to half; its repair costs half its building.
         TestGame.Continue(p =>
         {
-            p.Position = Converter.ToVector3Data(V(-9.5f, 0.6f, 102.2f));
+            p.Position = Converter.ToVector3Data(V(-9.5f, 0.6f, 106.9f));
             p.inventory = new List<ItemData> { new ItemData(ItemId.Wood, 10), new ItemData(ItemId.Branch, 5), new ItemData(ItemId.BasicStoneHammer, 1) };
             SaveTheRaft(50);
         });

@@ -4,8 +4,8 @@
 // of the components on the object: an ability earlier than the active one replaces it, Locomotion is the
 // fallback. It runs the active ability's UpdateAbility each frame and FixedUpdateAbility each fixed step,
 // and with the ability's root motion lets the animator's movement drive the body (OnAnimatorMove).
-// After each physics step it finds the ground with a short ray below the feet and, as the missing
-// collision response would, keeps a falling body on it.
+// After each physics step it keeps the character out of the solids it does not step onto (a wall, bars,
+// a step's side), then finds the ground with a short ray below the feet and keeps a falling body on it.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using StandIn;
@@ -190,6 +190,7 @@ namespace MelraTo.ThirdPersonSystem
         {
             m_Rigidbody = GetComponent<Rigidbody>();
             m_Capsule = GetComponent<CapsuleCollider>();
+            if (m_Rigidbody != null) m_Rigidbody.controlled = true;
         }
 
         /// <summary>The abilities on the object, in the order of the components; each given this controller.</summary>
@@ -229,7 +230,34 @@ namespace MelraTo.ThirdPersonSystem
         static void AfterPhysicsStep()
         {
             foreach (var system in live.ToArray())
-                if (!system.destroyed && system.isActiveAndEnabled) system.CheckGround();
+                if (!system.destroyed && system.isActiveAndEnabled)
+                {
+                    system.KeepOutOfWalls();
+                    system.CheckGround();
+                }
+        }
+
+        /// <summary>The moving capsule, above the height the ground check steps onto, is put out of the solid
+        /// colliders (not the character's own) the level way, and its motion into them stops.</summary>
+        void KeepOutOfWalls()
+        {
+            var body = m_Rigidbody;
+            if (body == null || body.isKinematic || m_Capsule == null || !m_Capsule.enabled) return;
+            var capsule = m_Capsule.bounds;
+            float bottom = transform.position.y + GroundRayLift;
+            if (capsule.max.y <= bottom) return;
+            var centre = new Vector3(capsule.center.x, (bottom + capsule.max.y) / 2f, capsule.center.z);
+            var half = new Vector3(capsule.extents.x, (capsule.max.y - bottom) / 2f, capsule.extents.z);
+            var level = new[] { Vector3.right, Vector3.up, Vector3.forward };
+            foreach (var wall in PhysicsWorld.LiveColliders())
+            {
+                if (wall.isTrigger || wall.transform.IsChildOf(transform)) continue;
+                if (!Physics.BoxPenetration((centre, level, half), wall.OrientedBox(), true, out var push, out float depth) || push == Vector3.zero) continue;
+                transform.position += push * depth;
+                centre += push * depth;
+                float into = Vector3.Dot(body.velocity, push);
+                if (into < 0f) body.velocity -= push * into;
+            }
         }
 
         /// <summary>A ray down from above the feet: the ground is the nearest collider (not the character's

@@ -54,12 +54,21 @@ namespace UnityEngine.AI
         /// or over it when the position is inside one, within maxDistance; else the position itself.</summary>
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            int solids = Physics.DefaultRaycastLayers & ~LayerMask.GetMask("Npc", "Player");
-            var position = sourcePosition;
-            if (Physics.Raycast(sourcePosition, Vector3.down, out var ground, maxDistance, solids, QueryTriggerInteraction.Ignore)
-                || Physics.Raycast(sourcePosition + Vector3.up * maxDistance, Vector3.down, out ground, maxDistance, solids, QueryTriggerInteraction.Ignore))
-                position = ground.point;
+            Surface(sourcePosition, maxDistance, out var position);
             hit = NavMeshHit.At(position, areaMask);
+            return true;
+        }
+
+        /// <summary>The top of the solid (not a character) under the position, or over it when the position is
+        /// inside one, within maxDistance; false (and the position itself) when there is none.</summary>
+        internal static bool Surface(Vector3 sourcePosition, float maxDistance, out Vector3 position)
+        {
+            int solids = Physics.DefaultRaycastLayers & ~LayerMask.GetMask("Npc", "Player");
+            position = sourcePosition;
+            if (!Physics.Raycast(sourcePosition, Vector3.down, out var ground, maxDistance, solids, QueryTriggerInteraction.Ignore)
+                && !Physics.Raycast(sourcePosition + Vector3.up * maxDistance, Vector3.down, out ground, maxDistance, solids, QueryTriggerInteraction.Ignore))
+                return false;
+            position = ground.point;
             return true;
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.AI.NavMeshAgent. The whole world is walkable: each frame, after Update, an
 // enabled agent goes in a straight line toward its destination at its speed (stopping at the stopping
-// distance), turning to face where it goes. It gets on an off-mesh link when it stands within its radius
+// distance), turning to face where it goes. The agent and its destination keep to the walkable surface
+// (NavMesh.Surface: the top of the solid under them, or over them when inside one), where there is one. It gets on an off-mesh link when it stands within its radius
 // of one end and the other end is nearer its destination; it then crosses by itself, or waits for
 // CompleteOffMeshLink when autoTraverseOffMeshLink is off.
 using System;
@@ -52,6 +53,14 @@ namespace UnityEngine.AI
 
         Vector3 Position => updatePosition ? transform.position : simulated;
 
+        /// <summary>How far above and below a walking agent its surface is looked for, and its destination's.</summary>
+        const float StepReach = 1f, DestinationReach = 10f;
+
+        /// <summary>The point on the walkable surface under (or over) the position, the agent's base offset
+        /// above it; the position itself where there is no surface.</summary>
+        Vector3 OnSurface(Vector3 position, float reach) =>
+            NavMesh.Surface(position, reach, out var surface) ? surface + Vector3.up * baseOffset : position;
+
         public bool SetDestination(Vector3 target)
         {
             if (!isOnNavMesh)
@@ -59,7 +68,7 @@ namespace UnityEngine.AI
                 Debug.LogError("\"SetDestination\" can only be called on an active agent that has been placed on a NavMesh.");
                 return false;
             }
-            this.target = target;
+            this.target = OnSurface(target, DestinationReach);
             moving = true;
             return true;
         }
@@ -76,7 +85,7 @@ namespace UnityEngine.AI
         /// <summary>Moves the agent by an offset (root motion), the transform too while updatePosition is on.</summary>
         public void Move(Vector3 offset)
         {
-            simulated = Position + offset;
+            simulated = OnSurface(Position + offset, StepReach);
             if (updatePosition) transform.position = simulated;
         }
 
@@ -120,6 +129,8 @@ namespace UnityEngine.AI
             float distance = Vector3.Distance(simulated, target);
             if (distance < 1e-4f) { moving = false; return; }
             Advance(target, stoppingDistance, dt);
+            simulated = OnSurface(simulated, StepReach);
+            if (updatePosition) transform.position = simulated;
             if (Vector3.Distance(simulated, target) < 1e-4f) moving = false;
             TryGetOnLink();
         }

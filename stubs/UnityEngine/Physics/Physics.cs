@@ -179,24 +179,40 @@ namespace UnityEngine
         }
 
         /// <summary>Separating-axis test of two oriented boxes (centre, axes, half extents).</summary>
-        internal static bool BoxOverlaps(Vector3 center, Vector3[] u, Vector3 halfExtents, (Vector3 center, Vector3[] axes, Vector3 half) b)
+        internal static bool BoxOverlaps(Vector3 center, Vector3[] u, Vector3 halfExtents, (Vector3 center, Vector3[] axes, Vector3 half) b) =>
+            BoxPenetration((center, u, halfExtents), b, false, out _, out _);
+
+        /// <summary>Separating-axis test of two oriented boxes; when they overlap, the shortest way to put a out
+        /// of b (a unit direction and its length), over every axis or over the level ones only.</summary>
+        internal static bool BoxPenetration((Vector3 center, Vector3[] axes, Vector3 half) a, (Vector3 center, Vector3[] axes, Vector3 half) b,
+            bool levelOnly, out Vector3 push, out float depth)
         {
-            var h = new[] { Mathf.Abs(halfExtents.x), Mathf.Abs(halfExtents.y), Mathf.Abs(halfExtents.z) };
-            var offset = b.center - center;
+            var u = a.axes;
+            var h = new[] { Mathf.Abs(a.half.x), Mathf.Abs(a.half.y), Mathf.Abs(a.half.z) };
+            var offset = b.center - a.center;
             var axes = new List<Vector3>(15);
             axes.AddRange(b.axes);
             axes.AddRange(u);
-            foreach (var a in b.axes)
+            foreach (var x in b.axes)
                 foreach (var v in u)
                 {
-                    var cross = Vector3.Cross(a, v);
-                    if (cross.sqrMagnitude > 1e-10f) axes.Add(cross);
+                    var cross = Vector3.Cross(x, v);
+                    if (cross.sqrMagnitude > 1e-10f) axes.Add(cross.normalized);
                 }
+            push = Vector3.zero;
+            depth = float.PositiveInfinity;
             foreach (var axis in axes)
             {
                 float ra = h[0] * Math.Abs(Vector3.Dot(u[0], axis)) + h[1] * Math.Abs(Vector3.Dot(u[1], axis)) + h[2] * Math.Abs(Vector3.Dot(u[2], axis));
                 float rb = b.half.x * Math.Abs(Vector3.Dot(b.axes[0], axis)) + b.half.y * Math.Abs(Vector3.Dot(b.axes[1], axis)) + b.half.z * Math.Abs(Vector3.Dot(b.axes[2], axis));
-                if (Math.Abs(Vector3.Dot(offset, axis)) > ra + rb + 1e-6f) return false;
+                float apart = Vector3.Dot(offset, axis);
+                if (Math.Abs(apart) > ra + rb + 1e-6f) return false;
+                if (levelOnly && Math.Abs(axis.y) > 1e-4f) continue;
+                if (ra + rb - Math.Abs(apart) < depth)
+                {
+                    depth = ra + rb - Math.Abs(apart);
+                    push = apart > 0f ? -axis : axis;
+                }
             }
             return true;
         }

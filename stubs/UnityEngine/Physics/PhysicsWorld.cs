@@ -1,5 +1,6 @@
 // The physics step the engine would run after each fixed update (StandIn.Host.FixedStep): it moves the
-// rigidbodies, then finds the overlapping pairs (a rigidbody's colliders against the others, by their
+// rigidbodies, puts a moving body that has run into a solid collider back out of it (a falling body comes
+// to rest on what is under it), then finds the overlapping pairs (a rigidbody's colliders against the others, by their
 // bounds, a box by its turned box) and sends OnTriggerEnter/Stay/Exit and OnCollisionEnter/Stay/Exit to
 // the scripts on both objects and on their bodies' objects, disabled scripts included, as the engine does. A pair whose side
 // is disabled, deactivated or destroyed exits.
@@ -45,9 +46,32 @@ namespace UnityEngine
         static void Step()
         {
             float dt = Time.fixedDeltaTime;
+            List<Collider> solids = null;
             foreach (var body in bodies.ToList())
-                if (!body.destroyed && body.gameObject.activeInHierarchy) body.Step(dt);
+                if (!body.destroyed && body.gameObject.activeInHierarchy)
+                {
+                    body.Step(dt);
+                    if (body.isKinematic || body.sleeping || body.controlled) continue;
+                    KeepOut(body, solids ?? (solids = LiveColliders().Where(c => !c.isTrigger).ToList()));
+                }
             FindContacts();
+        }
+
+        /// <summary>The body's solid colliders are put out of the solid colliders of other objects (but what it
+        /// carries and the characters, which keep out of it themselves) by the shortest way, and its motion
+        /// into them stops; a body on top of something comes to rest there.</summary>
+        static void KeepOut(Rigidbody body, List<Collider> solids)
+        {
+            foreach (var own in solids.Where(c => ReferenceEquals(c.attachedRigidbody, body)).ToList())
+                foreach (var other in solids)
+                {
+                    var otherBody = other.attachedRigidbody;
+                    if (ReferenceEquals(otherBody, body) || (otherBody != null && otherBody.controlled) || other.transform.IsChildOf(body.transform)
+                        || !own.WorldBounds().Intersects(other.WorldBounds())) continue;
+                    if (!Physics.BoxPenetration(own.OrientedBox(), other.OrientedBox(), false, out var push, out float depth) || push == Vector3.zero) continue;
+                    body.transform.position += push * depth;
+                    body.Stop(push);
+                }
         }
 
         static void FindContacts()

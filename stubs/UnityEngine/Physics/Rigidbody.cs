@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Rigidbody: a non-kinematic body moves by its velocity, gravity and the forces
 // added to it at each fixed step (PhysicsWorld runs it), with linear and angular drag and the frozen axes.
-// There is no collision response. A body sleeps only when told to, until woken, moved or pushed.
+// PhysicsWorld puts it out of the solid colliders it runs into (Stop). A body sleeps only when told to, until woken, moved or pushed.
 using System;
 
 namespace UnityEngine
@@ -22,6 +22,9 @@ namespace UnityEngine
         internal Vector3? pendingPosition;
         internal Quaternion? pendingRotation;
         internal bool sleeping;
+
+        /// <summary>A character controller's body: the controller keeps it out of solids itself.</summary>
+        internal bool controlled;
 
         public bool isKinematic { get; set; }
 
@@ -67,6 +70,20 @@ namespace UnityEngine
         }
 
         public void WakeUp() => sleeping = false;
+
+        /// <summary>The body has run into a solid whose surface faces the way given: its motion into it
+        /// stops, and on top of it (the surface facing up) the body comes to rest.</summary>
+        internal void Stop(Vector3 normal)
+        {
+            if (normal.y > 0.7f)
+            {
+                linearVelocity = Vector3.zero;
+                spin = Vector3.zero;
+                return;
+            }
+            float into = Vector3.Dot(linearVelocity, normal);
+            if (into < 0f) linearVelocity -= normal * into;
+        }
 
         internal override void OnAwakeInternal() => PhysicsWorld.Add(this);
 
