@@ -148,20 +148,40 @@ public static class BaseProgress
         camera.GetComponent<CinemachineCollider>().enabled = false;
     }
 
-    /// <summary>The player's look: CCManager's panel holds the character panel (the body type) and a
-    /// row for each colour part, each stepping through its palette; the appearance NPC (the people's
-    /// barber) opens it.</summary>
+    /// <summary>A character's look under its model: the male and the female body (hidden), and the
+    /// texture modifier's colour parts, each in a cell of the texture. Returns the modifier.</summary>
+    public static PlayerTextureModifier Bodies(Transform model, PlayerTextureModifier modifier)
+    {
+        Node("MaleBody", model);
+        Node("FemaleBody", model, false);
+        var parts = new List<PlayerColorData>();
+        foreach (ColorPartName part in System.Enum.GetValues(typeof(ColorPartName)))
+            if (part != ColorPartName.HairColor)
+                parts.Add(new PlayerColorData { colorPartName = part, rowNumber = parts.Count / 8 + 1, columnNumber = parts.Count % 8 + 1, color = Color.white });
+        Set(modifier, "colorData", parts);
+        return modifier;
+    }
+
+    /// <summary>The player's look: CCManager's panel holds the look's panel; the appearance NPC (the
+    /// people's barber) opens it.</summary>
     static void Look()
     {
         var cc = BaseScene.Find<CCManager>();
         var panel = cc.transform.Find("panel");
+        LookPanel(panel, BaseScene.Player.transform.Find("Model"), BaseScene.Player.GetComponent<PlayerTextureModifier>());
+        Button("Close", panel, Keyword.CloseInteraction, cc.HidePanel);
+    }
+
+    /// <summary>The look's panel over a character's bodies (Bodies): the character panel (the body type)
+    /// and a row for each colour part, each stepping through its palette. The barber's panel in Base,
+    /// the character panel of a new game in the menu.</summary>
+    public static void LookPanel(Transform panel, Transform model, PlayerTextureModifier modifier)
+    {
         var character = panel.gameObject.AddComponent<PlayerCustomizationPanel>();
         Set(character, "lblBodyType", UINode("BodyType", panel).AddComponent<TextMeshProUGUI>());
         Button("ChangeBodyType", panel, Keyword.MenuCharacterGender, character.onChangeBodyType);
-        var model = BaseScene.Player.transform.Find("Model");
         Set(character, "maleMeshes", new List<GameObject> { model.Find("MaleBody").gameObject });
         Set(character, "femaleMeshes", new List<GameObject> { model.Find("FemaleBody").gameObject });
-        var modifier = BaseScene.Player.GetComponent<PlayerTextureModifier>();
         foreach (var (part, palette) in new[] { (ColorPartName.MaleHair, new[] { "#5E4937", "#1E1E1E", "#C8A52C" }), (ColorPartName.MaleShirt, new[] { "#E0DFD2", "#608990", "#B24A47" }), (ColorPartName.FemaleHair, new[] { "#594230", "#1E1E1E", "#C8A52C" }) })
         {
             var row = UINode(part.ToString(), panel).AddComponent<PlayerCustomizationPanelRow>();
@@ -173,7 +193,6 @@ public static class BaseProgress
             Button("Left", row.transform, Keyword.Left, () => row.OnClicked(true));
             Button("Right", row.transform, Keyword.Right, () => row.OnClicked(false));
         }
-        Button("Close", panel, Keyword.CloseInteraction, cc.HidePanel);
     }
 
     static Color Colour(string html)
@@ -250,17 +269,10 @@ public static class BaseProgress
     {
         var player = BaseScene.Player;
         var model = player.transform.Find("Model");
-        var male = Node("MaleBody", model);
-        var female = Node("FemaleBody", model, false);
         var customizer = player.GetComponent<PlayerCustomizer>();
-        Set(customizer, "maleMeshes", new List<GameObject> { male });
-        Set(customizer, "femaleMeshes", new List<GameObject> { female });
-        Set(customizer, "textureModifier", player.GetComponent<PlayerTextureModifier>());
-        var parts = new List<PlayerColorData>();
-        foreach (ColorPartName part in System.Enum.GetValues(typeof(ColorPartName)))
-            if (part != ColorPartName.HairColor)
-                parts.Add(new PlayerColorData { colorPartName = part, rowNumber = parts.Count / 8 + 1, columnNumber = parts.Count % 8 + 1, color = Color.white });
-        Set(player.GetComponent<PlayerTextureModifier>(), "colorData", parts);
+        Set(customizer, "textureModifier", Bodies(model, player.GetComponent<PlayerTextureModifier>()));
+        Set(customizer, "maleMeshes", new List<GameObject> { model.Find("MaleBody").gameObject });
+        Set(customizer, "femaleMeshes", new List<GameObject> { model.Find("FemaleBody").gameObject });
         var bones = player.GetComponent<PlayerBoneModeManager>();
         Set(bones, "NormalModeModelObj", model.gameObject);
         Set(bones, "BoneModeModelObj", Node("BoneModel", player.transform, false));

@@ -82,13 +82,19 @@ public static class MainMenuScene
         Button("Start", gameMode.transform, Keyword.MainMenuNewGame, hud.StartNewGame_ShowCharSelector);
         Button("Back", gameMode.transform, Keyword.MainMenuBack, hud.HideGameModeNewGamePanel);
 
+        // The character panel: the look's panel, as the barber's in Base, over a preview of the bodies
+        // that its camera shows. MenuHUD's gender button is left out: it refreshes the Player, which
+        // the menu has not.
         var character = UINode("CharacterCustomizationPanel", root, false);
         Set(hud, "CharacterCustomizationPanel", character);
-        Set(hud, "txtCharacterGender", UINode("Gender", character.transform).AddComponent<TextMeshProUGUI>());
         Button("Start", character.transform, Keyword.MainMenuNewGame, hud.StartNewGame_ShowIntro);
         Button("Back", character.transform, Keyword.MainMenuBack, hud.HideCharacterSelectorPanel);
-        Set(hud, "btnGenderItem", Button("ChangeGender", character.transform, Keyword.MenuCharacterGender, hud.ChangeCharacterGender).gameObject);
-        Set(hud, "CharacterCamera", Node("CharacterCamera", null, false));
+        var characterCamera = Node("CharacterCamera", null, false);
+        Set(hud, "CharacterCamera", characterCamera);
+        var body = Node("Character", characterCamera.transform);
+        body.transform.localPosition = new Vector3(0, -1, 3);
+        var model = Node("Model", body.transform).transform;
+        BaseProgress.LookPanel(character.transform, model, BaseProgress.Bodies(model, body.AddComponent<PlayerTextureModifier>()));
 
         var settings = UINode("SettingsPanel", root, false);
         Set(hud, "SettingsPanel", settings);

@@ -65,6 +65,29 @@ public class MainMenuTests
     }
 
     [Fact]
+    public void TheCharacterPanelsBodyButtonSwitchesThePreviewAndThePlayerHasThatBodyInBase()
+    {
+        try
+        {
+            TestGame.NewGame(() =>
+            {
+                int exceptions = Host.Exceptions;
+                Assert.Contains("FemaleBody (inactive)", TestGame.Show("CharacterCamera"));
+                TestGame.Click(Hud + "CharacterCustomizationPanel/ChangeBodyType");
+                Assert.Contains("BodyType  TextMeshProUGUI: 1 / 2", TestGame.Show(Hud + "CharacterCustomizationPanel/BodyType"));
+                Assert.Contains("MaleBody (inactive)", TestGame.Show("CharacterCamera"));
+                Assert.Equal(exceptions, Host.Exceptions);
+            });
+            Assert.Contains("MaleBody (inactive)", TestGame.Show("Player/Model"));
+        }
+        finally
+        {
+            SettingsManager.instance.gameSetting.IsFemale = false;
+            SettingsManager.instance.Save();
+        }
+    }
+
+    [Fact]
     public void AnEasyGameTurnsTheDangersOffAndNormalTurnsThemOn()
     {
         TestGame.MainMenu();

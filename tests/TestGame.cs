@@ -29,14 +29,15 @@ public static class TestGame
         Host.Frames(5);
     }
 
-    /// <summary>A new game from the menu: New Game, the game mode, the character, then the Intro skipped
-    /// by holding F, until Base has loaded.</summary>
-    public static void NewGame()
+    /// <summary>A new game from the menu: New Game, the game mode, the character (what the hands do on
+    /// its panel, if anything), then the Intro skipped by holding F, until Base has loaded.</summary>
+    public static void NewGame(Action character = null)
     {
         MainMenu();
         Click("Canvas/MenuHUD/PreviewMessage/Continue");
         Click("Canvas/MenuHUD/MenuPanel/MainPanel/NewGame");
         Click("Canvas/MenuHUD/GameModeNewGamePanel/Start");
+        character?.Invoke();
         Click("Canvas/MenuHUD/CharacterCustomizationPanel/Start");
         WaitForScene(Keys.Scenes.Intro);
         Script.Execute("press <Keyboard>/f");

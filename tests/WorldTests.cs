@@ -223,6 +223,38 @@ public class WorldTests
     }
 
     [Fact]
+    public void LoadGameInTheInGameMenuClosesItFadesAndReloadsTheLastSave()
+    {
+        TestGame.Continue(p => p.Position = Converter.ToVector3Data(new Vector3(5, 1, 5)));
+        TestGame.Walk("<Keyboard>/w", 1);
+
+        Script.Execute("tap <Keyboard>/escape");
+        Host.Frames(2);
+        TestGame.Click("Canvas/MenuHUD/MenuPanel/MainPanel/LoadGame");
+        Assert.Equal(1, Time.timeScale);
+        for (int i = 0; i < 600 && GameManager.instance.isLoaded; i++) Host.Frame();
+        TestGame.WaitForScene(Keys.Scenes.Base);
+        for (int i = 0; i < 600 && !GameManager.instance.isLoaded; i++) Host.Frame();
+
+        Assert.Equal(new Vector3(5, 1, 5), Player.instance.transform.position);
+    }
+
+    [Fact]
+    public void ASaveWithNoExperienceOnFortIslandContinuesAtTheStartPointOnTheStartIsland()
+    {
+        TestGame.Continue(p =>
+        {
+            p.Experience = 0;
+            p.LastZoneId = ZoneId.Zone02;
+            p.Position = Converter.ToVector3Data(new Vector3(640, 1, 0));
+        });
+        TestGame.Wait(1);
+
+        Assert.Equal(new Vector3(0, 1, 0), Player.instance.transform.position);
+        Assert.False(Player.instance.isSwimming);
+    }
+
+    [Fact]
     public void InThisDemoTheCurseEndsTheGameWithTheEndOfDemoPanel()
     {
         TestGame.Continue(p =>

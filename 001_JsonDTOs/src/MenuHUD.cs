@@ -600,6 +600,7 @@ public class MenuHUD : MonoBehaviour
         SoundManager.instance.SetAmbianceLowPass(22000);
         SoundManager.instance.SetAmbiancePitch(1f);
         GameManager.instance.LoadLastSavedScene(PenaltyType.None, 0, 2, false);
+        SetVisible(false);
     }
 
     public void BackToMainMenu()

@@ -9,8 +9,9 @@ using UnityEngine;
 /// inside the zone's area, and loads the zone's island when the player comes within loadDistance.
 /// Loading finds the zone's IslandManager (kept inactive until then), applies the zone's
 /// environment save to the objects under it, and activates it. Islands stay loaded for the rest of
-/// the scene. When the game data has been read and no zone is active yet, the zone the player was
-/// saved in loads at once and becomes the player's first active zone.
+/// the scene. When the game data has been read and no zone is active yet, the zone the player
+/// starts in (the saved one; with no experience, the start point's) loads at once and becomes the
+/// player's first active zone.
 /// </summary>
 public class ZoneManager : MonoBehaviour
 {
@@ -92,9 +93,10 @@ public class ZoneManager : MonoBehaviour
     #region Start Zone
 
     /// <summary>
-    /// The island zone the game starts in, once the game data is read: the zone of the last save
-    /// (a new game's is Zone01), or, when no zone with an island has that id, the island zone
-    /// nearest to where the player will be placed.
+    /// The island zone the game starts in, once the game data is read: the zone of the last save,
+    /// or, when no zone with an island has that id, the island zone nearest to where the player
+    /// will be placed. A player with no experience is placed at the start point, whatever zone the
+    /// save names, so his start zone is the start point's.
     /// </summary>
     private ZoneManager GetStartZone()
     {
@@ -105,14 +107,14 @@ public class ZoneManager : MonoBehaviour
 
         var _zones = GameManager.instance.ZoneManagers.Where(x => x != null && x.isIslandZone && x.FindIsland() != null).ToList();
 
-        var _savedZone = _zones.FirstOrDefault(x => x.zoneId == PlayerData.instance.LastZoneId);
+        var _savedZone = PlayerData.instance.Experience == 0 ? null : _zones.FirstOrDefault(x => x.zoneId == PlayerData.instance.LastZoneId);
         if (_savedZone != null)
         {
             return _savedZone;
         }
 
-        // A new game has already been moved to the start point, a loaded one goes to its saved
-        // position.
+        // A player with no experience has already been moved to the start point, a loaded one goes
+        // to its saved position.
         var _spawnPoint = PlayerData.instance.Experience == 0 ? Player.instance.transform.position : PlayerData.instance.Position.ToVector3();
         return _zones.OrderBy(x => Vector3.Distance(x.transform.position, _spawnPoint)).FirstOrDefault();
     }
