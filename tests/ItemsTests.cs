@@ -153,6 +153,11 @@ public class ItemsTests
         var dropped = Island.Find("Wood(Clone)");
         Assert.NotNull(dropped);
         Assert.Equal(ItemDataType.Insert, dropped.GetComponent<SaveDataObject>().saveDataItem.DataType);
+        // It falls onto the ground ahead, where E picks it up again.
+        TestGame.Wait(3);
+        Assert.InRange(dropped.position.y, 1f, 1.5f);
+        Tap("<Keyboard>/e", 1.5f);
+        Assert.Equal(2, Slots[0].Amount);
 
         Tap("<Keyboard>/i");
         Assert.Contains("sprite BasicStoneAxe", TestGame.Show("Canvas/HUD/SubInventoryManager/Main2"));

@@ -189,6 +189,11 @@ public class StoryTests
                 Assert.False(placed.GetComponent<Rigidbody>().isKinematic);
                 Assert.False(nail.GetComponent<ItemBase>().hidenForPointer);
                 TestGame.Wait(6);
+                // The first lies on the temple's floor below its nail, where it is picked up again.
+                Assert.True(placed.transform.position == Temple + new Vector3(-3, 0.25f, -4.5f));
+                Walk("<Keyboard>/a", 2f);
+                Tap("<Keyboard>/e", 1.5f);
+                Assert.Equal(1, Inventory.instance.GetTotalAmountOf(held[0]));
             }
         }
     }

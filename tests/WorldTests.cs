@@ -148,8 +148,14 @@ public class WorldTests
     }
 
     [Fact]
-    public void TheStepSouthWestOfTheStartIsClimbedAndSpaceJumps()
+    public void TheStepSouthWestOfTheStartStopsAWalkIntoItsSideIsClimbedAndSpaceJumps()
     {
+        // Walking south into its north side, which the player does not step onto: he stops at it.
+        TestGame.Continue(p => p.Position = Converter.ToVector3Data(new Vector3(-9, 1, -5)));
+        TestGame.Walk("<Keyboard>/s", 1);
+        Assert.Equal(-7.2f, Player.instance.transform.position.z, 1);
+        Assert.Equal(1f, Player.instance.transform.position.y, 1);
+
         TestGame.Continue(p => p.Position = Converter.ToVector3Data(new Vector3(-4, 1, -9)));
 
         // A quarter turn to the west, then walk.

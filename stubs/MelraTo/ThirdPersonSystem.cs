@@ -238,21 +238,31 @@ namespace MelraTo.ThirdPersonSystem
         }
 
         /// <summary>The moving capsule, above the height the ground check steps onto, is put out of the solid
-        /// colliders (not the character's own) the level way, and its motion into them stops.</summary>
+        /// colliders (not the character's own) the level way, round another upright capsule, and its motion
+        /// into them stops.</summary>
         void KeepOutOfWalls()
         {
             var body = m_Rigidbody;
             if (body == null || body.isKinematic || m_Capsule == null || !m_Capsule.enabled) return;
             var capsule = m_Capsule.bounds;
-            float bottom = transform.position.y + GroundRayLift;
+            float bottom = transform.position.y + GroundRayLift + 0.01f;
             if (capsule.max.y <= bottom) return;
             var centre = new Vector3(capsule.center.x, (bottom + capsule.max.y) / 2f, capsule.center.z);
             var half = new Vector3(capsule.extents.x, (capsule.max.y - bottom) / 2f, capsule.extents.z);
             var level = new[] { Vector3.right, Vector3.up, Vector3.forward };
+            var reach = new Bounds(centre, half * 2f);
             foreach (var wall in PhysicsWorld.LiveColliders())
             {
-                if (wall.isTrigger || wall.transform.IsChildOf(transform)) continue;
+                if (wall.isTrigger || !wall.WorldBounds().Intersects(reach) || wall.transform.IsChildOf(transform)) continue;
                 if (!Physics.BoxPenetration((centre, level, half), wall.OrientedBox(), true, out var push, out float depth) || push == Vector3.zero) continue;
+                if (wall is CapsuleCollider round && round.direction == 1)
+                {
+                    var apart = centre - round.bounds.center;
+                    apart.y = 0f;
+                    depth = half.x + round.bounds.extents.x - apart.magnitude;
+                    if (depth <= 0f) continue;
+                    push = apart.sqrMagnitude > 1e-8f ? apart.normalized : push;
+                }
                 transform.position += push * depth;
                 centre += push * depth;
                 float into = Vector3.Dot(body.velocity, push);

@@ -20,7 +20,10 @@ namespace UnityEngine.AI
             Host.AfterUpdate += StepAll;
         }
 
-        Vector3 target;
+        Vector3 target, requested;
+        Vector3 surfaceAt;
+        float surfaceHeight;
+        bool surfaceFound;
         bool moving;
         Vector3 simulated;
         Vector3 currentVelocity;
@@ -61,6 +64,20 @@ namespace UnityEngine.AI
         Vector3 OnSurface(Vector3 position, float reach) =>
             NavMesh.Surface(position, reach, out var surface) ? surface + Vector3.up * baseOffset : position;
 
+        /// <summary>A walking agent's position on the surface, looked for again each quarter metre it goes.</summary>
+        Vector3 KeepOnSurface(Vector3 position)
+        {
+            var flat = new Vector3(position.x, 0f, position.z);
+            if (!surfaceFound || (flat - surfaceAt).sqrMagnitude > 0.0625f)
+            {
+                surfaceHeight = OnSurface(position, StepReach).y;
+                surfaceAt = flat;
+                surfaceFound = true;
+            }
+            position.y = surfaceHeight;
+            return position;
+        }
+
         public bool SetDestination(Vector3 target)
         {
             if (!isOnNavMesh)
@@ -68,7 +85,9 @@ namespace UnityEngine.AI
                 Debug.LogError("\"SetDestination\" can only be called on an active agent that has been placed on a NavMesh.");
                 return false;
             }
-            this.target = OnSurface(target, DestinationReach);
+            // The same destination asked again (as every frame) is where it was found on the surface.
+            if (!moving || target != requested) this.target = OnSurface(target, DestinationReach);
+            requested = target;
             moving = true;
             return true;
         }
@@ -77,6 +96,7 @@ namespace UnityEngine.AI
         public bool Warp(Vector3 newPosition)
         {
             link = null;
+            surfaceFound = false;
             simulated = newPosition;
             transform.position = newPosition;
             return true;
@@ -85,7 +105,7 @@ namespace UnityEngine.AI
         /// <summary>Moves the agent by an offset (root motion), the transform too while updatePosition is on.</summary>
         public void Move(Vector3 offset)
         {
-            simulated = OnSurface(Position + offset, StepReach);
+            simulated = KeepOnSurface(Position + offset);
             if (updatePosition) transform.position = simulated;
         }
 
@@ -129,7 +149,7 @@ namespace UnityEngine.AI
             float distance = Vector3.Distance(simulated, target);
             if (distance < 1e-4f) { moving = false; return; }
             Advance(target, stoppingDistance, dt);
-            simulated = OnSurface(simulated, StepReach);
+            simulated = KeepOnSurface(simulated);
             if (updatePosition) transform.position = simulated;
             if (Vector3.Distance(simulated, target) < 1e-4f) moving = false;
             TryGetOnLink();

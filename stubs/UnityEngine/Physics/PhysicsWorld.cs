@@ -46,32 +46,50 @@ namespace UnityEngine
         static void Step()
         {
             float dt = Time.fixedDeltaTime;
-            List<Collider> solids = null;
+            Solid[] solids = null;
             foreach (var body in bodies.ToList())
                 if (!body.destroyed && body.gameObject.activeInHierarchy)
                 {
                     body.Step(dt);
                     if (body.isKinematic || body.sleeping || body.controlled) continue;
-                    KeepOut(body, solids ?? (solids = LiveColliders().Where(c => !c.isTrigger).ToList()));
+                    KeepOut(body, solids ?? (solids = LiveColliders().Where(c => !c.isTrigger).Select(c => new Solid(c)).ToArray()));
                 }
             FindContacts();
+        }
+
+        /// <summary>A solid collider as the step found it: its body and its bounds.</summary>
+        readonly struct Solid
+        {
+            internal readonly Collider collider;
+            internal readonly Rigidbody body;
+            internal readonly Bounds bounds;
+
+            internal Solid(Collider c)
+            {
+                collider = c;
+                body = c.attachedRigidbody;
+                bounds = c.WorldBounds();
+            }
         }
 
         /// <summary>The body's solid colliders are put out of the solid colliders of other objects (but what it
         /// carries and the characters, which keep out of it themselves) by the shortest way, and its motion
         /// into them stops; a body on top of something comes to rest there.</summary>
-        static void KeepOut(Rigidbody body, List<Collider> solids)
+        static void KeepOut(Rigidbody body, Solid[] solids)
         {
-            foreach (var own in solids.Where(c => ReferenceEquals(c.attachedRigidbody, body)).ToList())
+            foreach (var own in solids)
+            {
+                if (!ReferenceEquals(own.body, body)) continue;
+                var bounds = own.collider.WorldBounds();
                 foreach (var other in solids)
                 {
-                    var otherBody = other.attachedRigidbody;
-                    if (ReferenceEquals(otherBody, body) || (otherBody != null && otherBody.controlled) || other.transform.IsChildOf(body.transform)
-                        || !own.WorldBounds().Intersects(other.WorldBounds())) continue;
-                    if (!Physics.BoxPenetration(own.OrientedBox(), other.OrientedBox(), false, out var push, out float depth) || push == Vector3.zero) continue;
+                    if (ReferenceEquals(other.body, body) || (other.body != null && other.body.controlled)
+                        || !bounds.Intersects(other.bounds) || other.collider.transform.IsChildOf(body.transform)) continue;
+                    if (!Physics.BoxPenetration(own.collider.OrientedBox(), other.collider.OrientedBox(), false, out var push, out float depth) || push == Vector3.zero) continue;
                     body.transform.position += push * depth;
                     body.Stop(push);
                 }
+            }
         }
 
         static void FindContacts()
