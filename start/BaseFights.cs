@@ -1,7 +1,7 @@
 // The Base scene's fights: aiming, the trajectory line and the ammunition, the player's sword, gun and
 // spear (their animator states and the clips' events, the weapons' models), a pirate to fight south of
-// the start, the creatures (sharks in the sea by the west shore with a shark trap, a crab, a snake,
-// seagulls) and the dungeon's traps north-east of the start.
+// the start, the guard's sword, the creatures (sharks in the sea by the west shore with a shark trap, a
+// crab, a snake, seagulls) and the dungeon's traps north-east of the start.
 using Common;
 using MelraTo.ThirdPersonSystem.ClimbingSystem;
 using RootMotion.FinalIK;
@@ -27,6 +27,7 @@ public static class BaseFights
         foreach (var (id, x, z) in new[] { (ItemId.WoodenSword, -3f, 0f), (ItemId.BasicGun, -3f, 1f), (ItemId.BasicSpear, -3f, -1f), (ItemId.BasicSpear, -3.5f, -1f) })
             Object.Instantiate(BaseScene.Find<CacheManager>().GetItemModel(id), new Vector3(x, 1.25f, z), Quaternion.identity, island);
         Pirate(island, new Vector3(0, 1, -25));
+        Swordsman(System.Array.Find(Object.FindObjectsOfType<NpcBehaviour>(true), n => n.NpcId == NpcId.Soldier));
         Sharks(island);
         Crab(island, new Vector3(16, 1, -6));
         Snake(island, new Vector3(-10, 1, 10));
@@ -56,7 +57,10 @@ public static class BaseFights
     static void PlayerAnimations(Animator animator)
     {
         for (int layer = 1; layer <= 4; layer++) Animations.SetDefaultState(animator, layer, Keys.Animator.EmptyState);
+        // The sword's walk, a blend of steps 2 m/s each way that the ability's speeds weigh, and the roll,
+        // 3 m ahead, move the player by their root motion.
         Animations.SetClip(animator, "Combat.WalkingSword", 1, true);
+        Animations.SetRootMotion(animator, "Combat.WalkingSword", new Vector3(2, 0, 2), "SpeedHorizontal", "SpeedVertical");
         for (int i = 1; i <= 4; i++)
         {
             var attack = "Combat.AttackSword_0" + i;
@@ -69,6 +73,7 @@ public static class BaseFights
             Animations.AddTransition(animator, attack, Keys.Animator.EmptyState, layer: Keys.Animator.Player.Layers.UpperBody);
         }
         Animations.SetClip(animator, "Action.Roll", 1f, tag: "Roll");
+        Animations.SetRootMotion(animator, "Action.Roll", new Vector3(0, 0, 3));
         Animations.SetClip(animator, "SwordBlock", 0.8f, tag: "Block");
         Animations.AddTransition(animator, "SwordBlock", Keys.Animator.EmptyState, layer: Keys.Animator.Player.Layers.BothHands);
         Animations.SetClip(animator, "Combat.Damaged", 0.6f, tag: "Damaged");
@@ -86,6 +91,7 @@ public static class BaseFights
     static void Abilities(GameObject player)
     {
         var sword = player.GetComponent<SwordAbility>();
+        Set(sword, "m_UseRootMotion", true);
         Set(sword, "searchTargetIntervalSec", 0.2f);
         Set(sword, "targetLayerMask", (LayerMask)Npc);
         var gun = player.GetComponent<GunAbility>();
@@ -151,13 +157,17 @@ public static class BaseFights
         Set(behaviour, "overideDefaultHealth", true);
         Set(behaviour, "overidedMaxHealth", 60f);
         Set(behaviour, "arrivingDistanceDefault", 0.5f);
+        Swordsman(behaviour);
+    }
+
+    /// <summary>A person who fights with a sword (the pirate, the guard): the drawn sword in the hand (its
+    /// blade in front of the holder), the sheathed one at the hip, the distances and pauses of the fight,
+    /// and the fighter's animator.</summary>
+    static void Swordsman(NpcBehaviour behaviour)
+    {
         var refs = behaviour.referances;
         var combat = refs.combatAI;
-        var rightHand = refs.RightHand;
-        var hips = refs.Hips;
-
-        // The drawn sword in the hand (its blade in front of the pirate) and the sheathed one at the hip.
-        var drawn = Object.Instantiate(BaseScene.Find<CacheManager>().GetItemModel(ItemId.WoodenSword), rightHand.transform);
+        var drawn = Object.Instantiate(BaseScene.Find<CacheManager>().GetItemModel(ItemId.WoodenSword), refs.RightHand.transform);
         drawn.name = "Sword";
         drawn.transform.localRotation = Quaternion.Euler(0, 90, 0);
         drawn.GetComponent<BoxCollider>().enabled = false;
@@ -166,7 +176,7 @@ public static class BaseFights
         drawn.SetActive(false);
         combat.settings.canMeleeAttack = true;
         combat.settings.MeleeWeaponActiveObj = drawn;
-        combat.settings.MeleeWeaponPassiveObj = Node("SheathedSword", hips.transform);
+        combat.settings.MeleeWeaponPassiveObj = Node("SheathedSword", refs.Hips.transform);
         combat.settings.MeleeAttackDistance = 1f;
         combat.settings.MeleeAttackDistanceDepth = 0.5f;
         combat.settings.DefenceDistance = 3f;

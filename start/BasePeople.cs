@@ -26,9 +26,56 @@ public static class BasePeople
         QuestHelper(BaseScene.Player.transform);
 
         People(BaseScene.Island);
-        var jail = Node("Jail", BaseScene.SecondIsland);
-        jail.transform.localPosition = new Vector3(20, 1, 20);
-        Trigger(jail, new Vector3(6, 4, 6)).gameObject.AddComponent<JailAreaTrigger>();
+        Jail(BaseScene.SecondIsland);
+    }
+
+    /// <summary>Fort Island's jail: three cells side by side, 4 m wide and 6 m deep, walled 3 m high, each
+    /// with a door in its south wall: the prisoners' cell (west), where the arrested player is put, its
+    /// door's lock to be picked; Jack's (middle) and the old man's daughter's (east), whose doors and
+    /// people the story's builder gives.</summary>
+    static void Jail(Transform island)
+    {
+        var jail = Node("Jail", island).transform;
+        jail.localPosition = new Vector3(20, 1, 20);
+        Wall(jail, new Vector3(0, 0, 3), new Vector3(12.2f, 3, 0.2f));
+        foreach (var x in new[] { -6f, -2f, 2f, 6f }) Wall(jail, new Vector3(x, 0, 0), new Vector3(0.2f, 3, 6));
+        // The front walls either side of each door's 1.4 m opening.
+        foreach (var x in new[] { -5.35f, -2.65f, -1.35f, 1.35f, 2.65f, 5.35f }) Wall(jail, new Vector3(x, 0, -3), new Vector3(1.3f, 3, 0.2f));
+
+        var cell = Node("PrisonersCell", jail);
+        cell.transform.localPosition = new Vector3(-4, 0, 0);
+        Trigger(cell, new Vector3(3.8f, 3, 5.8f)).gameObject.AddComponent<JailAreaTrigger>();
+        // Its door swings open on its hinge (west) once the lock is picked.
+        var door = Node("CellDoor", jail);
+        door.transform.localPosition = new Vector3(-4.7f, 0, -3);
+        var panel = door.AddComponent<BoxCollider>();
+        panel.center = new Vector3(0.7f, 1.5f, 0);
+        panel.size = new Vector3(1.4f, 3, 0.2f);
+        door.AddComponent<ItemBase>().itemId = ItemId.Lock;
+        var info = door.AddComponent<InteractionInfo>();
+        info.Set(Keyword.PressButtonToAction, Keyword.UnlockInteraction, Buttons.Interaction);
+        var unlock = door.AddComponent<UnlockSystemForItems>();
+        Set(unlock, "info", info);
+        Set(unlock, "mainCollider", panel);
+        Set(unlock, "activeAfterOpened", null);
+        Set(unlock, "passiveAfterOpened", null);
+        Set(unlock, "mainRotatingPart", door.transform);
+        Set(unlock, "rotationAxis", Vector3.up);
+        Set(unlock, "animationType", UnlockSystemForItems.UnlockingAnimType.StandUp);
+        Set(unlock, "openingSpeed", 10f);
+        Set(unlock, "maxOpeningAngle", 90f);
+        info.Event.AddListener(unlock.TryToUnlock);
+        info.SpecialEvent.AddListener(unlock.Open);
+    }
+
+    /// <summary>A solid box standing on the floor at the position (its size's height up).</summary>
+    public static BoxCollider Wall(Transform parent, Vector3 at, Vector3 size)
+    {
+        var box = Node("Wall", parent).AddComponent<BoxCollider>();
+        box.transform.localPosition = at;
+        box.center = new Vector3(0, size.y / 2, 0);
+        box.size = size;
+        return box;
     }
 
     /// <summary>The quest dialog, the quest list (a panel of the Tab panels), the tracker and the compass.</summary>
@@ -175,9 +222,8 @@ public static class BasePeople
 
         var guard = Person("Soldier", NpcId.Soldier, island, new Vector3(10, 1, -4), false);
         var ai = guard.referances.combatAI;
+        // His sword and fighting are the fights' (BaseFights.Swordsman).
         ai.aiType = CombatAIType.Natural;
-        ai.settings.canMeleeAttack = true;
-        ai.settings.MeleeWeaponActiveObj = Sword(guard.referances.RightHand.transform);
         var camp = Node("SoldierCamp", island);
         camp.transform.localPosition = new Vector3(14, 1, 4);
         var look = guard.referances.animator.gameObject.AddComponent<HeadLookTarget>();
@@ -222,6 +268,8 @@ public static class BasePeople
         info.Messege = Keyword.PressButtonToAction;
         info.Button = Buttons.Interaction;
         info.isDisabled = true;
+        // A dead person's E opens its drops.
+        info.ItemBaseEvent.AddListener(itemBase.Interaction);
 
         var model = Node("Model", body.transform);
         var animator = model.AddComponent<Animator>();
@@ -275,23 +323,6 @@ public static class BasePeople
             combatAI = ai, respawnChecker = respawn,
         };
         return npc;
-    }
-
-    /// <summary>A soldier's sword in hand: its blade's colliders and trail, off until it swings.</summary>
-    static GameObject Sword(Transform hand)
-    {
-        var sword = Node("Sword", hand);
-        var item = sword.AddComponent<ItemBase>();
-        item.itemId = ItemId.WoodenSword;
-        item.hidenForPointer = true;
-        var weapon = sword.AddComponent<MeleeWeapon>();
-        Set(weapon, "itemBase", item);
-        Set(weapon, "audioPlayer", sword.GetComponent<RandomAudioPlayer>());
-        var blade = Node("Blade", sword.transform, false);
-        blade.AddComponent<BoxCollider>().isTrigger = true;
-        Set(weapon, "sharpColliders", blade);
-        Set(weapon, "trailObj", Node("Trail", sword.transform, false));
-        return sword;
     }
 
     /// <summary>A quest giver and taker: the marks over the head, and E to talk.</summary>

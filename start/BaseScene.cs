@@ -39,7 +39,7 @@ public static class BaseScene
         var game = Node("GameManager").AddComponent<GameManager>();
         Set(game, "playerStartPos", At("PlayerStartPos", new Vector3(0, 1, 0)));
         Set(game, "playerRescueMePos", At("PlayerRescueMePos", SecondIslandPosition + new Vector3(-60, 1, 0)));
-        Set(game, "playerJailStartPos", At("PlayerJailStartPos", SecondIslandPosition + new Vector3(20, 1, 20)));
+        Set(game, "playerJailStartPos", At("PlayerJailStartPos", SecondIslandPosition + new Vector3(16, 1, 20)));
         Set(game, "oldMansShipSpawnLoc", At("OldMansShipSpawnLoc", new Vector3(0, 0, -120)));
         Zone(game.transform, ZoneId.Zone01, Vector3.zero);
         Zone(game.transform, ZoneId.Zone02, SecondIslandPosition);

@@ -1,8 +1,9 @@
 // The Base scene's story: the cutscenes (a director and its timeline, whose tracks enable the cutscene's
 // helpers and, at its end, its story beat), the jail of Fort Island where the curse falls and the old man's
 // daughter's cell by it; south-east of the start, the temple's puzzle that opens the cursed dungeon's gate,
-// the stone rune gate with the cursed gate's portal, and the cursed realm it leads to, with the cursed
-// fountain where the game ends; the player's side of the cutscenes and the bone form's timer on the HUD.
+// the stone rune gate with the cursed gate's portal, and the cursed realm it alone leads to (high over the
+// island), with the cursed fountain where the game ends; the player's side of the cutscenes and the bone
+// form's timer on the HUD.
 using System.Collections.Generic;
 using Common;
 using StandIn;
@@ -28,8 +29,15 @@ public static class BaseStory
 
         Jail(BaseScene.SecondIsland);
         Temple(BaseScene.Island);
+        // The cursed realm, where only the portal leads: a ground of its own 100 m over the island.
         var realm = Node("CursedRealm", BaseScene.Island);
-        realm.transform.localPosition = new Vector3(55, 1, -50);
+        realm.transform.localPosition = new Vector3(55, 101, -50);
+        var ground = Node("Ground", realm.transform);
+        ground.tag = "Ground";
+        ground.layer = LayerMask.NameToLayer("Ground");
+        var floor = ground.AddComponent<BoxCollider>();
+        floor.center = new Vector3(0, -0.5f, 0);
+        floor.size = new Vector3(30, 1, 30);
         CursedGate(BaseScene.Island, realm.transform);
         Fountain(realm.transform);
     }
@@ -174,20 +182,20 @@ public static class BaseStory
         condition(activator);
     }
 
-    /// <summary>Fort Island's jail: Jack locked in his cell, whose lock the jail key opens (the curse falls
-    /// on the player), the key by the door; the old man's daughter's cell, opened once the player is cursed
-    /// (the player is then taken to the ship).</summary>
+    /// <summary>Fort Island's jail (its cells the people's builder's): Jack locked in the middle cell, whose
+    /// lock the jail key opens (the curse falls on the player), the key by the prisoners' cell; the old man's
+    /// daughter's cell, east, opened once the player is cursed (the player is then taken to the ship).</summary>
     static void Jail(Transform island)
     {
         var jail = island.Find("Jail");
         var jack = Node("JackSkeleton", jail);
-        jack.transform.localPosition = new Vector3(2, 0, 1);
+        jack.transform.localPosition = new Vector3(1, 0, 1);
         jack.AddComponent<CapsuleCollider>();
         var skeleton = jack.AddComponent<ItemBase>();
         skeleton.itemId = ItemId.NPC;
         skeleton.hidenForPointer = true;
-        var door = Node("JailDoor", jail);
-        door.transform.localPosition = new Vector3(0, 0, -3);
+        var door = BasePeople.Wall(jail, new Vector3(0, 0, -3), new Vector3(1.4f, 3, 0.2f)).gameObject;
+        door.name = "JailDoor";
         var doorItem = door.AddComponent<ItemBase>();
         doorItem.hidenForPointer = true;
 
@@ -202,6 +210,7 @@ public static class BaseStory
 
         timeline = Cutscene("DaughterRescueTimeline", jail, Keyword.NpcOldMansDaughter, 0, 0, out at);
         var rescue = Beat<TimeLineStory_OldMansDaughterRescued>(timeline, at);
+        BasePeople.Wall(jail, new Vector3(4, 0, -3), new Vector3(1.4f, 3, 0.2f)).name = "DaughtersDoor";
         var cell = Thing("DaughtersCellDoor", jail, new Vector3(4, 0.5f, -3.2f), ItemId.Lock, Keyword.UnlockInteraction);
         Gate(cell, ItemId.None, timeline, Director(at));
         // The daughter (of the people's builder) is held in her cell, on the island of her zone.

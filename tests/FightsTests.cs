@@ -57,6 +57,30 @@ public class FightsTests
     }
 
     [Fact]
+    public void FromBehindTheSwordsWalkStepsUpToThePirateWhoDiesOfTheCutsOnTheGroundAndEOnTheBodyTakesItsGold()
+    {
+        // North of the pirate, which looks south; the camera looks north, so S walks towards it.
+        ContinueAt(new Vector3(0, 1, -23.4f), ItemId.WoodenSword);
+        Script.Execute("press <Mouse>/rightButton");
+        TestGame.Wait(0.5f);
+        TestGame.Walk("<Keyboard>/s", 0.5f);
+        Assert.InRange(Player.instance.transform.position.z, -24.4f, -23.9f);
+
+        for (int i = 0; i < 20 && !Pirate.referances.itemBase.isDead; i++) TestGame.Tap("<Mouse>/leftButton", 1.6f);
+        Script.Execute("release <Mouse>/rightButton");
+        Assert.True(Pirate.referances.itemBase.isDead);
+        TestGame.Wait(6);
+        Assert.Equal(1, Pirate.transform.position.y, 2);
+
+        TestGame.Walk("<Keyboard>/s", (DistanceToPirate - 0.6f) / 4);
+        TestGame.Tap("<Keyboard>/e", 0.5f);
+        Assert.True(ViewBag.instance.IsVisible());
+        TestGame.Tap("<Keyboard>/leftCtrl", 1);
+        Assert.True(PlayerData.instance.Gold > 0);
+        Assert.DoesNotContain(Pirate.referances.itemBase.DropItemList, item => item.Id == ItemId.Gold);
+    }
+
+    [Fact]
     public void TheJumpButtonBlocksThePiratesCutToOnePointAndTheRollButtonRolls()
     {
         ContinueAt(new Vector3(0, 1, -28), ItemId.WoodenSword);
@@ -70,10 +94,14 @@ public class FightsTests
         Assert.True(PlayerData.instance.HasBeenBlocked);
 
         TestGame.Wait(0.5f);
+        var from = Player.instance.transform.position;
         Script.Execute("tap <Keyboard>/leftCtrl");
         Assert.Contains("Animator: Action.Roll", TestGame.Show("Player").Split('\n')[0]);
         TestGame.Wait(0.3f);
         Assert.True(Player.instance.isRolling);
+        // The roll carries the player on.
+        TestGame.Wait(0.5f);
+        Assert.True(Vector3.Distance(from, Player.instance.transform.position) > 1.5f);
         Script.Execute("release <Mouse>/rightButton");
     }
 

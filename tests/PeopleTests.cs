@@ -189,7 +189,42 @@ public class PeopleTests
     }
 
     [Fact]
-    public void AWantedPlayerWhoSurrendersToTheGuardIsJailed()
+    public void WhileTheGuardAttacksAWantedPlayerTheCampfireWillNotSave()
+    {
+        TestGame.Continue(p =>
+        {
+            p.Position = At(0, -4.2f);
+            p.inventory = new List<ItemData> { new ItemData(ItemId.FireStick, 1, 0) };
+            p.WantedTimeSecLeft = 300;
+            var at = new Vector3(0, 1.25f, -5);
+            var fire = new GameObject("Records").AddComponent<SaveDataObject>();
+            fire.saveDataItem = new SaveDataItem
+            {
+                DataType = ItemDataType.Update, Id = ItemId.CampFire, PositionId = Converter.ToString(at), Position = Converter.ToVector3Data(at),
+                Rotation = Converter.ToQuaternionData(Quaternion.identity), Amount = 1, Life = 100, IsBuilded = true,
+                StorageItemDatas = new List<ItemData>(), StorageItems = new List<ItemData>(),
+            };
+            SaveSystem.SaveEnvironment(ZoneId.Zone01, new[] { fire });
+        });
+        // The campfire lit, then to where the guard sees the player (north of him) and back: he follows.
+        TestGame.Wait(0.6f);
+        TestGame.Tap("<Keyboard>/e", 7);
+        Assert.Contains("to Save Game", TestGame.Show("Canvas/HUD/InteractionPointer/Info"));
+        TestGame.Walk("<Keyboard>/d", 2.2f);
+        TestGame.Walk("<Keyboard>/w", 1);
+        TestGame.Walk("<Keyboard>/s", 1);
+        TestGame.Walk("<Keyboard>/a", 2.2f);
+        for (int i = 0; i < 600 && PlayerData.instance.Health == 100; i++) Host.Frame();
+        Assert.True(PlayerData.instance.Health < 100);
+
+        int from = Log.Lines.Count;
+        TestGame.Tap("<Keyboard>/e", 0.3f);
+        Assert.Contains("I can't do that right now.", TestGame.Show("Canvas/HUD/SubTitleManager"));
+        Assert.DoesNotContain(Log.Lines.Skip(from), line => line.StartsWith("Player Saved!"));
+    }
+
+    [Fact]
+    public void AWantedPlayerCutByTheGuardSurrendersIsJailedAndTheCellHoldsHimUntilHePicksItsLock()
     {
         TestGame.Continue(p =>
         {
@@ -206,18 +241,36 @@ public class PeopleTests
         Assert.InRange(PlayerData.instance.WantedTimeSecLeft, 296, 300);
         Assert.Contains("Dot1 (inactive)", TestGame.Show("Canvas/HUD/WantedManager"));
         Assert.True(Player.instance.isSurrendingAvaible);
+        // He draws his sword and cuts.
+        for (int i = 0; i < 600 && PlayerData.instance.Health == 100; i++) Host.Frame();
+        Assert.True(PlayerData.instance.Health < 100);
+        Assert.True(Person(NpcId.Soldier).referances.combatAI.settings.MeleeWeaponActiveObj.activeSelf);
 
         Tap("<Keyboard>/f");
         TestGame.Wait(6);
         Assert.True(PlayerData.instance.HasBeenArrested);
         Assert.Equal(0, PlayerData.instance.WantedTimeSecLeft);
-        Assert.Equal(BaseScene.SecondIslandPosition + new Vector3(20, 1, 20), Player.instance.transform.position);
+        Assert.Equal(BaseScene.SecondIslandPosition + new Vector3(16, 1, 20), Player.instance.transform.position);
         Assert.True(Player.instance.isInTheJail);
         Assert.Contains("You are in jail", TestGame.Show("Canvas/HUD/HintManager"));
 
-        Script.Execute("press <Keyboard>/w");
-        TestGame.Wait(1.5f);
-        Script.Execute("release <Keyboard>/w");
+        // The cell's walls and door hold him.
+        foreach (var key in new[] { "w", "a", "d", "s" })
+        {
+            TestGame.Walk("<Keyboard>/" + key, 2);
+            Assert.True(Player.instance.isInTheJail);
+        }
+        // At the door, E picks its lock: the locks meet 1.65 s into the first level, 0.3 s into the second
+        // and 1 s into the third; the door opens and he walks out.
+        TestGame.Walk("<Keyboard>/a", 0.4f);
+        Assert.Contains("to Unlock", TestGame.Show("Canvas/HUD/InteractionPointer/Info"));
+        TestGame.Tap("<Keyboard>/e", 1.65f);
+        Assert.True(UnlockingManager.instance.IsVisible());
+        TestGame.Tap("<Mouse>/leftButton", 1.3f);
+        TestGame.Tap("<Mouse>/leftButton", 2);
+        TestGame.Tap("<Mouse>/leftButton", 1.5f);
+        Assert.False(UnlockingManager.instance.IsVisible());
+        TestGame.Walk("<Keyboard>/s", 1.5f);
         Assert.False(Player.instance.isInTheJail);
     }
 }

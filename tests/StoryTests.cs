@@ -12,7 +12,7 @@ using static TestGame;
 public class StoryTests
 {
     static readonly Vector3 Jail = BaseScene.SecondIslandPosition + new Vector3(20, 1, 20);
-    static readonly Vector3 Realm = new Vector3(55, 1, -50);
+    static readonly Vector3 Realm = new Vector3(55, 101, -50);
     static readonly Vector3 Temple = new Vector3(30, 1, -40);
 
     /// <summary>Continue as a player at that place facing the bearing, holding the first of these items,

@@ -18,8 +18,15 @@ namespace StandIn
         }
 
         /// <summary>The root motion of the state's clip: how fast, in the object's own axes, it moves the
-        /// root (a walk's clip, say, 1.5 m/s forward).</summary>
-        public static void SetRootMotion(Animator animator, string state, Vector3 velocity) => animator.Setup(state).rootMotion = velocity;
+        /// root (a walk's clip, say, 1.5 m/s forward). A blend tree's state names the float parameters that
+        /// blend its clips to the right and forward: each of those axes is then scaled by its parameter.</summary>
+        public static void SetRootMotion(Animator animator, string state, Vector3 velocity, string right = null, string forward = null)
+        {
+            var setup = animator.Setup(state);
+            setup.rootMotion = velocity;
+            setup.blendRight = right;
+            setup.blendForward = forward;
+        }
 
         /// <summary>An animation event: when the state plays past time (seconds into its clip), the function is
         /// called on every script of the Animator's object that has it, with arg.</summary>

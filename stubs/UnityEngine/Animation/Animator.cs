@@ -81,6 +81,7 @@ namespace UnityEngine
             public bool loop;
             public string tag = "";
             public Vector3 rootMotion;
+            public string blendRight, blendForward;
             public int layer = -1;
             public List<EventSetup> events = new List<EventSetup>();
             public AnimationClip clip;
@@ -163,8 +164,13 @@ namespace UnityEngine
         public bool applyRootMotion { get => rootMotion; set => rootMotion = value; }
 
         /// <summary>No pose is computed: the root moves only by the root motion the base layer's clip has
-        /// (StandIn.Animations), turned with the object, over the last step.</summary>
-        public Vector3 deltaPosition => states.TryGetValue(layers[0].state, out var s) ? transform.rotation * s.rootMotion * stepTime : Vector3.zero;
+        /// (StandIn.Animations; a blend tree's, by its parameters), turned with the object, over the last step.</summary>
+        public Vector3 deltaPosition => states.TryGetValue(layers[0].state, out var s) ? transform.rotation * RootMotion(s) * stepTime : Vector3.zero;
+
+        Vector3 RootMotion(StateSetup s) => s.blendRight == null && s.blendForward == null ? s.rootMotion
+            : Vector3.Scale(s.rootMotion, new Vector3(Blend(s.blendRight), 1f, Blend(s.blendForward)));
+
+        float Blend(string parameter) => parameter == null ? 1f : Value(StringToHash(parameter));
 
         public Quaternion deltaRotation => Quaternion.identity;
 
