@@ -1,8 +1,9 @@
 // The Base scene's items: the HUD's pointer, hotbar, inventory, pickup notice, loot bag, crafting, building,
 // storage and unlocking panels; the player's item animations; the structures' and tools' parts on their item
 // models; and the island's things a few metres from the start point (0, 1, 0): items ahead (+z), the
-// owner's stall to the right (+x), the loot bag to the left (-x), the campfire and grill behind (-z), the
-// tree with the axe back left, the storage box ahead right and the locked chest ahead left.
+// owner's stall to the right (+x), the loot bag and the gun's ammunition to the left (-x), the campfire and
+// grill behind (-z) with a wall east of them, the tree with the axe back left, the storage box ahead right
+// and the locked chest ahead left.
 using System.Collections.Generic;
 using Common;
 using Models;
@@ -239,6 +240,9 @@ public static class BaseItems
     {
         var player = BaseScene.Player;
         Set(player.AddComponent<PlayerInteractionManager>(), "nearbyFinderLayers", (LayerMask)LayerMask.GetMask("Default", "Building", "Npc"));
+        // What leaves no space to drop an item; rum's alcohol wears off 0.2 a second.
+        Set(player.GetComponent<Player>(), "dropPointObstacles", (LayerMask)LayerMask.GetMask("Ground", "Building"));
+        Set(player.GetComponent<PlayerForGame>(), "recoveryAlcoholSpeed", 0.02f);
 
         // Eating and drinking end in the head's layer's empty state.
         var animator = player.GetComponent<Animator>();
@@ -283,7 +287,8 @@ public static class BaseItems
             Set(fire, "itemBase", model.GetComponent<ItemBase>());
             Set(fire, "info", model.GetComponent<InteractionInfo>());
             Set(fire, "audioSource", model.AddComponent<AudioSource>());
-            Set(fire, "fireEffects", Node("FireEffects", model.transform, false));
+            var effects = Node("FireEffects", model.transform, false);
+            Set(fire, "fireEffects", effects);
             Set(fire, "fireParticleSystem", Node("Fire", model.transform).AddComponent<ParticleSystem>());
             Set(fire, "navIcon", Node("NavIcon", model.transform, false));
             Set(fire, "fireLight", Node("Light", model.transform).AddComponent<Light>());
@@ -292,9 +297,10 @@ public static class BaseItems
             Set(fire, "delayBeforeBurnDamage", 1f);
             Set(fire, "firstBurningTimeMin", 3);
             Interaction(model, Keyword.BuildInteraction, fire.Interaciton);
-            // The flames, a body of their own: what touches them, the fire burns (their collisions forwarded
-            // to it).
-            var flames = Node("Flames", model.transform);
+            // The flames, shown with the fire's effects once it is lit, a body of their own: what touches
+            // them, the fire burns (their collisions forwarded to it). The unlit campfire that the placer
+            // carries has none to stand in its way.
+            var flames = Node("Flames", effects.transform);
             flames.AddComponent<BoxCollider>().size = Vector3.one * 0.6f;
             flames.AddComponent<Rigidbody>().isKinematic = true;
             flames.AddComponent<CollisionEventBroadcaster>().target = model;
@@ -341,18 +347,29 @@ public static class BaseItems
         Item(ItemId.FireStick, new Vector3(0, 1.25f, 11));
         Item(ItemId.RawFish, new Vector3(0, 1.25f, 13));
 
-        // Right: an owner's stall, whose goods are stolen when taken.
+        // Right: an owner's stall, whose goods are stolen when taken: a coconut and four bottles of rum.
         Item(ItemId.EatableCoconut, new Vector3(5, 1.25f, 0), "StallCoconut").isStealingWhenPickup = true;
-        Item(ItemId.BottleOfDrink, new Vector3(7, 1.25f, 0), "StallBottle").isStealingWhenPickup = true;
+        Item(ItemId.BottleOfDrink, new Vector3(7, 1.25f, 0), "StallBottle", 4).isStealingWhenPickup = true;
 
         // Left: a loot bag.
         var bag = Item(ItemId.TreasureChest, new Vector3(-5, 1.25f, 0), "LootBag");
         bag.DropItemList = new List<Item> { new Item(ItemId.Branch, 3), new Item(ItemId.Wood, 2), new Item(ItemId.RawFish, 1) };
         bag.GetComponent<InteractionInfo>().Action = Keyword.LootIInteraction;
+        // Beside the gun (the fights' weapons lie at x -3): its ammunition, two rounds.
+        Item(ItemId.Ammunition, new Vector3(-3, 1.25f, 2), null, 2);
 
-        // Behind: the campfire and the grill, both to be built.
+        // Behind: the campfire and the grill, both to be built; behind the grill, branches for its building,
+        // by it crab meat to cook on it, and east of it a wall.
         Item(ItemId.CampFire, new Vector3(0, 1.25f, -5));
         Item(ItemId.CookingGrill, new Vector3(3, 1.25f, -5));
+        Item(ItemId.Branch, new Vector3(3, 1.25f, -7), null, 2);
+        Item(ItemId.CrabMeat, new Vector3(5, 1.25f, -5), null, 2);
+        var wall = Node("Wall", BaseScene.Island);
+        wall.layer = LayerMask.NameToLayer("Building");
+        wall.transform.localPosition = new Vector3(6.5f, 1, -5);
+        var stone = wall.AddComponent<BoxCollider>();
+        stone.center = new Vector3(0, 1.25f, 0);
+        stone.size = new Vector3(1, 2.5f, 2);
 
         // Back left: a palm tree, and the stone axe by it.
         var tree = Item(ItemId.PalmTree, new Vector3(-5, 1.25f, -5), "PalmTree");
@@ -382,13 +399,14 @@ public static class BaseItems
     }
 
     /// <summary>An item on the island: a copy of its model from CacheManager, lying still (its collider a
-    /// trigger, which the pointer finds and the player does not step onto).</summary>
-    static ItemBase Item(ItemId id, Vector3 position, string name = null)
+    /// trigger, which the pointer finds and the player does not step onto), a stack of the amount given.</summary>
+    static ItemBase Item(ItemId id, Vector3 position, string name = null, int amount = 0)
     {
         var item = Object.Instantiate(BaseScene.Find<CacheManager>().GetItemModel(id), BaseScene.Island);
         item.name = name ?? id.ToString();
         item.transform.localPosition = position;
         item.GetComponent<Collider>().isTrigger = true;
+        Set(item.GetComponent<ItemBase>(), "subAmount", amount);
         return item.GetComponent<ItemBase>();
     }
 }

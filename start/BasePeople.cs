@@ -162,6 +162,7 @@ public static class BasePeople
             new NpcTradeManager.NpcTradeItemData { itemId = ItemId.BasicStoneKnife, amount = 2, itemPriceFactor = 0.2f },
             new NpcTradeManager.NpcTradeItemData { itemId = ItemId.WoodenSword, amount = 1, itemPriceFactor = 0.2f },
             new NpcTradeManager.NpcTradeItemData { itemId = ItemId.FishingRod, amount = 1, itemPriceFactor = 0.2f },
+            new NpcTradeManager.NpcTradeItemData { itemId = ItemId.Ammunition, amount = 20, itemPriceFactor = 0.2f },
         });
         Interaction(trader, Keyword.TradeInteraction, stock.Interaction);
         var sign = trader.gameObject.AddComponent<CustomNavIcon>();

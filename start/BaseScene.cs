@@ -85,7 +85,7 @@ public static class BaseScene
         Set(effects, "surfaceProfile", volume.profile);
         Set(effects, "camFlareLayer", camera.GetComponent<FlareLayer>());
         Set(effects, "underwaterProfile", Profile("Underwater"));
-        foreach (var control in new[] { "ControlPostProcessProfiles", "ControlOceanDust", "MoveOceanDust", "ControlCameraFlareLayer", "ControlGameAudioWhenUnderwater" })
+        foreach (var control in new[] { "ControlPostProcessProfiles", "ControlOceanDust", "MoveOceanDust", "ControlCameraFlareLayer", "ControlGameAudioWhenUnderwater", "ControlDrunkEffect" })
             Set(effects, control, true);
     }
 

@@ -71,7 +71,7 @@ public static class BaseSea
         Set(trade, "TraderNameTitle", Text("TraderName", trade.transform));
         Set(trade, "InstructionMesege", Text("Instruction", trade.transform));
         Set(trade, "TraderItems", TradeRows(trade.transform.Find("panel"), "Trader", TradeItemType.Trader, 4));
-        Set(trade, "PlayerItems", TradeRows(trade.transform.Find("panel"), "Player", TradeItemType.Player, 8));
+        Set(trade, "PlayerItems", TradeRows(trade.transform.Find("panel"), "Player", TradeItemType.Player, 24));
 
         var upgrades = UINode("ShipUpgradePanel", panels.transform).AddComponent<ShipUpgradePanel>();
         Set(upgrades, "canvas", upgrades.gameObject.AddComponent<CanvasGroup>().Transparent());
@@ -366,7 +366,9 @@ public static class BaseSea
         var rb = go.AddComponent<Rigidbody>();
         rb.isKinematic = true;
         rb.useGravity = false;
-        var hull = Box(go, new Vector3(0, 0.3f, 0), new Vector3(2.5f, 0.6f, 3.5f));
+        // The hull: its deck 0.6 m above the sea, its bottom in the water within a swimmer's reach (clear of
+        // the shore's step under it).
+        var hull = Box(go, new Vector3(0, 0.05f, 0), new Vector3(2.5f, 1.1f, 3.5f));
         go.AddComponent<MeshRenderer>();
         var floater = go.AddComponent<MyFloater>();
         floater.enabled = false;
@@ -390,6 +392,10 @@ public static class BaseSea
         Set(raft, "rotationResistanceForce", 1f);
         Set(raft, "repairPoint", RepairPoint(go.transform, "RepairPoint", new Vector3(0.8f, 0.6f, 1.2f), ItemId.Raft));
         Set(raft, "colliders", new Collider[] { hull });
+        // Its sensor a metre ahead of the bow: the sail carries it on only while nothing stands there.
+        Set(raft, "obstaclesLayers", (LayerMask)LayerMask.GetMask("Ground", "Building", "RaftOrShip"));
+        Set(raft, "forwardSensorOffset", new Vector3(0, 0.2f, 2.5f));
+        Set(raft, "forwardSensorHalfExtents", new Vector3(1.25f, 0.6f, 0.5f));
         Set(raft, "biteManager", new SharkBiteManager { bitePoints = { new SharkBitePoint { point = Point("BitePoint", go.transform, new Vector3(1.4f, 0, 0)) } } });
         var oar = Node("Oar", go.transform).AddComponent<Oar>();
         oar.animator = oar.gameObject.AddComponent<Animator>();
@@ -412,6 +418,7 @@ public static class BaseSea
         var dock = Node("Dock", BaseScene.Island);
         dock.transform.localPosition = DockPosition;
         dock.tag = "Ground";
+        dock.layer = LayerMask.NameToLayer("Ground");
         Box(dock, new Vector3(0, 0.5f, 10), new Vector3(3, 1, 20));
         var berth = Node("DockPoint", dock.transform);
         berth.tag = "DockPoint";

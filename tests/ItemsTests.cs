@@ -289,26 +289,32 @@ public class ItemsTests
         TestGame.Continue(p =>
         {
             p.Position = Converter.ToVector3Data(new Vector3(0, 1, -8));
+            p.Rotation = Converter.ToQuaternionData(Quaternion.Euler(0, 180, 0));
             p.inventory = new List<ItemData> { Slot(ItemId.Branch, 3), Slot(ItemId.Wood, 2) };
             p.Level = 5;
         });
+        void Craft()
+        {
+            Tap("<Keyboard>/tab");
+            TestGame.Click("Canvas/HUD/CraftingManager/Structures");
+            Hover("Canvas/HUD/CraftingManager/List/CraftListItem(Clone)");
+            Tap("<Mouse>/leftButton", 0.5f);
+        }
 
-        Tap("<Keyboard>/tab");
-        TestGame.Click("Canvas/HUD/CraftingManager/Structures");
-        Hover("Canvas/HUD/CraftingManager/List/CraftListItem(Clone)");
-        Tap("<Mouse>/leftButton", 0.5f);
-        // Three metres ahead stands the island's campfire.
-        Tap("<Keyboard>/e");
-        Assert.Contains("build here", TestGame.Show("Canvas/HUD/SubTitleManager"));
-        Assert.True(BuildingPlacer.instance.IsVisible());
-
-        Walk("<Keyboard>/d", 0.3f);
+        // Three metres ahead, on open ground, it is placed (its own flames are no obstacle).
+        Craft();
         Tap("<Keyboard>/e");
         var placed = Island.Find("CampFire(Clone)").GetComponent<ItemBase>();
         Assert.False(BuildingPlacer.instance.IsVisible());
         Assert.Equal(ItemDataType.Insert, placed.GetComponent<SaveDataObject>().saveDataItem.DataType);
+        // Another one cannot be placed where it stands.
+        Craft();
+        Tap("<Keyboard>/e");
+        Assert.Contains("build here", TestGame.Show("Canvas/HUD/SubTitleManager"));
+        Tap("<Keyboard>/escape");
+        Assert.False(BuildingPlacer.instance.IsVisible());
 
-        Walk("<Keyboard>/d", 0.55f);
+        Walk("<Keyboard>/s", 0.5f);
         Tap("<Keyboard>/e");
         Assert.Contains("3/3", TestGame.Show("Canvas/HUD/BuildingManager/Requirement1"));
         Tap("<Keyboard>/e", 5.5f);
@@ -365,6 +371,134 @@ public class ItemsTests
         Walk("<Keyboard>/s", 0.2f);
         TestGame.Wait(2);
         Assert.True(PlayerData.instance.Health < health);
+    }
+
+    [Fact]
+    public void CrabMeatCooksAtABuiltGrillAndNotAwayFromIt()
+    {
+        TestGame.Continue(p =>
+        {
+            p.Position = Converter.ToVector3Data(new Vector3(3, 1, -2));
+            p.inventory = new List<ItemData> { Slot(ItemId.CrabMeat, 2) };
+            p.Level = 5;
+            SaveIsland(Saved(ItemDataType.Update, ItemId.CookingGrill, new Vector3(3, 1.25f, -5), built: true));
+        });
+        void Cook()
+        {
+            Tap("<Keyboard>/tab");
+            TestGame.Click("Canvas/HUD/CraftingManager/FoodsAndWaters");
+            Hover("Canvas/HUD/CraftingManager/List/CraftListItem(Clone)[3]");
+            Tap("<Mouse>/leftButton", 1);
+        }
+
+        Cook();
+        Assert.Contains("cooking grill", TestGame.Show("Canvas/HUD/SubTitleManager"));
+        Tap("<Keyboard>/escape");
+
+        Walk("<Keyboard>/s", 0.5f);
+        Assert.Contains("to Craft", TestGame.Show("Canvas/HUD/InteractionPointer/Info"));
+        Cook();
+        Assert.Contains("layer 2 CookingStandUpLoop", TestGame.Show("Player"));
+        Assert.True(Island.Find("CookingGrill/CookingEffects").gameObject.activeSelf);
+        TestGame.Wait(8);
+        Assert.Equal(1, Inventory.instance.GetTotalAmountOf(ItemId.CrabMeal));
+        Assert.Equal(1, Inventory.instance.GetTotalAmountOf(ItemId.CrabMeat));
+        Assert.False(Island.Find("CookingGrill/CookingEffects").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheRawCoconutHasItsIconAndIsCutWithTheKnife()
+    {
+        TestGame.Continue(p =>
+        {
+            p.Position = Converter.ToVector3Data(new Vector3(0, 1, -2));
+            p.inventory = new List<ItemData> { Slot(ItemId.RawCoconut), Slot(ItemId.BasicStoneKnife) };
+            p.Level = 3;
+        });
+        Tap("<Keyboard>/i");
+        Assert.Contains("sprite RawCoconut", TestGame.Show("Canvas/HUD/SubInventoryManager/Main1"));
+        Tap("<Keyboard>/escape");
+
+        Tap("<Keyboard>/tab");
+        TestGame.Click("Canvas/HUD/CraftingManager/FoodsAndWaters");
+        Hover("Canvas/HUD/CraftingManager/List/CraftListItem(Clone)[2]");
+        Tap("<Mouse>/leftButton", 1);
+        Assert.Equal("RawCoconut(Clone)", Player.instance.LeftHandObject.name);
+        TestGame.Wait(3);
+        Assert.Equal(1, Inventory.instance.GetTotalAmountOf(ItemId.DrinkableCoconut));
+        Assert.Equal(0, Inventory.instance.GetTotalAmountOf(ItemId.RawCoconut));
+    }
+
+    [Fact]
+    public void TheAmmunitionBesideTheGunIsCountedAndTheGunSpendsIt()
+    {
+        ContinueAt(new Vector3(-2.2f, 1, 2), -90, new ItemData(ItemId.BasicGun, 1, Cache.GetItem(ItemId.BasicGun).TotalLifeTime));
+        TestGame.Wait(0.6f);
+
+        Tap("<Keyboard>/e", 1.5f);
+        Assert.Equal(2, PlayerData.instance.Ammo);
+        Assert.Contains("Amount  TextMeshProUGUI: 2", TestGame.Show("Canvas/HUD/AmmunitionUI"));
+        Assert.Null(Island.Find("Ammunition"));
+
+        Script.Execute("press <Mouse>/rightButton");
+        TestGame.Wait(1);
+        Tap("<Mouse>/leftButton", 1);
+        Script.Execute("release <Mouse>/rightButton");
+        Assert.Equal(1, PlayerData.instance.Ammo);
+    }
+
+    [Fact]
+    public void RumRaisesAlcoholAndInTheBoneFormTheFourthBottleSleepsUntilMorning()
+    {
+        // The bone form is the curse's, which ends this demo: the full game's path.
+        UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> full =
+            (scene, mode) => SettingsManager.instance.data.gameType = (GameType)2;
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded += full;
+        try
+        {
+            TestGame.Continue(p =>
+            {
+                p.Position = Converter.ToVector3Data(new Vector3(0, 1, -2));
+                p.inventory = new List<ItemData> { Slot(ItemId.BottleOfDrink, 4) };
+                p.HasBeenCursed = true;
+                p.Level = 20;
+                p.DayTime = 22;
+            });
+        }
+        finally
+        {
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded -= full;
+        }
+        Assert.True(Player.instance.isBoneModeActive);
+
+        Tap("<Mouse>/leftButton", 2.5f);
+        Assert.InRange(PlayerData.instance.Alcohol, 29, 30);
+        for (int i = 0; i < 3; i++) Tap("<Mouse>/leftButton", 2.5f);
+        Assert.True(PlayerData.instance.HasBeenDrunkSlept);
+        TestGame.Wait(1);
+        Assert.True(Player.instance.isSleeping);
+        Assert.Contains("Action.DrunkAndSleepFall", TestGame.Show("Player"));
+
+        // The night passes at the game's skipping speed; in the morning he wakes and gets up.
+        for (int i = 0; i < 600 && Player.instance.isSleeping; i++) Host.Frame();
+        Assert.False(Player.instance.isSleeping);
+        Assert.InRange(TimeManager.instance.HourOfDay, 6, 7);
+        Assert.Equal(1, Time.timeScale);
+        Host.Frame();
+        Assert.Contains("Action.DrunkAndGetUp", TestGame.Show("Player"));
+        TestGame.Wait(1.5f);
+        Assert.Equal(ActionType.None, Player.instance.actionType);
+    }
+
+    [Fact]
+    public void NoItemIsDroppedIntoAWall()
+    {
+        ContinueAt(new Vector3(5.6f, 1, -5), 90, Slot(ItemId.RawFish));
+
+        Tap("<Keyboard>/f", 0.5f);
+        Assert.Contains("no space in front of me", TestGame.Show("Canvas/HUD/SubTitleManager"));
+        Assert.Equal(1, Inventory.instance.GetTotalAmountOf(ItemId.RawFish));
+        Assert.Null(Island.Find("RawFish(Clone)"));
     }
 
     [Fact]

@@ -75,6 +75,38 @@ public class SeaTests
     }
 
     [Fact]
+    public void ASwimmerBoardsTheRaftAndItsSailStopsAtThePier()
+    {
+        // Swimming off its bow.
+        TestGame.Continue(p =>
+        {
+            p.Position = Converter.ToVector3Data(V(-10, -1.1f, 108.5f));
+            SaveTheRaft(100);
+        });
+        TestGame.Wait(1);
+        var raft = Object.FindObjectOfType<Raft>();
+        Assert.True(Player.instance.isSwimming);
+
+        Press("<Keyboard>/e");
+        TestGame.Wait(1);
+        Assert.Equal(VehicleType.Raft, Player.instance.drivingVehicleType);
+
+        // Held still and turned east, the sail carries it along the shore to the pier; held back there, it
+        // stays: the way ahead is not clear.
+        Script.Execute("press <Keyboard>/s");
+        Press("<Keyboard>/d", 2.3f);
+        TestGame.Wait(3);
+        Script.Execute("release <Keyboard>/s");
+        TestGame.Wait(12);
+        Assert.InRange(raft.transform.position.x, 5, 6.75f);
+        Press("<Keyboard>/s", 2);
+        var x = raft.transform.position.x;
+        TestGame.Wait(2);
+        Assert.Equal(x, raft.transform.position.x, 2);
+        Assert.Equal(0, raft.transform.Find("Oar").GetComponent<Oar>().verticalSpeedTarget);
+    }
+
+    [Fact]
     public void AWornOutRaftSinks()
     {
         TestGame.Continue(p =>
@@ -463,16 +495,17 @@ public class SeaTests
     public void TheShipIsUpgradedAtTheMerchant()
     {
         // On the pier before the ship merchant, at level 15 and on the quest that brings cannons,
-        // with gold and wood for two upgrades.
+        // with gold and wood for two upgrades, in nine stacks: his shop has a row for each.
         ContinueWith(V(10, 1, 103), ItemId.SmallSailboat, p =>
         {
             p.Level = 15;
             p.Gold = 160;
             p.ActiveQuestIds.Add(QuestId.Quest23);
-            p.inventory = new List<ItemData> { new ItemData(ItemId.Wood, 18) };
+            for (int i = 0; i < 9; i++) p.inventory.Add(new ItemData(ItemId.Wood, 2));
         });
         Press("<Keyboard>/e");
         Assert.True(ShipTradeManager.instance.IsVisible());
+        Assert.Contains("sprite Wood", TestGame.Show("Canvas/HUD/ShipPanelsManager/ShipTradeManager/panel/Player8"));
         TestGame.Click("Canvas/HUD/ShipPanelsManager/Tabs/UpgradeTab");
         Assert.True(ShipUpgradePanel.instance.IsVisible());
         Assert.False(ShipTradeManager.instance.IsVisible());

@@ -7,6 +7,15 @@ using Common;
 /// </summary>
 public partial class Player
 {
+    /// <summary>
+    /// The alcohol a bottle of rum adds: the fourth bottle fills it to 100 (the bone form's tip is
+    /// shown with more than three bottles).
+    /// </summary>
+    const float RumAlcohol = 30;
+
+    /// <summary>The hour the drunk sleep lasts until.</summary>
+    const float Morning = 6;
+
     public void Animator_StartConsuming()
     {
         isEating = selectedItem.ItemType == ItemType.Food;
@@ -15,7 +24,7 @@ public partial class Player
 
     /// <summary>
     /// Food raises hunger and a drink thirst by the item's life (its value; a coconut's 25 from 40
-    /// gives 65, capped at 100), and one unit of the selected slot is used up.
+    /// gives 65, capped at 100), rum alcohol too, and one unit of the selected slot is used up.
     /// </summary>
     public void Animator_Consume()
     {
@@ -27,6 +36,10 @@ public partial class Player
         else if (isDrinking)
         {
             PlayerData.instance.SetThirst(PlayerData.instance.Thirst + selectedItem.TotalLifeTime);
+            if (selectedItem.Id == ItemId.BottleOfDrink)
+            {
+                DrinkRum();
+            }
         }
         else
         {
@@ -36,5 +49,20 @@ public partial class Player
         isEating = false;
         isDrinking = false;
         Inventory.instance.UseSlot(selectedSlotIndex - 1);
+    }
+
+    /// <summary>
+    /// Rum raises alcohol. In the bone form, drunk to the full, the player falls asleep until
+    /// morning; PlayerForGame.WakeUp gets him up.
+    /// </summary>
+    void DrinkRum()
+    {
+        PlayerData.instance.SetAlcohol(PlayerData.instance.Alcohol + RumAlcohol);
+        if (isBoneModeActive && PlayerData.instance.Alcohol >= 100)
+        {
+            PlayerData.instance.HasBeenDrunkSlept = true;
+            SetActionType(ActionType.DrunkAndSleepFall);
+            PlayerForGame.instance.Sleep(1, 24 + Morning - TimeManager.instance.HourOfDay);
+        }
     }
 }

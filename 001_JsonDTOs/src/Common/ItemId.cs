@@ -67,10 +67,15 @@ namespace Common
         RareItem = 57,
         CursedGate = 58,
         CursedMedallion = 59,
+        RawCoconut = 60,
+        SkillPoint = 61,
         TreasureMap = 62,
         TempleSymbolRunner = 63,
         TempleSymbolLion = 64,
         TempleSymbolMonster = 65,
         TempleSymbolWorrior = 66,
+        CrabMeat = 67,
+        CrabMeal = 68,
+        Ammunition = 69,
     }
 }

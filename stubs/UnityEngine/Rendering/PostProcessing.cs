@@ -1,8 +1,9 @@
 // Stand-in for the post-processing package: a volume holds a profile, a profile holds effect settings
 // (Vignette, LensDistortion) whose parameters keep their values, and the camera's layer keeps its
-// anti-aliasing mode. No image is processed.
+// anti-aliasing mode. No image is processed; `show` tells a volume's lens distortion while it bends.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace UnityEngine.Rendering.PostProcessing
@@ -55,9 +56,13 @@ namespace UnityEngine.Rendering.PostProcessing
         }
     }
 
-    public sealed class PostProcessVolume : MonoBehaviour
+    public sealed class PostProcessVolume : MonoBehaviour, StandIn.IShown
     {
         public PostProcessProfile profile { get; set; }
+
+        string StandIn.IShown.Shown => profile != null && profile.TryGetSettings(out LensDistortion lens) && lens.intensity.value != 0
+            ? "lens distortion " + lens.intensity.value.ToString("0.#", CultureInfo.InvariantCulture)
+            : null;
     }
 
     public sealed class PostProcessLayer : MonoBehaviour
