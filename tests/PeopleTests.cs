@@ -210,12 +210,12 @@ public class PeopleTests
         TestGame.Wait(0.6f);
         TestGame.Tap("<Keyboard>/e", 7);
         Assert.Contains("to Save Game", TestGame.Show("Canvas/HUD/InteractionPointer/Info"));
-        TestGame.Walk("<Keyboard>/d", 2.2f);
         TestGame.Walk("<Keyboard>/w", 1);
-        TestGame.Walk("<Keyboard>/s", 1);
+        TestGame.Walk("<Keyboard>/d", 2.2f);
         TestGame.Walk("<Keyboard>/a", 2.2f);
-        for (int i = 0; i < 600 && PlayerData.instance.Health == 100; i++) Host.Frame();
-        Assert.True(PlayerData.instance.Health < 100);
+        TestGame.Walk("<Keyboard>/s", 1);
+        for (int i = 0; i < 600 && !Player.instance.attackers.isUnderattack; i++) Host.Frame();
+        Assert.True(Player.instance.attackers.isUnderattack);
 
         int from = Log.Lines.Count;
         TestGame.Tap("<Keyboard>/e", 0.3f);
