@@ -364,12 +364,7 @@ public static class BaseItems
         Item(ItemId.CookingGrill, new Vector3(3, 1.25f, -5));
         Item(ItemId.Branch, new Vector3(3, 1.25f, -7), null, 2);
         Item(ItemId.CrabMeat, new Vector3(5, 1.25f, -5), null, 2);
-        var wall = Node("Wall", BaseScene.Island);
-        wall.layer = LayerMask.NameToLayer("Building");
-        wall.transform.localPosition = new Vector3(6.5f, 1, -5);
-        var stone = wall.AddComponent<BoxCollider>();
-        stone.center = new Vector3(0, 1.25f, 0);
-        stone.size = new Vector3(1, 2.5f, 2);
+        Wall(BaseScene.Island, new Vector3(6.5f, 1, -5), new Vector3(1, 2.5f, 2)).gameObject.layer = LayerMask.NameToLayer("Building");
 
         // Back left: a palm tree, and the stone axe by it.
         var tree = Item(ItemId.PalmTree, new Vector3(-5, 1.25f, -5), "PalmTree");

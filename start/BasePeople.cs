@@ -68,16 +68,6 @@ public static class BasePeople
         info.SpecialEvent.AddListener(unlock.Open);
     }
 
-    /// <summary>A solid box standing on the floor at the position (its size's height up).</summary>
-    public static BoxCollider Wall(Transform parent, Vector3 at, Vector3 size)
-    {
-        var box = Node("Wall", parent).AddComponent<BoxCollider>();
-        box.transform.localPosition = at;
-        box.center = new Vector3(0, size.y / 2, 0);
-        box.size = size;
-        return box;
-    }
-
     /// <summary>The quest dialog, the quest list (a panel of the Tab panels), the tracker and the compass.</summary>
     static void QuestHud(Transform hud)
     {

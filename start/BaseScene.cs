@@ -212,18 +212,13 @@ public static class BaseScene
             Set(wind, "forceFactor", new Vector3(5, 0, 5));
 
             // A step 0.55 m high, south-west of the start point.
-            var step = Node("Step", island.transform);
-            step.transform.localPosition = new Vector3(-9, 1, -9);
-            step.layer = ground.layer;
-            var box = step.AddComponent<BoxCollider>();
-            box.center = new Vector3(0, 0.275f, 0);
-            box.size = new Vector3(4, 0.55f, 3);
+            Wall(island.transform, new Vector3(-9, 1, -9), new Vector3(4, 0.55f, 3), "Step").gameObject.layer = ground.layer;
         }
         return island.transform;
     }
 
     /// <summary>A box of the ground, its top at the height given.</summary>
-    static void Ground(GameObject ground, Vector3 centre, Vector3 size, float top)
+    public static void Ground(GameObject ground, Vector3 centre, Vector3 size, float top)
     {
         var box = ground.AddComponent<BoxCollider>();
         box.center = centre + Vector3.up * (top - size.y / 2);

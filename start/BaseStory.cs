@@ -35,9 +35,7 @@ public static class BaseStory
         var ground = Node("Ground", realm.transform);
         ground.tag = "Ground";
         ground.layer = LayerMask.NameToLayer("Ground");
-        var floor = ground.AddComponent<BoxCollider>();
-        floor.center = new Vector3(0, -0.5f, 0);
-        floor.size = new Vector3(30, 1, 30);
+        BaseScene.Ground(ground, Vector3.zero, new Vector3(30, 1, 30), 0);
         CursedGate(BaseScene.Island, realm.transform);
         Fountain(realm.transform);
     }
@@ -194,8 +192,7 @@ public static class BaseStory
         var skeleton = jack.AddComponent<ItemBase>();
         skeleton.itemId = ItemId.NPC;
         skeleton.hidenForPointer = true;
-        var door = BasePeople.Wall(jail, new Vector3(0, 0, -3), new Vector3(1.4f, 3, 0.2f)).gameObject;
-        door.name = "JailDoor";
+        var door = Wall(jail, new Vector3(0, 0, -3), new Vector3(1.4f, 3, 0.2f), "JailDoor").gameObject;
         var doorItem = door.AddComponent<ItemBase>();
         doorItem.hidenForPointer = true;
 
@@ -210,7 +207,7 @@ public static class BaseStory
 
         timeline = Cutscene("DaughterRescueTimeline", jail, Keyword.NpcOldMansDaughter, 0, 0, out at);
         var rescue = Beat<TimeLineStory_OldMansDaughterRescued>(timeline, at);
-        BasePeople.Wall(jail, new Vector3(4, 0, -3), new Vector3(1.4f, 3, 0.2f)).name = "DaughtersDoor";
+        Wall(jail, new Vector3(4, 0, -3), new Vector3(1.4f, 3, 0.2f), "DaughtersDoor");
         var cell = Thing("DaughtersCellDoor", jail, new Vector3(4, 0.5f, -3.2f), ItemId.Lock, Keyword.UnlockInteraction);
         Gate(cell, ItemId.None, timeline, Director(at));
         // The daughter (of the people's builder) is held in her cell, on the island of her zone.

@@ -451,24 +451,14 @@ public class ItemsTests
     public void RumRaisesAlcoholAndInTheBoneFormTheFourthBottleSleepsUntilMorning()
     {
         // The bone form is the curse's, which ends this demo: the full game's path.
-        UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> full =
-            (scene, mode) => SettingsManager.instance.data.gameType = (GameType)2;
-        UnityEngine.SceneManagement.SceneManager.sceneLoaded += full;
-        try
+        TestGame.InTheFullGame(() => TestGame.Continue(p =>
         {
-            TestGame.Continue(p =>
-            {
-                p.Position = Converter.ToVector3Data(new Vector3(0, 1, -2));
-                p.inventory = new List<ItemData> { Slot(ItemId.BottleOfDrink, 4) };
-                p.HasBeenCursed = true;
-                p.Level = 20;
-                p.DayTime = 22;
-            });
-        }
-        finally
-        {
-            UnityEngine.SceneManagement.SceneManager.sceneLoaded -= full;
-        }
+            p.Position = Converter.ToVector3Data(new Vector3(0, 1, -2));
+            p.inventory = new List<ItemData> { Slot(ItemId.BottleOfDrink, 4) };
+            p.HasBeenCursed = true;
+            p.Level = 20;
+            p.DayTime = 22;
+        }));
         Assert.True(Player.instance.isBoneModeActive);
 
         Tap("<Mouse>/leftButton", 2.5f);

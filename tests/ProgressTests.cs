@@ -4,7 +4,6 @@ using Common;
 using Models;
 using StandIn;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class ProgressTests
@@ -68,17 +67,11 @@ public class ProgressTests
         Assert.Equal(0, Logged(from, "SteamUserStats"));
 
         // The full game is any game type but Demo and Prologue.
-        UnityEngine.Events.UnityAction<Scene, LoadSceneMode> full = (scene, mode) => SettingsManager.instance.data.gameType = (GameType)2;
-        SceneManager.sceneLoaded += full;
-        try
+        TestGame.InTheFullGame(() =>
         {
             TestGame.NewGame();
             TestGame.NewGame();
-        }
-        finally
-        {
-            SceneManager.sceneLoaded -= full;
-        }
+        });
         Assert.Equal(1, Logged(from, "achievement TheJourneyBegins unlocked"));
         Steamworks.SteamUserStats.GetAchievement("TheJourneyBegins", out bool achieved);
         Assert.True(achieved);

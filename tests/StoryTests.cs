@@ -5,7 +5,6 @@ using Common;
 using Models;
 using StandIn;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using static TestGame;
 
@@ -32,19 +31,8 @@ public class StoryTests
     }
 
     /// <summary>As ContinueAt, in the full game.</summary>
-    static void ContinueInTheFullGame(Vector3 position, float bearing, System.Action<PlayerData> setup, params ItemId[] items)
-    {
-        UnityEngine.Events.UnityAction<Scene, LoadSceneMode> full = (scene, mode) => SettingsManager.instance.data.gameType = (GameType)2;
-        SceneManager.sceneLoaded += full;
-        try
-        {
-            ContinueAt(position, bearing, setup, items);
-        }
-        finally
-        {
-            SceneManager.sceneLoaded -= full;
-        }
-    }
+    static void ContinueInTheFullGame(Vector3 position, float bearing, System.Action<PlayerData> setup, params ItemId[] items) =>
+        InTheFullGame(() => ContinueAt(position, bearing, setup, items));
 
     static int Logged(int from, string text) => Log.Lines.Skip(from).Count(l => l.Contains(text));
 

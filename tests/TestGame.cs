@@ -46,6 +46,23 @@ public static class TestGame
         WaitUntilLoaded();
     }
 
+    /// <summary>Runs the hands' steps in the full game: each scene they load has a game type that is
+    /// neither Demo nor Prologue.</summary>
+    public static void InTheFullGame(Action steps)
+    {
+        UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> full =
+            (scene, mode) => SettingsManager.instance.data.gameType = (Common.GameType)2;
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded += full;
+        try
+        {
+            steps();
+        }
+        finally
+        {
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded -= full;
+        }
+    }
+
     /// <summary>Continue from the menu, over a save of a player that the setup gives its state (an
     /// experienced player, so that the save's position is used).</summary>
     public static void Continue(System.Action<PlayerData> setup)

@@ -265,8 +265,7 @@ namespace MelraTo.ThirdPersonSystem
                 }
                 transform.position += push * depth;
                 centre += push * depth;
-                float into = Vector3.Dot(body.velocity, push);
-                if (into < 0f) body.velocity -= push * into;
+                body.Stop(push);
             }
         }
 

@@ -1,9 +1,10 @@
 // Stand-in for UnityEngine.AI.NavMeshAgent. The whole world is walkable: each frame, after Update, an
 // enabled agent goes in a straight line toward its destination at its speed (stopping at the stopping
 // distance), turning to face where it goes. The agent and its destination keep to the walkable surface
-// (NavMesh.Surface: the top of the solid under them, or over them when inside one), where there is one. It gets on an off-mesh link when it stands within its radius
-// of one end and the other end is nearer its destination; it then crosses by itself, or waits for
-// CompleteOffMeshLink when autoTraverseOffMeshLink is off.
+// (NavMesh.Surface: the top of the solid under them, or over them when inside one), where there is one.
+// It gets on an off-mesh link when it stands within its radius of one end and the other end is nearer its
+// destination; it then crosses by itself, or waits for CompleteOffMeshLink when autoTraverseOffMeshLink
+// is off.
 using System;
 using System.Collections.Generic;
 using System.Linq;

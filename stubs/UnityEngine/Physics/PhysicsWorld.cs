@@ -1,7 +1,7 @@
 // The physics step the engine would run after each fixed update (StandIn.Host.FixedStep): it moves the
 // rigidbodies, puts a moving body that has run into a solid collider back out of it (a falling body comes
-// to rest on what is under it), then finds the overlapping pairs (a rigidbody's colliders against the others, by their
-// bounds, a box by its turned box) and sends OnTriggerEnter/Stay/Exit and OnCollisionEnter/Stay/Exit to
+// to rest on what is under it), then finds the overlapping pairs (a rigidbody's colliders against the
+// others, by their bounds, a box by its turned box) and sends OnTriggerEnter/Stay/Exit and OnCollisionEnter/Stay/Exit to
 // the scripts on both objects and on their bodies' objects, disabled scripts included, as the engine does. A pair whose side
 // is disabled, deactivated or destroyed exits.
 using System.Collections.Generic;

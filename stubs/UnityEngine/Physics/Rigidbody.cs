@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Rigidbody: a non-kinematic body moves by its velocity, gravity and the forces
 // added to it at each fixed step (PhysicsWorld runs it), with linear and angular drag and the frozen axes.
-// PhysicsWorld puts it out of the solid colliders it runs into (Stop). A body sleeps only when told to, until woken, moved or pushed.
+// PhysicsWorld puts it out of the solid colliders it runs into (Stop). A body sleeps only when told to,
+// until woken, moved or pushed.
 using System;
 
 namespace UnityEngine
