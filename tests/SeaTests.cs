@@ -94,7 +94,7 @@ public class SeaTests
         // Held still and turned east, the sail carries it along the shore to the pier; held back there, it
         // stays: the way ahead is not clear.
         Script.Execute("press <Keyboard>/s");
-        Press("<Keyboard>/d", 2.3f);
+        Press("<Keyboard>/d", 2.2f);
         TestGame.Wait(3);
         Script.Execute("release <Keyboard>/s");
         TestGame.Wait(12);
