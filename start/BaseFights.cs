@@ -49,7 +49,7 @@ public static class BaseFights
         Set(trajectory, "spearLineRenderer", line);
         Set(trajectory, "collidableLayers_Spear", (LayerMask)Solid);
         var ammo = UINode("AmmunitionUI", hud).AddComponent<AmmunitionUI>();
-        Set(ammo, "amountText", UINode("Amount", ammo.transform).AddComponent<TextMeshProUGUI>());
+        Set(ammo, "amountText", Text("Amount", ammo.transform));
     }
 
     /// <summary>The player's combat states on the controller's layers (0 base, 1 both hands, 2 right hand
@@ -290,9 +290,7 @@ public static class BaseFights
         info.ItemBaseEvent.AddListener(itemBase.Interaction);
         var respawn = crab.AddComponent<RespawnChecker>();
         var behaviour = crab.AddComponent<CrabBehaviour>();
-        var restore = new UnityEngine.Events.UnityEvent();
-        restore.AddListener(behaviour.Restore);
-        Set(respawn, "restoreEvent", restore);
+        Set(respawn, "restoreEvent", Event(behaviour.Restore));
         Set(behaviour, "animator", animator);
         Set(behaviour, "itemBase", itemBase);
         Set(behaviour, "info", info);
@@ -408,8 +406,8 @@ public static class BaseFights
         var trap01 = Trap(dungeon, "DungeonTrap01", 6).AddComponent<DungeonTrap01>();
         var spinning = Damage(Node("Blade", trap01.transform), TriggerType.OnEnter, 20);
         Set(trap01, "movingObject", spinning.transform);
-        Set(trap01, "startPosition", Point(trap01.transform, new Vector3(-3, 0, 0)));
-        Set(trap01, "endPosition", Point(trap01.transform, new Vector3(3, 0, 0)));
+        Set(trap01, "startPosition", Point("Point", trap01.transform, new Vector3(-3, 0, 0)));
+        Set(trap01, "endPosition", Point("Point", trap01.transform, new Vector3(3, 0, 0)));
         Set(trap01, "moveSpeed", 4f);
         Set(trap01, "rotationSpeed", 360f);
 
@@ -420,8 +418,8 @@ public static class BaseFights
 
         var trap02 = Trap(dungeon, "DungeonTrap02", 18).AddComponent<DungeonTrap02>();
         Set(trap02, "movingObject", Damage(Node("Blade", trap02.transform, false), TriggerType.OnEnter, 20).transform);
-        Set(trap02, "startPosition", Point(trap02.transform, new Vector3(-3, 0, 0)));
-        Set(trap02, "endPosition", Point(trap02.transform, new Vector3(3, 0, 0)));
+        Set(trap02, "startPosition", Point("Point", trap02.transform, new Vector3(-3, 0, 0)));
+        Set(trap02, "endPosition", Point("Point", trap02.transform, new Vector3(3, 0, 0)));
         Set(trap02, "audioPlayer", trap02.gameObject.AddComponent<RandomAudioPlayer>());
         Set(trap02, "moveSpeed", 6f);
         Set(trap02, "rotationSpeed", 720f);
@@ -434,8 +432,8 @@ public static class BaseFights
 
         var trap04 = Trap(dungeon, "DungeonTrap04", 30).AddComponent<DungeonTrap04>();
         Set(trap04, "spikes", Damage(Node("Spikes", trap04.transform), TriggerType.OnEnter, 30).transform);
-        Set(trap04, "startPosition", Point(trap04.transform, new Vector3(0, -1.5f, 0)));
-        Set(trap04, "endPosition", Point(trap04.transform, Vector3.zero));
+        Set(trap04, "startPosition", Point("Point", trap04.transform, new Vector3(0, -1.5f, 0)));
+        Set(trap04, "endPosition", Point("Point", trap04.transform, Vector3.zero));
         Set(trap04, "audioSource", trap04.gameObject.AddComponent<AudioSource>());
         Set(trap04, "upSpeed", 4f);
         Set(trap04, "holdSec", 1.5f);
@@ -446,13 +444,6 @@ public static class BaseFights
         var trap = Node(name, dungeon);
         trap.transform.localPosition = new Vector3(0, 0, z);
         return trap;
-    }
-
-    static Transform Point(Transform parent, Vector3 position)
-    {
-        var point = Node("Point", parent).transform;
-        point.localPosition = position;
-        return point;
     }
 
     /// <summary>A trap's part that hurts the player who touches it: a 1.5 m box trigger above its feet.</summary>

@@ -314,9 +314,7 @@ public static class BaseItems
         Set(cooking, "itemBase", grill.GetComponent<ItemBase>());
         Set(cooking, "info", grill.GetComponent<InteractionInfo>());
         Set(cooking, "cookingEffects", Node("CookingEffects", grill.transform, false));
-        var afterBuild = new UnityEvent();
-        afterBuild.AddListener(cooking.AfterBuildActions);
-        Set(builder, "AfterBuildEvents", afterBuild);
+        Set(builder, "AfterBuildEvents", Event(cooking.AfterBuildActions));
         Interaction(grill, Keyword.BuildInteraction, builder.Interaction);
 
         var chest = Structure(ItemId.StorageChest);
@@ -332,8 +330,7 @@ public static class BaseItems
     {
         var info = model.GetComponent<InteractionInfo>();
         info.Action = action;
-        info.Event = new UnityEvent();
-        info.Event.AddListener(call);
+        info.Event = Event(call);
     }
 
     /// <summary>The island's things near the start point, in the island's coordinates (the ground's top at y 1).</summary>
@@ -393,11 +390,12 @@ public static class BaseItems
         chest.GetComponent<InteractionInfo>().SpecialEvent.AddListener(unlock.Open);
     }
 
-    /// <summary>An item on the island: a copy of its model from CacheManager, lying still (its collider a
-    /// trigger, which the pointer finds and the player does not step onto), a stack of the amount given.</summary>
-    static ItemBase Item(ItemId id, Vector3 position, string name = null, int amount = 0)
+    /// <summary>An item on the island (or under the parent given): a copy of its model from CacheManager,
+    /// lying still (its collider a trigger, which the pointer finds and the player does not step onto), a
+    /// stack of the amount given.</summary>
+    public static ItemBase Item(ItemId id, Vector3 position, string name = null, int amount = 0, Transform parent = null)
     {
-        var item = Object.Instantiate(BaseScene.Find<CacheManager>().GetItemModel(id), BaseScene.Island);
+        var item = Object.Instantiate(BaseScene.Find<CacheManager>().GetItemModel(id), parent ?? BaseScene.Island);
         item.name = name ?? id.ToString();
         item.transform.localPosition = position;
         item.GetComponent<Collider>().isTrigger = true;

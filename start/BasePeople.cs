@@ -85,7 +85,7 @@ public static class BasePeople
         var row = Host.Prefab("QuestRow", true);
         row.AddComponent<Image>();
         row.AddComponent<Button>();
-        UINode("Title", row.transform).AddComponent<TextMeshProUGUI>();
+        Text("Title", row.transform);
         Set(list, "questItemPrefabObj", row);
 
         var tracker = UINode("ActiveQuestTracker", hud).AddComponent<ActiveQuestTracker>();
@@ -105,13 +105,13 @@ public static class BasePeople
         var trade = UINode("TradeManager", hud).AddComponent<TradeManager>();
         Hidden(trade, "panel");
         var panel = trade.transform.Find("panel");
-        Set(trade, "TraderNameTitle", UINode("TraderName", panel).AddComponent<TextMeshProUGUI>());
-        Set(trade, "InstructionMesege", UINode("Instructions", panel).AddComponent<TextMeshProUGUI>());
+        Set(trade, "TraderNameTitle", Text("TraderName", panel));
+        Set(trade, "InstructionMesege", Text("Instructions", panel));
         Set(trade, "TraderItems", Rows(UINode("TraderItems", panel).transform, 6, TradeItemType.Trader));
         Set(trade, "PlayerItems", Rows(UINode("PlayerItems", panel).transform, 24, TradeItemType.Player));
 
         var gold = UINode("GoldPanelManager", hud).AddComponent<GoldPanelManager>();
-        Set(gold, "txtAmount", UINode("Amount", gold.transform).AddComponent<TextMeshProUGUI>());
+        Set(gold, "txtAmount", Text("Amount", gold.transform));
         Set(gold, "audioSource", gold.gameObject.AddComponent<AudioSource>());
     }
 
@@ -127,7 +127,7 @@ public static class BasePeople
             Set(item, "imageBackground", row.AddComponent<Image>());
             Set(item, "iconBg", UINode("IconBackground", row.transform).AddComponent<Image>());
             Set(item, "icon", UINode("Icon", row.transform).AddComponent<Image>());
-            Set(item, "countText", UINode("Count", row.transform).AddComponent<TextMeshProUGUI>());
+            Set(item, "countText", Text("Count", row.transform));
             rows.Add(item);
         }
         return rows;
@@ -287,19 +287,13 @@ public static class BasePeople
         Set(ragdoll, "NormalRigidbody", null);
         // Five minutes after a death, away from the player, the person is back.
         var respawn = body.AddComponent<RespawnChecker>();
-        var restore = new UnityEngine.Events.UnityEvent();
-        restore.AddListener(npc.Restore);
-        Set(respawn, "restoreEvent", restore);
+        Set(respawn, "restoreEvent", Event(npc.Restore));
         // Someone ahead on the way: the person steps aside by the waypoint's width.
         var caster = Node("SphareCaster", body.transform).AddComponent<SphareCaster>();
         Set(caster, "npcBehaviour", npc);
         Set(caster, "layers", (LayerMask)LayerMask.GetMask("Npc", "Player"));
-        var ahead = new UnityEngine.Events.UnityEvent();
-        ahead.AddListener(() => npc.LocalAvoidanceListener(true));
-        Set(caster, "positiveEvent", ahead);
-        var clear = new UnityEngine.Events.UnityEvent();
-        clear.AddListener(() => npc.LocalAvoidanceListener(false));
-        Set(caster, "negativeEvent", clear);
+        Set(caster, "positiveEvent", Event(() => npc.LocalAvoidanceListener(true)));
+        Set(caster, "negativeEvent", Event(() => npc.LocalAvoidanceListener(false)));
         var events = model.AddComponent<AnimationEventHandler>();
         Set(events, "npcBehaviour", npc);
         Set(events, "npcCombatAI", ai);
@@ -332,7 +326,8 @@ public static class BasePeople
         npc.referances.interactionInfo.TalkEvent.AddListener(quests.Interaction);
     }
 
-    static void Interaction(NpcBehaviour npc, Keyword action, UnityEngine.Events.UnityAction handler)
+    /// <summary>A person's interaction: E calls the handler.</summary>
+    public static void Interaction(NpcBehaviour npc, Keyword action, UnityEngine.Events.UnityAction handler)
     {
         var info = npc.referances.interactionInfo;
         info.Action = action;
@@ -382,13 +377,6 @@ public static class BasePeople
         Set(fence.AddComponent<NpcNavMeshLinkMover>(), "navMeshLink", link);
     }
 
-    static AnimationCurve Curve(params float[] timeValues)
-    {
-        var keys = new Keyframe[timeValues.Length / 2];
-        for (int i = 0; i < keys.Length; i++) keys[i] = new Keyframe { time = timeValues[2 * i], value = timeValues[2 * i + 1] };
-        return new AnimationCurve { keys = keys };
-    }
-
     static BoxCollider Trigger(GameObject area, Vector3 size)
     {
         var box = area.AddComponent<BoxCollider>();
@@ -400,6 +388,6 @@ public static class BasePeople
 
     static void Texts(Component owner, params string[] fields)
     {
-        foreach (var field in fields) Set(owner, field, UINode(field, owner.transform).AddComponent<TextMeshProUGUI>());
+        foreach (var field in fields) Set(owner, field, Text(field, owner.transform));
     }
 }

@@ -18,7 +18,7 @@ public static class BaseProgress
         var hud = BaseScene.Hud;
         Node("AchievementManager").AddComponent<AchievementManager>();
         var points = UINode("SkillPointManager", hud).AddComponent<SkillPointManager>();
-        Set(points, "lblAmount", UINode("Amount", points.transform).AddComponent<TextMeshProUGUI>());
+        Set(points, "lblAmount", Text("Amount", points.transform));
         SkillTree(hud);
         Celebrate(hud);
         Fishing(hud);
@@ -35,7 +35,7 @@ public static class BaseProgress
     {
         var panel = UINode("SkillTreePanelManager", hud).AddComponent<SkillTreePanelManager>();
         Set(panel, "canvas", panel.gameObject.AddComponent<CanvasGroup>());
-        Set(panel, "instructionText", UINode("Instruction", panel.transform).AddComponent<TextMeshProUGUI>());
+        Set(panel, "instructionText", Text("Instruction", panel.transform));
         var items = new List<SkillTreeItemManager>();
         foreach (SkillId id in System.Enum.GetValues(typeof(SkillId)))
         {
@@ -55,7 +55,7 @@ public static class BaseProgress
         var popup = UINode("Popup", panel.transform, false).AddComponent<SkillTreePopupManager>();
         popup.panelRectTransform = (RectTransform)popup.transform;
         foreach (var text in new[] { "nameText", "costText", "descText", "avaiblePointsText" })
-            Set(popup, text, UINode(text.Replace("Text", ""), popup.transform).AddComponent<TextMeshProUGUI>());
+            Set(popup, text, Text(text.Replace("Text", ""), popup.transform));
         Set(popup, "highlighter", popup.gameObject.AddComponent<CanvasGrupHighlighter>());
         Set(panel, "popupManager", popup);
     }
@@ -65,8 +65,8 @@ public static class BaseProgress
     {
         var celebrate = UINode("CelebrateManager", hud).AddComponent<CelebrateManager>();
         celebrate.animator = celebrate.gameObject.AddComponent<Animator>();
-        celebrate.txtTitle = UINode("Title", celebrate.transform).AddComponent<TextMeshProUGUI>();
-        celebrate.txtDesc = UINode("Description", celebrate.transform).AddComponent<TextMeshProUGUI>();
+        celebrate.txtTitle = Text("Title", celebrate.transform);
+        celebrate.txtDesc = Text("Description", celebrate.transform);
     }
 
     /// <summary>The fishing play: the aim button raises the marker, which must stay by the fish while
@@ -76,7 +76,7 @@ public static class BaseProgress
         var fishing = UINode("FishingGameManager", hud).AddComponent<FishingGameManager>();
         Hidden(fishing, "canvas");
         var game = fishing.transform.Find("canvas");
-        Set(fishing, "interactionText", UINode("Instruction", game).AddComponent<TextMeshProUGUI>());
+        Set(fishing, "interactionText", Text("Instruction", game));
         Set(fishing, "catchIconTrans", (RectTransform)UINode("Marker", game).transform);
         Set(fishing, "catchIconImage", game.Find("Marker").gameObject.AddComponent<Image>());
         Set(fishing, "targetIconTrans", (RectTransform)UINode("Fish", game).transform);
@@ -106,7 +106,7 @@ public static class BaseProgress
     {
         var map = UINode("WorldMapManager", hud).AddComponent<WorldMapManager>();
         Set(map, "canvas", map.gameObject.AddComponent<CanvasGroup>());
-        Set(map, "instructionText", UINode("Instruction", map.transform).AddComponent<TextMeshProUGUI>());
+        Set(map, "instructionText", Text("Instruction", map.transform));
         var camera = Node("WorldMapCamera");
         camera.transform.position = new Vector3(0, 500, 0);
         camera.transform.rotation = Quaternion.Euler(90, 0, 0);
@@ -137,8 +137,8 @@ public static class BaseProgress
         Hidden(photo, "canvas");
         var gui = photo.transform.Find("canvas").gameObject;
         Set(photo, "gui", gui);
-        Set(photo, "mainInstructionText", UINode("Instruction", gui.transform).AddComponent<TextMeshProUGUI>());
-        Set(photo, "sideInstructionText", UINode("Controls", gui.transform).AddComponent<TextMeshProUGUI>());
+        Set(photo, "mainInstructionText", Text("Instruction", gui.transform));
+        Set(photo, "sideInstructionText", Text("Controls", gui.transform));
         var camera = Node("PhotoModeCamera", BaseScene.Find<CameraController>().transform);
         camera.transform.localPosition = new Vector3(0.6f, 0, -4);
         Set(photo, "camTrans", camera.transform);
@@ -178,7 +178,7 @@ public static class BaseProgress
     public static void LookPanel(Transform panel, Transform model, PlayerTextureModifier modifier)
     {
         var character = panel.gameObject.AddComponent<PlayerCustomizationPanel>();
-        Set(character, "lblBodyType", UINode("BodyType", panel).AddComponent<TextMeshProUGUI>());
+        Set(character, "lblBodyType", Text("BodyType", panel));
         Button("ChangeBodyType", panel, Keyword.MenuCharacterGender, character.onChangeBodyType);
         Set(character, "maleMeshes", new List<GameObject> { model.Find("MaleBody").gameObject });
         Set(character, "femaleMeshes", new List<GameObject> { model.Find("FemaleBody").gameObject });
@@ -188,7 +188,7 @@ public static class BaseProgress
             Set(row, "textureModifier", modifier);
             Set(row, "colorPartName", part);
             Set(row, "colors", new List<Color>(System.Array.ConvertAll(palette, Colour)));
-            Set(row, "lblValue", UINode("Value", row.transform).AddComponent<TextMeshProUGUI>());
+            Set(row, "lblValue", Text("Value", row.transform));
             Set(row, "imgPreview", UINode("Preview", row.transform).AddComponent<Image>());
             Button("Left", row.transform, Keyword.Left, () => row.OnClicked(true));
             Button("Right", row.transform, Keyword.Right, () => row.OnClicked(false));

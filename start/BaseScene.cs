@@ -37,10 +37,10 @@ public static class BaseScene
         // GameManager wakes after the HUD it shows and before the player and the areas, whose scripts
         // may ask it on waking (the player's quest helper starts its scan so).
         var game = Node("GameManager").AddComponent<GameManager>();
-        Set(game, "playerStartPos", At("PlayerStartPos", new Vector3(0, 1, 0)));
-        Set(game, "playerRescueMePos", At("PlayerRescueMePos", SecondIslandPosition + new Vector3(-60, 1, 0)));
-        Set(game, "playerJailStartPos", At("PlayerJailStartPos", SecondIslandPosition + new Vector3(16, 1, 20)));
-        Set(game, "oldMansShipSpawnLoc", At("OldMansShipSpawnLoc", new Vector3(0, 0, -120)));
+        Set(game, "playerStartPos", Point("PlayerStartPos", null, new Vector3(0, 1, 0)));
+        Set(game, "playerRescueMePos", Point("PlayerRescueMePos", null, SecondIslandPosition + new Vector3(-60, 1, 0)));
+        Set(game, "playerJailStartPos", Point("PlayerJailStartPos", null, SecondIslandPosition + new Vector3(16, 1, 20)));
+        Set(game, "oldMansShipSpawnLoc", Point("OldMansShipSpawnLoc", null, new Vector3(0, 0, -120)));
         Zone(game.transform, ZoneId.Zone01, Vector3.zero);
         Zone(game.transform, ZoneId.Zone02, SecondIslandPosition);
         BaseProgress.MapZones(game.transform);
@@ -55,13 +55,6 @@ public static class BaseScene
         BaseProgress.Build();
         BaseSea.Build();
         BaseStory.Build();
-    }
-
-    static Transform At(string name, Vector3 position)
-    {
-        var node = Node(name);
-        node.transform.position = position;
-        return node.transform;
     }
 
     /// <summary>The camera rig (CameraController, and the debug fly cam) with the main camera.</summary>
@@ -153,14 +146,6 @@ public static class BaseScene
         info.Button = Buttons.Interaction;
         info.Event.AddListener(itemBase.Interaction);
         return model;
-    }
-
-    /// <summary>A curve through (time, value) pairs.</summary>
-    static AnimationCurve Curve(params float[] pairs)
-    {
-        var keys = new Keyframe[pairs.Length / 2];
-        for (int i = 0; i < keys.Length; i++) keys[i] = new Keyframe { time = pairs[2 * i], value = pairs[2 * i + 1] };
-        return new AnimationCurve { keys = keys };
     }
 
     /// <summary>A zone of the data, a child of GameManager at the zone's centre.</summary>
@@ -315,7 +300,7 @@ public static class BaseScene
 
         var loading = UINode("LoadingPanel", Screen);
         Set(Find<SceneLoader>(), "canvas", loading.AddComponent<CanvasGroup>());
-        Set(Find<SceneLoader>(), "subMessage", UINode("Tip", loading.transform).AddComponent<TextMeshProUGUI>());
+        Set(Find<SceneLoader>(), "subMessage", Text("Tip", loading.transform));
         Hidden(UINode("GameLoadingBar", loading.transform).AddComponent<GameLoadingBar>(), "canvas");
         UINode("BlackBorder", Screen).AddComponent<BlackBorderManager>();
         var black = UINode("BlackScreen", Screen);
@@ -336,7 +321,7 @@ public static class BaseScene
         var itemInfo = UINode("ItemInfoPopup", Screen);
         Set(cursor, "infoPopupTrans", itemInfo.transform);
         Set(cursor, "infoPopupBackground", UINode("Background", itemInfo.transform).AddComponent<Image>());
-        Set(cursor, "infoPopupContentText", UINode("Content", itemInfo.transform).AddComponent<TextMeshProUGUI>());
+        Set(cursor, "infoPopupContentText", Text("Content", itemInfo.transform));
     }
 
     /// <summary>The scene's object of that type, made so far.</summary>

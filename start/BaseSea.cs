@@ -162,25 +162,15 @@ public static class BaseSea
             image = tab.AddComponent<Image>(),
             tabButton = tab.AddComponent<Button>(),
             rectTrans = (RectTransform)tab.transform,
-            ShowPanelEvent = new UnityEvent(),
-            HidePanelEvent = new UnityEvent(),
+            ShowPanelEvent = Event(show),
+            HidePanelEvent = Event(hide),
         };
-        item.ShowPanelEvent.AddListener(show);
-        item.HidePanelEvent.AddListener(hide);
         item.tabButton.onClick.AddListener(() => tabs.ActivateIndexOf(index));
         return item;
     }
 
     // ---------------------------------------------------------------------------------------------
     // What several ships share: points, sounds, interaction, the repair points and the crew
-
-    static Transform Point(string name, Transform parent, Vector3 local, float yaw = 0)
-    {
-        var point = Node(name, parent).transform;
-        point.localPosition = local;
-        point.localRotation = Quaternion.Euler(0, yaw, 0);
-        return point;
-    }
 
     static RandomAudioPlayer Audio(string name, Transform parent)
     {
@@ -211,6 +201,16 @@ public static class BaseSea
         return info;
     }
 
+    /// <summary>The deck a raft's or a ship's player stands on: its area makes the player aboard.</summary>
+    static void Deck(GameObject vessel, Vector3 center, Vector3 size, ParentAreaType type)
+    {
+        var deck = Node("Deck", vessel.transform);
+        var area = deck.AddComponent<ParentTriggerArea>();
+        Box(deck, center, size, true);
+        Set(area, "parentObj", vessel.transform);
+        Set(area, "parentAreaType", type);
+    }
+
     /// <summary>A repair point: hidden until damage opens it, then the pointer finds it and E shows
     /// what the repair costs.</summary>
     static ShipRepairPoint RepairPoint(Transform parent, string name, Vector3 local, ItemId id, bool isSail = false)
@@ -232,27 +232,18 @@ public static class BaseSea
         return point;
     }
 
-    /// <summary>A sailor: an NPC of the data (a crew member or a pirate) standing at a place, with its
-    /// model, animator, agent, combat and, for the player's crew, its state icons.</summary>
+    /// <summary>A sailor: a person (BasePeople.Person) of the data, a crew member or a pirate, standing at a
+    /// place aboard or on the pier, who does not walk the island (no agent, its body a trigger), with its
+    /// model's renderers and, for the player's crew, its state icons.</summary>
     static NpcBehaviour Sailor(string name, Transform parent, NpcId id, Vector3 local, bool active = true, bool crewMember = false)
     {
-        var go = Node(name, parent, active);
+        var behaviour = BasePeople.Person(name, id, parent, local, false);
+        var go = behaviour.gameObject;
+        go.SetActive(active);
         go.tag = "Npc";
-        go.layer = LayerMask.NameToLayer("Npc");
-        go.transform.localPosition = local;
-        var itemBase = go.AddComponent<ItemBase>();
-        itemBase.itemId = ItemId.NPC;
-        var capsule = go.AddComponent<CapsuleCollider>();
-        capsule.height = 1.8f;
-        capsule.radius = 0.3f;
-        capsule.center = new Vector3(0, 0.9f, 0);
-        capsule.isTrigger = true;
-        var agent = go.AddComponent<NavMeshAgent>();
-        agent.enabled = false;
-        var model = Node("Model", go.transform);
-        var animator = model.AddComponent<Animator>();
-        var behaviour = go.AddComponent<NpcBehaviour>();
-        behaviour.NpcId = id;
+        var refs = behaviour.referances;
+        refs.mainCollider.isTrigger = true;
+        refs.agent.enabled = false;
         behaviour.isCrewMember = crewMember;
         // The sailor stands at its place; a crew member holds its cannon with both hands.
         behaviour.mainBehaviours = new[]
@@ -263,51 +254,17 @@ public static class BaseSea
                 behaviourActions = new List<ActionBehaviour> { new ActionBehaviour { actionType = BehaviourType.Idle, isMainColliderActive = true, useLeftHandIk = behaviour.isCrewMember, useRightHandIk = behaviour.isCrewMember } },
             },
         };
-        var combat = go.AddComponent<NpcCombatAI>();
-        combat.behaviour = behaviour;
-        combat.isNavalUnit = true;
-        combat.settings = new CombatSetting();
-        var ragdoll = go.AddComponent<RagdollManager>();
-        ragdoll.NormalAnimator = animator;
-        Set(ragdoll, "behaviour", behaviour);
-        Set(ragdoll, "NormalNavMeshAgent", agent);
-        Set(ragdoll, "NormalCollider", capsule);
-        Set(ragdoll, "NormalRigidbody", null);
-        var caster = Node("SphareCaster", go.transform).AddComponent<SphareCaster>();
-        Set(caster, "npcBehaviour", behaviour);
-        var respawn = go.AddComponent<RespawnChecker>();
-        Set(respawn, "restoreEvent", Event(behaviour.Restore));
-        var info = go.AddComponent<InteractionInfo>();
-        info.isDisabled = true;
-        var audio = Audio("Audio", go.transform);
-        var handler = model.AddComponent<AnimationEventHandler>();
-        Set(handler, "animator", animator);
-        Set(handler, "npcBehaviour", behaviour);
-        Set(handler, "npcCombatAI", combat);
-        Set(handler, "audioPlayer", audio);
-        CrewStateManager crewState = null;
+        refs.combatAI.isNavalUnit = true;
+        var model = refs.animator.transform;
+        refs.renderer = Node("Body", model).AddComponent<SkinnedMeshRenderer>();
+        refs.skeletonRenderer = Node("Skeleton", model, false).AddComponent<SkinnedMeshRenderer>();
         if (behaviour.isCrewMember)
         {
-            crewState = Node("CrewState", go.transform).AddComponent<CrewStateManager>();
-            Set(crewState, "txtIcons", Node("Icons", crewState.transform).AddComponent<TextMeshPro>());
-            Set(crewState, "behaviour", behaviour);
+            refs.crewState = Node("CrewState", go.transform).AddComponent<CrewStateManager>();
+            Set(refs.crewState, "txtIcons", Node("Icons", refs.crewState.transform).AddComponent<TextMeshPro>());
+            Set(refs.crewState, "behaviour", behaviour);
         }
-        behaviour.referances = new NpcBehaviour.Referances
-        {
-            animator = animator, audioPlayer = audio, itemBase = itemBase, ragdollManager = ragdoll,
-            RightHand = Node("RightHand", model.transform), LeftHand = Node("LeftHand", model.transform), Hips = Node("Hips", model.transform),
-            agent = agent, mainCollider = capsule, sphareCaster = caster, interactionInfo = info,
-            renderer = Node("Body", model.transform).AddComponent<SkinnedMeshRenderer>(), skeletonRenderer = Node("Skeleton", model.transform, false).AddComponent<SkinnedMeshRenderer>(),
-            combatAI = combat, respawnChecker = respawn, crewState = crewState,
-        };
         return behaviour;
-    }
-
-    static UnityEvent Event(UnityAction action)
-    {
-        var e = new UnityEvent();
-        e.AddListener(action);
-        return e;
     }
 
     static CannonItem Cannon(Transform ship, string name, Vector3 local, DirectionSide side, bool isPlayerShip)
@@ -400,11 +357,7 @@ public static class BaseSea
         var oar = Node("Oar", go.transform).AddComponent<Oar>();
         oar.animator = oar.gameObject.AddComponent<Animator>();
         Set(raft, "oar", oar);
-        var deck = Node("Deck", go.transform);
-        var area = deck.AddComponent<ParentTriggerArea>();
-        Box(deck, new Vector3(0, 1, 0.35f), new Vector3(2.4f, 2, 2.7f), true);
-        Set(area, "parentObj", go.transform);
-        Set(area, "parentAreaType", ParentAreaType.Raft);
+        Deck(go, new Vector3(0, 1, 0.35f), new Vector3(2.4f, 2, 2.7f), ParentAreaType.Raft);
     }
 
     // ---------------------------------------------------------------------------------------------
@@ -437,12 +390,12 @@ public static class BaseSea
             new NpcTradeManager.NpcTradeItemData { itemId = ItemId.Wood, amount = 40 },
             new NpcTradeManager.NpcTradeItemData { itemId = ItemId.BasicStoneHammer, amount = 2 },
         });
-        Use(merchant, Keyword.TalkInteraction, trade.Interaction);
+        BasePeople.Interaction(merchant, Keyword.TalkInteraction, trade.Interaction);
 
         // A sailor waiting on the pier to be hired onto the player's ship.
         var sailor = Sailor("SailorForHire", dock.transform, NpcId.Crew, new Vector3(-1, 1, 8));
         Set(sailor, "isStaticNpc", true);
-        Use(sailor, Keyword.HireCrewMemberInteraction, sailor.referances.itemBase.BuyCrewMember);
+        BasePeople.Interaction(sailor, Keyword.HireCrewMemberInteraction, sailor.referances.itemBase.BuyCrewMember);
 
         // A rock standing out of the sea off the shore.
         var rock = Node("Rock", BaseScene.Island);
@@ -453,17 +406,6 @@ public static class BaseSea
         // Wood and branches a few steps from the start, on the way to the raft: enough to build it.
         Pile(ItemId.Wood, 10, new Vector3(-0.5f, 1, 20));
         Pile(ItemId.Branch, 5, new Vector3(-0.55f, 1, 23));
-    }
-
-    /// <summary>An NPC's interaction: E calls the handler.</summary>
-    static void Use(NpcBehaviour npc, Keyword action, UnityAction handler)
-    {
-        var info = npc.referances.interactionInfo;
-        info.isDisabled = false;
-        info.Messege = Keyword.PressButtonToAction;
-        info.Action = action;
-        info.Button = Buttons.Interaction;
-        info.Event.AddListener(handler);
     }
 
     /// <summary>A stack of an item lying on the island, picked up whole.</summary>
@@ -564,12 +506,7 @@ public static class BaseSea
         Set(ship, "rotationResistanceForce", 1.5f);
         Set(ship, "TrajectorWidthList", new List<float> { 1, 2, 3 });
 
-        // The deck the player stands on, whose area makes the player aboard.
-        var deck = Node("Deck", go.transform);
-        var area = deck.AddComponent<ParentTriggerArea>();
-        Box(deck, new Vector3(0, 2, 0), new Vector3(3.6f, 2, length - 0.4f), true);
-        Set(area, "parentObj", go.transform);
-        Set(area, "parentAreaType", ParentAreaType.PlayerShip);
+        Deck(go, new Vector3(0, 2, 0), new Vector3(3.6f, 2, length - 0.4f), ParentAreaType.PlayerShip);
 
         // The hold: the cargo chest that opens the ship's slots.
         var chest = Node("CargoChest", go.transform);

@@ -157,16 +157,6 @@ public static class BaseStory
         return gate;
     }
 
-    /// <summary>A copy of the item's model lying on the ground.</summary>
-    static ItemBase Item(ItemId id, Transform parent, Vector3 at)
-    {
-        var item = Object.Instantiate(BaseScene.Find<CacheManager>().GetItemModel(id), parent);
-        item.name = id.ToString();
-        item.transform.localPosition = at;
-        item.GetComponent<Collider>().isTrigger = true;
-        return item.GetComponent<ItemBase>();
-    }
-
     /// <summary>Switches the InteractionInfo on while the condition the setup gives holds.</summary>
     static void Activator(string name, Transform parent, InteractionInfo target, System.Action<SS_CondintionalActivator> condition)
     {
@@ -203,7 +193,7 @@ public static class BaseStory
         Set(curse, "JackSkeletionItemBase", skeleton);
         Set(curse, "JailDoorItemBase", doorItem);
         Set(curse, "JailDoorLockItemBase", lockInfo.GetComponent<ItemBase>());
-        Item(ItemId.JailKey, jail, new Vector3(-4, 0.25f, -5)).isUniqueMovingItem = true;
+        BaseItems.Item(ItemId.JailKey, new Vector3(-4, 0.25f, -5), parent: jail).isUniqueMovingItem = true;
 
         timeline = Cutscene("DaughterRescueTimeline", jail, Keyword.NpcOldMansDaughter, 0, 0, out at);
         var rescue = Beat<TimeLineStory_OldMansDaughterRescued>(timeline, at);
@@ -236,7 +226,7 @@ public static class BaseStory
         for (int i = 0; i < symbols.Length; i++)
         {
             int index = i;
-            Item(symbols[(i + 3) % 4], temple, new Vector3(-3 + 2 * i, 0.25f, -1));
+            BaseItems.Item(symbols[(i + 3) % 4], new Vector3(-3 + 2 * i, 0.25f, -1), parent: temple);
             var nail = Thing("WallNail" + i, temple, new Vector3(-3 + 2 * i, 0.5f, -5), ItemId.None, Keyword.UseItemInteraction, () => puzzle.UsePuzzleItem(index));
             nail.gameObject.AddComponent<MeshRenderer>();
             Set(Node("NavIcon", nail.transform).AddComponent<CustomNavIcon>(), "trackingObj", nail.transform);
@@ -278,9 +268,7 @@ public static class BaseStory
         var beat = Beat<TimeLineStory_StoneRuneGate>(timeline, at);
         var info = Thing("StoneRuneGate", island, new Vector3(50, 1.5f, -30), ItemId.CursedGate, Keyword.UseItemInteraction);
         var gate = Gate(info, ItemId.RuneSymbolOfDark, timeline, Director(at));
-        var unlock = new UnityEvent();
-        unlock.AddListener(() => portal.gameObject.SetActive(true));
-        Set(gate, "unlockEvent", unlock);
+        Set(gate, "unlockEvent", Event(() => portal.gameObject.SetActive(true)));
         Set(beat, "itemBase", info.GetComponent<ItemBase>());
         Set(beat, "useItemAfterEnabled", ItemId.RuneSymbolOfDark);
 
@@ -296,18 +284,16 @@ public static class BaseStory
     /// returns it there, and the cutscene ends with the game's end (a signal to TimeLineStory_EndGame).</summary>
     static void Fountain(Transform realm)
     {
-        Item(ItemId.CursedMedallion, realm, new Vector3(2, 0.25f, -2)).isUniqueMovingItem = true;
+        BaseItems.Item(ItemId.CursedMedallion, new Vector3(2, 0.25f, -2), parent: realm).isUniqueMovingItem = true;
         var timeline = Cutscene("EndGameTimeline", realm, Keyword.ReturnCursedMedallion, 1, 1, out var at);
         var info = Thing("CursedFountain", realm, new Vector3(0, 0.5f, -6), ItemId.None, Keyword.ReturnCursedMedallion);
         Gate(info, ItemId.CursedMedallion, timeline, Director(at));
         var game = info.gameObject.AddComponent<TimeLineStory_EndGame>();
         Set(game, "itemBase", info.GetComponent<ItemBase>());
         Set(game, "info", info);
-        var complete = new UnityEvent();
-        complete.AddListener(game.CompleteTheGame);
         var receiver = info.gameObject.AddComponent<SignalReceiver>();
         var signal = new SignalAsset { name = "CompleteTheGame" };
-        receiver.AddReaction(signal, complete);
+        receiver.AddReaction(signal, Event(game.CompleteTheGame));
         Timelines.AddSignal(timeline, Seconds - 0.5, signal, receiver);
         Activator("CursedFountainActivator", realm, info, a =>
         {

@@ -15,7 +15,7 @@ public static class CutsceneScenes
         var canvas = Timeline("IntroTimeline", 40, Scenes.Base);
         var skip = UINode("SkipIntro", canvas).AddComponent<SkipIntroManager>();
         Set(skip, "canvas", skip.gameObject.AddComponent<CanvasGroup>());
-        Set(skip, "skipText", UINode("Text", skip.transform).AddComponent<TextMeshProUGUI>());
+        Set(skip, "skipText", Text("Text", skip.transform));
     }
 
     public static void Outro() => Timeline("OutroTimeline", 30, Scenes.MainMenu);

@@ -75,8 +75,8 @@ public static class MainMenuScene
 
         var gameMode = UINode("GameModeNewGamePanel", root, false);
         Set(hud, "GameModeNewGamePanel", gameMode);
-        Set(hud, "txtGameModeNewGamePanelTitle", UINode("Title", gameMode.transform).AddComponent<TextMeshProUGUI>());
-        Set(hud, "txtGameModeNewGamePanelDesc", UINode("Description", gameMode.transform).AddComponent<TextMeshProUGUI>());
+        Set(hud, "txtGameModeNewGamePanelTitle", Text("Title", gameMode.transform));
+        Set(hud, "txtGameModeNewGamePanelDesc", Text("Description", gameMode.transform));
         Button("Previous", gameMode.transform, Keyword.Left, () => hud.ChangeGameMode(-1));
         Button("Next", gameMode.transform, Keyword.Right, () => hud.ChangeGameMode(1));
         Button("Start", gameMode.transform, Keyword.MainMenuNewGame, hud.StartNewGame_ShowCharSelector);
@@ -150,7 +150,7 @@ public static class MainMenuScene
         var gameModeMenu = Panel(hud, "GameModeMenuPanel", root, hud.HideGameModeMenuPanel);
         Stepper(hud, gameModeMenu, "txtGameModeMenuPanelTitle", hud.ChangeGameMode);
         foreach (var label in new[] { "txtGameModeMenuPanelDesc", "txtSnakeAvaible2", "txtSharkAvaible2", "txtPlayerDamage2", "txtHungerThirst2", "txtObjectLifetime2" })
-            Set(hud, label, UINode(label.Substring(3), gameModeMenu).AddComponent<TextMeshProUGUI>());
+            Set(hud, label, Text(label.Substring(3), gameModeMenu));
 
         var accessibility = Panel(hud, "AccessibilitySettingsPanel", root, hud.HideAccessibilitySettings);
         Toggle(hud, accessibility, "txtSubtitle", hud.ChangeSubtitleVisibility);
@@ -168,7 +168,7 @@ public static class MainMenuScene
 
         var inputInfo = UINode("InputInfo", root);
         Set(hud, "InputInfoBackground", inputInfo.AddComponent<UnityEngine.UI.Image>());
-        Set(hud, "InputInfoText", UINode("Text", inputInfo.transform).AddComponent<TextMeshProUGUI>());
+        Set(hud, "InputInfoText", Text("Text", inputInfo.transform));
         Set(hud, "audioPlayer", uiAudio);
         return hud;
     }
@@ -197,7 +197,7 @@ public static class MainMenuScene
         {
             var row = UINode(action, page);
             Label("Name", row.transform, label);
-            var key = UINode("Key", row.transform).AddComponent<TextMeshProUGUI>();
+            var key = Text("Key", row.transform);
             showKeys += () => key.SetText(InputListener.instance.GetBindingKeyIcon(action, false, bindingIndex));
             int part = Array.FindIndex(MoveParts, p => p.Item1 == action) + 1;
             row.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>

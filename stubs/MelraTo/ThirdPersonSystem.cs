@@ -249,7 +249,7 @@ namespace MelraTo.ThirdPersonSystem
             if (capsule.max.y <= bottom) return;
             var centre = new Vector3(capsule.center.x, (bottom + capsule.max.y) / 2f, capsule.center.z);
             var half = new Vector3(capsule.extents.x, (capsule.max.y - bottom) / 2f, capsule.extents.z);
-            var level = new[] { Vector3.right, Vector3.up, Vector3.forward };
+            var level = Physics.Axes(Quaternion.identity);
             var reach = new Bounds(centre, half * 2f);
             foreach (var wall in PhysicsWorld.LiveColliders())
             {

@@ -42,7 +42,7 @@ namespace UnityEngine
         internal virtual (Vector3 center, Vector3[] axes, Vector3 half) OrientedBox()
         {
             var b = WorldBounds();
-            return (b.center, new[] { Vector3.right, Vector3.up, Vector3.forward }, b.extents);
+            return (b.center, Physics.Axes(Quaternion.identity), b.extents);
         }
 
         /// <summary>A local box (center, size) under the transform as an oriented box.</summary>
@@ -51,7 +51,7 @@ namespace UnityEngine
             var t = transform;
             var s = t.lossyScale;
             var half = new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), Mathf.Abs(size.z * s.z)) * 0.5f;
-            return (t.TransformPoint(center), new[] { t.rotation * Vector3.right, t.rotation * Vector3.up, t.rotation * Vector3.forward }, half);
+            return (t.TransformPoint(center), Physics.Axes(t.rotation), half);
         }
 
         internal override void OnAwakeInternal() => PhysicsWorld.Add(this);

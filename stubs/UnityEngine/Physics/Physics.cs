@@ -103,7 +103,7 @@ namespace UnityEngine
 
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask = AllLayers,
             QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-            Candidates(layerMask, queryTriggerInteraction).Where(c => BoxOverlaps(center, new[] { orientation * Vector3.right, orientation * Vector3.up, orientation * Vector3.forward }, halfExtents, c.OrientedBox())).ToArray();
+            Candidates(layerMask, queryTriggerInteraction).Where(c => BoxOverlaps(center, Axes(orientation), halfExtents, c.OrientedBox())).ToArray();
 
         public static Collider[] OverlapCapsule(Vector3 point0, Vector3 point1, float radius, int layerMask = AllLayers,
             QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
@@ -177,6 +177,9 @@ namespace UnityEngine
             normal = n;
             return true;
         }
+
+        /// <summary>A box's axes turned by the rotation.</summary>
+        internal static Vector3[] Axes(Quaternion rotation) => new[] { rotation * Vector3.right, rotation * Vector3.up, rotation * Vector3.forward };
 
         /// <summary>Separating-axis test of two oriented boxes (centre, axes, half extents).</summary>
         internal static bool BoxOverlaps(Vector3 center, Vector3[] u, Vector3 halfExtents, (Vector3 center, Vector3[] axes, Vector3 half) b) =>
