@@ -138,6 +138,8 @@ public static class BaseFights
         }
 
         var spearModel = cache.GetItemModel(ItemId.BasicSpear);
+        // A weapon's tag: taken from the loot of a body it is stuck in, it is put away there.
+        spearModel.tag = "Weapon";
         var spear = spearModel.AddComponent<Spear>();
         Set(spear, "itemBase", spearModel.GetComponent<ItemBase>());
         Set(spear, "rb", spearModel.GetComponent<Rigidbody>());
@@ -241,9 +243,7 @@ public static class BaseFights
             Animations.AddTransition(animator, null, "Death", "Death");
             var itemBase = shark.AddComponent<ItemBase>();
             itemBase.itemId = ItemId.Shark;
-            var info = shark.AddComponent<InteractionInfo>();
-            info.isDisabled = true;
-            info.ItemBaseEvent.AddListener(itemBase.Interaction);
+            var info = Loot(itemBase);
             var behaviour = shark.AddComponent<SharkBehaviour>();
             Set(behaviour, "animator", animator);
             Set(behaviour, "partolPointsRoot", route);
@@ -268,6 +268,18 @@ public static class BaseFights
         call.Event.AddListener(sharkTrap.CallForShark);
     }
 
+    /// <summary>A creature's loot prompt, off while it lives: its death turns it on when the body holds
+    /// loot, and E then opens the body's drops.</summary>
+    static InteractionInfo Loot(ItemBase itemBase)
+    {
+        var info = itemBase.gameObject.AddComponent<InteractionInfo>();
+        info.Set(Keyword.PressButtonToAction, Keyword.LootIInteraction, Buttons.Interaction);
+        info.isDisabled = true;
+        info.Event = info.ItemBaseEvent;
+        info.ItemBaseEvent.AddListener(itemBase.Interaction);
+        return info;
+    }
+
     /// <summary>A crab on the sand: it wanders, goes for a player who comes within 3 m and pinches on
     /// contact.</summary>
     static void Crab(Transform island, Vector3 position)
@@ -285,9 +297,7 @@ public static class BaseFights
         agent.enabled = false;
         var itemBase = crab.AddComponent<ItemBase>();
         itemBase.itemId = ItemId.Crab;
-        var info = crab.AddComponent<InteractionInfo>();
-        info.isDisabled = true;
-        info.ItemBaseEvent.AddListener(itemBase.Interaction);
+        var info = Loot(itemBase);
         var respawn = crab.AddComponent<RespawnChecker>();
         var behaviour = crab.AddComponent<CrabBehaviour>();
         Set(respawn, "restoreEvent", Event(behaviour.Restore));
@@ -320,9 +330,7 @@ public static class BaseFights
         Animations.AddTransition(animator, null, "Snake_Dead", "Dead");
         var itemBase = snake.AddComponent<ItemBase>();
         itemBase.itemId = ItemId.Snake;
-        var info = snake.AddComponent<InteractionInfo>();
-        info.isDisabled = true;
-        info.ItemBaseEvent.AddListener(itemBase.Interaction);
+        var info = Loot(itemBase);
         var body = snake.AddComponent<BoxCollider>();
         body.isTrigger = true;
         var behaviour = snake.AddComponent<SnakeBehaviour>();

@@ -88,14 +88,19 @@ public static class BaseItems
         pickup.itemPrefab = item;
     }
 
-    /// <summary>The grid slots of the inventory and storage panels.</summary>
-    static List<TradeItemManager> Slots(string name, Transform parent, int count, TradeItemType type)
+    /// <summary>The rows of the inventory, storage and trade panels, named the name and their number from
+    /// the first: each a button on its background, with the item's icon on its own background and its
+    /// count.</summary>
+    public static List<TradeItemManager> Slots(string name, Transform parent, int count, TradeItemType type, int first = 0)
     {
         var slots = new List<TradeItemManager>();
-        for (int i = 1; i <= count; i++)
+        for (int i = first; i < first + count; i++)
         {
-            var slot = Row(name + i, parent).gameObject.AddComponent<TradeItemManager>();
+            var row = Row(name + i, parent);
+            var slot = row.gameObject.AddComponent<TradeItemManager>();
             slot.tradeItemType = type;
+            Set(slot, "imageBackground", row.GetComponent<Image>());
+            Set(slot, "iconBg", Picture("IconBackground", slot.transform));
             Set(slot, "icon", Picture("Icon", slot.transform));
             Set(slot, "countText", Text("Count", slot.transform));
             slots.Add(slot);
@@ -110,8 +115,8 @@ public static class BaseItems
         Set(sub, "canvas", sub.gameObject.AddComponent<CanvasGroup>());
         Set(sub, "titleText", Text("Title", sub.transform));
         Set(sub, "InstructionMesege", Text("Instructions", sub.transform));
-        Set(sub, "MainSlots", Slots("Main", sub.transform, 8, TradeItemType.Player));
-        Set(sub, "SubSlots", Slots("Sub", sub.transform, 16, TradeItemType.Player));
+        Set(sub, "MainSlots", Slots("Main", sub.transform, 8, TradeItemType.Player, 1));
+        Set(sub, "SubSlots", Slots("Sub", sub.transform, 16, TradeItemType.Player, 1));
 
         var panels = UINode("PanelsManager", Hud).AddComponent<PanelsManager>();
         var tabs = panels.gameObject.AddComponent<TabManager>();
@@ -220,8 +225,8 @@ public static class BaseItems
         Set(storage, "panel", panel);
         Set(storage, "TraderNameTitle", Text("Title", panel.transform));
         Set(storage, "InstructionMesege", Text("Instructions", panel.transform));
-        Set(storage, "StorageItems", Slots("Box", panel.transform, 10, TradeItemType.Trader));
-        Set(storage, "PlayerItems", Slots("Mine", panel.transform, 24, TradeItemType.Player));
+        Set(storage, "StorageItems", Slots("Box", panel.transform, 10, TradeItemType.Trader, 1));
+        Set(storage, "PlayerItems", Slots("Mine", panel.transform, 24, TradeItemType.Player, 1));
     }
 
     /// <summary>The lock-picking play: three level bars, the two locks sweeping a track and the main bar.</summary>

@@ -107,30 +107,12 @@ public static class BasePeople
         var panel = trade.transform.Find("panel");
         Set(trade, "TraderNameTitle", Text("TraderName", panel));
         Set(trade, "InstructionMesege", Text("Instructions", panel));
-        Set(trade, "TraderItems", Rows(UINode("TraderItems", panel).transform, 6, TradeItemType.Trader));
-        Set(trade, "PlayerItems", Rows(UINode("PlayerItems", panel).transform, 24, TradeItemType.Player));
+        Set(trade, "TraderItems", BaseItems.Slots("Item", UINode("TraderItems", panel).transform, 6, TradeItemType.Trader));
+        Set(trade, "PlayerItems", BaseItems.Slots("Item", UINode("PlayerItems", panel).transform, 24, TradeItemType.Player));
 
         var gold = UINode("GoldPanelManager", hud).AddComponent<GoldPanelManager>();
         Set(gold, "txtAmount", Text("Amount", gold.transform));
         Set(gold, "audioSource", gold.gameObject.AddComponent<AudioSource>());
-    }
-
-    static List<TradeItemManager> Rows(Transform parent, int count, TradeItemType type)
-    {
-        var rows = new List<TradeItemManager>();
-        for (int i = 0; i < count; i++)
-        {
-            var row = UINode("Item" + i, parent);
-            row.AddComponent<Button>();
-            var item = row.AddComponent<TradeItemManager>();
-            item.tradeItemType = type;
-            Set(item, "imageBackground", row.AddComponent<Image>());
-            Set(item, "iconBg", UINode("IconBackground", row.transform).AddComponent<Image>());
-            Set(item, "icon", UINode("Icon", row.transform).AddComponent<Image>());
-            Set(item, "countText", Text("Count", row.transform));
-            rows.Add(item);
-        }
-        return rows;
     }
 
     /// <summary>The wanted level's dots and the restricted area's warning.</summary>

@@ -70,8 +70,8 @@ public static class BaseSea
         Set(trade, "panel", UINode("panel", trade.transform, false));
         Set(trade, "TraderNameTitle", Text("TraderName", trade.transform));
         Set(trade, "InstructionMesege", Text("Instruction", trade.transform));
-        Set(trade, "TraderItems", TradeRows(trade.transform.Find("panel"), "Trader", TradeItemType.Trader, 4));
-        Set(trade, "PlayerItems", TradeRows(trade.transform.Find("panel"), "Player", TradeItemType.Player, 24));
+        Set(trade, "TraderItems", BaseItems.Slots("Trader", trade.transform.Find("panel"), 4, TradeItemType.Trader));
+        Set(trade, "PlayerItems", BaseItems.Slots("Player", trade.transform.Find("panel"), 24, TradeItemType.Player));
 
         var upgrades = UINode("ShipUpgradePanel", panels.transform).AddComponent<ShipUpgradePanel>();
         Set(upgrades, "canvas", upgrades.gameObject.AddComponent<CanvasGroup>().Transparent());
@@ -118,24 +118,6 @@ public static class BaseSea
         }
         Set(bars, "ShipHeathBarItemList", barItems);
         Set(bars, "shipRadarLayerMask", (LayerMask)LayerMask.GetMask("RaftOrShip"));
-    }
-
-    static List<TradeItemManager> TradeRows(Transform parent, string name, TradeItemType type, int count)
-    {
-        var list = new List<TradeItemManager>();
-        for (int i = 0; i < count; i++)
-        {
-            var row = UINode(name + i, parent);
-            row.AddComponent<Button>();
-            var item = row.AddComponent<TradeItemManager>();
-            item.tradeItemType = type;
-            Set(item, "imageBackground", row.AddComponent<Image>());
-            Set(item, "iconBg", UINode("IconBg", row.transform).AddComponent<Image>());
-            Set(item, "icon", UINode("Icon", row.transform).AddComponent<Image>());
-            Set(item, "countText", Text("Count", row.transform));
-            list.Add(item);
-        }
-        return list;
     }
 
     static ShipUpgradeItemManager UpgradeRow(Transform parent, ShipUpgradeType type)

@@ -166,7 +166,7 @@ public class FightsTests
     }
 
     [Fact]
-    public void TheCrabPinchesWhoComesNearAndASpearKillsIt()
+    public void TheCrabPinchesWhoComesNearAndASpearKillsItAndComesBackFromItsBody()
     {
         ContinueAt(new Vector3(16, 1, -7.5f), ItemId.BasicSpear);
         var crab = Object.FindObjectOfType<CrabBehaviour>();
@@ -187,10 +187,11 @@ public class FightsTests
         Script.Execute("release <Mouse>/rightButton");
 
         Assert.True(crab.GetComponent<ItemBase>().isDead);
+        TakeTheSpearBackFrom(crab);
     }
 
     [Fact]
-    public void TheSnakeBitesWhoComesNearAndASpearKillsIt()
+    public void TheSnakeBitesWhoComesNearAndASpearKillsItAndComesBackFromItsBody()
     {
         ContinueAt(new Vector3(-10, 1, 7), ItemId.BasicSpear);
         Script.Execute("press <Keyboard>/w");
@@ -212,6 +213,19 @@ public class FightsTests
 
         Assert.Contains("Animator: Snake_Dead", TestGame.Show("Snake"));
         Assert.Equal(1, PlayerData.instance.KillSnakeNumber);
+        TakeTheSpearBackFrom(Script.Resolve("Snake").transform);
+    }
+
+    /// <summary>Walks up to the body the camera looks at, where E shows Loot and opens what it holds, the
+    /// thrown spear, and Left Ctrl takes it back into the hotbar.</summary>
+    static void TakeTheSpearBackFrom(Component body)
+    {
+        TestGame.Walk("<Keyboard>/w", (Vector3.Distance(body.transform.position, Player.instance.transform.position) - 1) / 4);
+        Assert.Contains("to Loot", TestGame.Show("Canvas/HUD/InteractionPointer"));
+        TestGame.Tap("<Keyboard>/e", 0.5f);
+        Assert.True(ViewBag.instance.IsVisible());
+        TestGame.Tap("<Keyboard>/leftCtrl", 1);
+        Assert.Contains(Inventory.instance.GetInventoryItems(), item => item.Id == ItemId.BasicSpear);
     }
 
     static SharkBehaviour[] Sharks => Object.FindObjectsOfType<SharkBehaviour>();

@@ -15,8 +15,6 @@ public class ProgressTests
         p.inventory.AddRange(inventory);
     }
 
-    static int Logged(int from, string text) => Log.Lines.Skip(from).Count(l => l.Contains(text));
-
     [Fact]
     public void TheSkillTreeSpendsAPointOnASkillWhoseParentsAreLearntAndTheSkillTakesEffect()
     {
@@ -64,7 +62,7 @@ public class ProgressTests
     {
         int from = Log.Lines.Count;
         TestGame.NewGame();
-        Assert.Equal(0, Logged(from, "SteamUserStats"));
+        Assert.Equal(0, TestGame.Logged(from, "SteamUserStats"));
 
         // The full game is any game type but Demo and Prologue.
         TestGame.InTheFullGame(() =>
@@ -72,7 +70,7 @@ public class ProgressTests
             TestGame.NewGame();
             TestGame.NewGame();
         });
-        Assert.Equal(1, Logged(from, "achievement TheJourneyBegins unlocked"));
+        Assert.Equal(1, TestGame.Logged(from, "achievement TheJourneyBegins unlocked"));
         Steamworks.SteamUserStats.GetAchievement("TheJourneyBegins", out bool achieved);
         Assert.True(achieved);
     }

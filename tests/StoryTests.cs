@@ -34,8 +34,6 @@ public class StoryTests
     static void ContinueInTheFullGame(Vector3 position, float bearing, System.Action<PlayerData> setup, params ItemId[] items) =>
         InTheFullGame(() => ContinueAt(position, bearing, setup, items));
 
-    static int Logged(int from, string text) => Log.Lines.Skip(from).Count(l => l.Contains(text));
-
     static GameObject Find(string path) => Script.Resolve(path);
 
     static int Progress(int objective) => PlayerData.instance.QuestObjectiveProgress.SingleOrDefault(q => q.Id == objective)?.Amount ?? 0;
@@ -52,12 +50,12 @@ public class StoryTests
         Assert.True(Player.instance.GetMovementLock());
         Assert.Contains("I can't do that.", TestGame.Show("Canvas/HUD/SubTitleManager"));
         Assert.NotEqual(0, BaseScene.Find<CameraController>().transform.Find("Main Camera").localEulerAngles.z);
-        Assert.Equal(1, Logged(from, "Gamepad: motors at 0.5, 0.5"));
+        Assert.Equal(1, TestGame.Logged(from, "Gamepad: motors at 0.5, 0.5"));
 
         TestGame.Wait(5);
         Assert.Equal(1, GameCanvasManager.instance.GetComponent<CanvasGroup>().alpha);
         Assert.False(Player.instance.GetMovementLock());
-        Assert.Equal(1, Logged(from, "Gamepad: motors at 0, 0"));
+        Assert.Equal(1, TestGame.Logged(from, "Gamepad: motors at 0, 0"));
     }
 
     [Fact]
@@ -121,7 +119,7 @@ public class StoryTests
         ContinueAt(at, 180, p => { });
         int from = Log.Lines.Count;
         Tap("<Keyboard>/e");
-        Assert.Equal(1, Logged(from, "I need a key."));
+        Assert.Equal(1, TestGame.Logged(from, "I need a key."));
         Assert.Contains("I need Rune Symbol of Dark.", TestGame.Show("Canvas/HUD/SubTitleManager"));
         Assert.False(Find("Island_Zone01/CursedGatePortal").activeSelf);
 

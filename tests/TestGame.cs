@@ -2,6 +2,7 @@
 // run one at a time, since the engine's state is one.
 using System;
 using System.IO;
+using System.Linq;
 using StandIn;
 using Xunit;
 
@@ -116,6 +117,9 @@ public static class TestGame
         for (int i = 0; i < 600 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != name; i++) Host.Frame();
         Assert.Equal(name, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
+
+    /// <summary>How many lines of the log from the line given hold the text.</summary>
+    public static int Logged(int from, string text) => Log.Lines.Skip(from).Count(l => l.Contains(text));
 
     /// <summary>What `show` prints of an object.</summary>
     public static string Show(string path)

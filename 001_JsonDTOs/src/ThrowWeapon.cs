@@ -6,9 +6,9 @@ using UnityEngine;
 /// The flight of a thrown weapon, added by Spear when it leaves the hand (its colliders are
 /// triggers by then). Init launches the body along the weapon's forward and the weapon keeps
 /// pointing along its path. The first creature it reaches (shark, snake, fish, crab or NPC) takes
-/// the item's damage, scaled like the player's other hits, and the weapon sticks in it. The first
-/// solid collider stops it where it hit, and it lies there as an item to pick up again, saved like
-/// a dropped item. Falling deeper than sinkDepth under the sea loses it: the model is hidden and
+/// the item's damage, scaled like the player's other hits, and the weapon sticks in it, hidden
+/// from the pointer: it is taken back from the body's loot. The first solid collider stops it
+/// where it hit, and it lies there as an item to pick up again, saved like a dropped item. Falling deeper than sinkDepth under the sea loses it: the model is hidden and
 /// the object destroyed.
 /// </summary>
 public class ThrowWeapon : MonoBehaviour
@@ -77,6 +77,7 @@ public class ThrowWeapon : MonoBehaviour
         if (_target != null && _target != itemBase && _target.isHanded.Equals(false) && _target.isDead.Equals(false) && IsCreature(_target.itemId))
         {
             Stop(other.transform);
+            itemBase.hidenForPointer = true;
             _target.GetDamaged(GameMode.GetHitAmount(itemBase.item.Damage), Player.instance.itemBase);
         }
         else if (other.isTrigger.Equals(false))
