@@ -6,7 +6,6 @@ using Common;
 using MelraTo.ThirdPersonSystem.ClimbingSystem;
 using RootMotion.FinalIK;
 using StandIn;
-using TMPro;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using Common;
 using Models;
 using StandIn;
-using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

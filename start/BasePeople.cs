@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Common;
 using Models;
 using StandIn;
-using TMPro;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;

@@ -9,7 +9,6 @@ using MelraTo.ThirdPersonSystem;
 using MelraTo.ThirdPersonSystem.ClimbingSystem;
 using RootMotion.FinalIK;
 using StandIn;
-using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@
 // its end, enables a LoadSceneOnEnabled that loads the next scene; the Intro can be skipped by holding the
 // secondary button (SkipIntroManager).
 using Common;
-using TMPro;
 using UnityEngine;
 using UnityEngine.Playables;
 using UnityEngine.Timeline;

@@ -8,8 +8,8 @@ using UnityEngine;
 /// pointing along its path. The first creature it reaches (shark, snake, fish, crab or NPC) takes
 /// the item's damage, scaled like the player's other hits, and the weapon sticks in it, hidden
 /// from the pointer: it is taken back from the body's loot. The first solid collider stops it
-/// where it hit, and it lies there as an item to pick up again, saved like a dropped item. Falling deeper than sinkDepth under the sea loses it: the model is hidden and
-/// the object destroyed.
+/// where it hit, and it lies there as an item to pick up again, saved like a dropped item. Falling
+/// deeper than sinkDepth under the sea loses it: the model is hidden and the object destroyed.
 /// </summary>
 public class ThrowWeapon : MonoBehaviour
 {
