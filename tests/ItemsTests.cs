@@ -34,26 +34,6 @@ public class ItemsTests
 
     static Transform Island => BaseScene.Island;
 
-    /// <summary>The zone's save, as GameManager.SaveZone writes it: the records of the island's objects.</summary>
-    static void SaveIsland(params SaveDataItem[] records)
-    {
-        var holder = new GameObject("Records");
-        SaveSystem.SaveEnvironment(ZoneId.Zone01, records.Select(r =>
-        {
-            var saved = holder.AddComponent<SaveDataObject>();
-            saved.saveDataItem = r;
-            return saved;
-        }).ToArray());
-    }
-
-    /// <summary>A record of the zone's save, as ItemBase writes it for the object at that place.</summary>
-    static SaveDataItem Saved(ItemDataType type, ItemId id, Vector3 at, float life = 100, bool built = false, params ItemData[] stored) => new SaveDataItem
-    {
-        DataType = type, Id = id, PositionId = Converter.ToString(at), Position = Converter.ToVector3Data(at),
-        Rotation = Converter.ToQuaternionData(Quaternion.identity), Amount = 1, Life = life, IsBuilded = built,
-        StorageItemDatas = stored.ToList(), StorageItems = new List<ItemData>(),
-    };
-
     static List<Item> Slots => Inventory.instance.GetInventoryItems();
 
     static SaveDataItem Record(ItemId id) =>

@@ -196,15 +196,7 @@ public class PeopleTests
             p.Position = At(0, -4.2f);
             p.inventory = new List<ItemData> { new ItemData(ItemId.FireStick, 1, 0) };
             p.WantedTimeSecLeft = 300;
-            var at = new Vector3(0, 1.25f, -5);
-            var fire = new GameObject("Records").AddComponent<SaveDataObject>();
-            fire.saveDataItem = new SaveDataItem
-            {
-                DataType = ItemDataType.Update, Id = ItemId.CampFire, PositionId = Converter.ToString(at), Position = Converter.ToVector3Data(at),
-                Rotation = Converter.ToQuaternionData(Quaternion.identity), Amount = 1, Life = 100, IsBuilded = true,
-                StorageItemDatas = new List<ItemData>(), StorageItems = new List<ItemData>(),
-            };
-            SaveSystem.SaveEnvironment(ZoneId.Zone01, new[] { fire });
+            TestGame.SaveIsland(TestGame.Saved(ItemDataType.Update, ItemId.CampFire, new Vector3(0, 1.25f, -5), built: true));
         });
         // The campfire lit, then to where the guard sees the player (north of him) and back: he follows.
         TestGame.Wait(0.6f);

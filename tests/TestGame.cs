@@ -1,9 +1,12 @@
 // Starts the game once for the tests, as the start does, with its data in a folder of its own; the tests
 // run one at a time, since the engine's state is one.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Models;
 using StandIn;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -117,6 +120,26 @@ public static class TestGame
         for (int i = 0; i < 600 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != name; i++) Host.Frame();
         Assert.Equal(name, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
+
+    /// <summary>The zone's save, as GameManager.SaveZone writes it: the records of the island's objects.</summary>
+    public static void SaveIsland(params SaveDataItem[] records)
+    {
+        var holder = new GameObject("Records");
+        SaveSystem.SaveEnvironment(Common.ZoneId.Zone01, records.Select(r =>
+        {
+            var saved = holder.AddComponent<SaveDataObject>();
+            saved.saveDataItem = r;
+            return saved;
+        }).ToArray());
+    }
+
+    /// <summary>A record of the zone's save, as ItemBase writes it for the object at that place.</summary>
+    public static SaveDataItem Saved(Common.ItemDataType type, Common.ItemId id, Vector3 at, float life = 100, bool built = false, params ItemData[] stored) => new SaveDataItem
+    {
+        DataType = type, Id = id, PositionId = Common.Converter.ToString(at), Position = Common.Converter.ToVector3Data(at),
+        Rotation = Common.Converter.ToQuaternionData(Quaternion.identity), Amount = 1, Life = life, IsBuilded = built,
+        StorageItemDatas = stored.ToList(), StorageItems = new List<ItemData>(),
+    };
 
     /// <summary>How many lines of the log from the line given hold the text.</summary>
     public static int Logged(int from, string text) => Log.Lines.Skip(from).Count(l => l.Contains(text));
