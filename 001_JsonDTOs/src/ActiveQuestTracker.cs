@@ -282,7 +282,10 @@ public class ActiveQuestTracker : MonoBehaviour
         {
             // Searches the current island and the current ship. Every matching trigger gets its
             // own marker.
-            AddLocationNavPoint(o, Player.instance.ActiveZoneManager.islandManager.GetComponentsInChildren<LocationAreaTrigger>());
+            if (Player.instance.ActiveZoneManager.islandManager != null)
+            {
+                AddLocationNavPoint(o, Player.instance.ActiveZoneManager.islandManager.GetComponentsInChildren<LocationAreaTrigger>());
+            }
 
             if (PlayerShipsManager.instance.currentShipController != null)
             {
