@@ -12,6 +12,7 @@ public class BlackScreenManager : MonoBehaviour
     [HideInInspector] public UnityEvent afterEvent;
 
     private float _totalTime;
+    private Coroutine _hideRoutine;
 
     private void OnEnable()
     {
@@ -25,6 +26,7 @@ public class BlackScreenManager : MonoBehaviour
 
     public void Show(float _delay, float _fadeInTimeSec)
     {
+        if (_hideRoutine != null) StopCoroutine(_hideRoutine);
         StartCoroutine(ShowAsync(_delay, _fadeInTimeSec));
     }
     private IEnumerator ShowAsync(float _delay, float _fadeInTimeSec)
@@ -52,7 +54,8 @@ public class BlackScreenManager : MonoBehaviour
 
     public void Hide(float _delay, float _fadeInTimeSec)
     {
-        StartCoroutine(HideAsync(_delay, _fadeInTimeSec));
+        StopAllCoroutines();
+        _hideRoutine = StartCoroutine(HideAsync(_delay, _fadeInTimeSec));
     }
     private IEnumerator HideAsync(float _delay, float _fadeInTimeSec)
     {
