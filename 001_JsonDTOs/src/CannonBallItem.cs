@@ -31,6 +31,7 @@ public class CannonBallItem : MonoBehaviour
 
     Crest.SampleHeightHelper waterSampler = new Crest.SampleHeightHelper();
     Collider[] _colliders;
+    readonly HashSet<object> _splashTargets = new HashSet<object>();
 
     public enum ExplosionType
     {
@@ -52,9 +53,10 @@ public class CannonBallItem : MonoBehaviour
         )
         {
             PlayExplosions(ExplosionType.Others);
-            // Every collider within 5 units of the closest bounds point is checked, so a unit with
-            // several colliders in range is damaged once per collider.
+            // Every collider within 5 units of the closest bounds point is checked, and each unit
+            // is damaged at most once however many of its colliders are in range.
             _colliders = Physics.OverlapSphere(collider.ClosestPointOnBounds(transform.position), 5);
+            _splashTargets.Clear();
             for (int i = 0; i < _colliders.Length; i++)
             {
                 CheckEnvorimentalEffect(_colliders[i], false);
@@ -69,6 +71,7 @@ public class CannonBallItem : MonoBehaviour
         _playerShip = Common.Helper.FindRootComponent<PlayerShipController>(collider.gameObject);
         if (_playerShip != null)
         {
+            if (!playExplosion && !_splashTargets.Add(_playerShip)) return;
             // Damage to the player ship passes through GameMode.GetDamageAmount.
             _playerShip.GetDamaged(GameMode.GetDamageAmount(hitDamage));
             if (playExplosion)
@@ -79,6 +82,7 @@ public class CannonBallItem : MonoBehaviour
         _npcShip = Common.Helper.FindRootComponent<NpcShipController>(collider.gameObject);
         if (_npcShip != null)
         {
+            if (!playExplosion && !_splashTargets.Add(_npcShip)) return;
             // Non-player balls skip an NPC ship whose sails are broken; the player's balls always
             // hit.
             if ((_npcShip.isSailsBroken.Equals(false) || isPlayerShipCannonBall)) // If ship is not destroyed yet or It's players cannon
@@ -93,6 +97,7 @@ public class CannonBallItem : MonoBehaviour
         _npcCombatAI = Common.Helper.FindRootComponent<NpcCombatAI>(collider.gameObject);
         if (_npcCombatAI != null && !_npcCombatAI.isNavalUnit)
         {
+            if (!playExplosion && !_splashTargets.Add(_npcCombatAI)) return;
             // The damage equals the target's own Health, whatever hitDamage is.
             _npcCombatAI.GetDamaged(_npcCombatAI.behaviour.Health); // hit animal or non-shipped npc
             if (playExplosion)
@@ -103,6 +108,7 @@ public class CannonBallItem : MonoBehaviour
         // The player is hit only when not on board the ship.
         if (collider.CompareTag("Player") && !Player.instance.isInOurShip)
         {
+            if (!playExplosion && !_splashTargets.Add(Player.instance)) return;
             Player.instance.GetDamaged(hitDamage, true, true, true, 1f);
             if (playExplosion)
                 PlayExplosions(ExplosionType.Ship);
