@@ -69,7 +69,7 @@ public class CannonItem : MonoBehaviour
     // the ik blending from cannon to player and clear all data for control
     public IEnumerator PreparingToStopControlAsync(float duration = 0.2f)
     {
-        if (!isUnderControl) yield return null;
+        if (!isUnderControl) yield break;
 
         _time = 0.0f;
         _factor = 0.0f;
