@@ -203,8 +203,13 @@ public class CraftingManager : MonoBehaviour
             }
             if (!Player.instance.IsHaveOrNearThatItem(
                 selectedItem.RequiredItemId, selectedItem.RequiredItemTypeId, totalCraftItems, true) &&
-                !selectedItem.RequiredItemId.Equals(ItemId.None))//Need tool
+                (!selectedItem.RequiredItemId.Equals(ItemId.None) || selectedItem.RequiredItemTypeId > 0))//Need tool
             {
+                if (selectedItem.RequiredItemId.Equals(ItemId.None))
+                {
+                    SubTitleManager.instance.Show(Keyword.IDontHaveAllRequirements, true, 0);
+                    return false;
+                }
                 _requiredItemData = Cache.GetItem(selectedItem.RequiredItemId);
                 if (_requiredItemData.ItemType.Equals(ItemType.Structure))
                 {
@@ -410,7 +415,7 @@ public class CraftingManager : MonoBehaviour
     {
         GameLoadingBar.instance.SetVisible(false);
         Player.instance.isCrafting = false;
-        canvas.blocksRaycasts = true;
+        canvas.blocksRaycasts = IsVisible();
         totalCraftItems = 0;
         Player.instance.SetActionType(ActionType.None);
         LoadAvaibleItems();
