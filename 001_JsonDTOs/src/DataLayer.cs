@@ -278,7 +278,7 @@ public class DataLayer
         _languageId = (int)SettingsManager.instance.gameSetting.language;
 
         // The Dictionary and ItemType joins are inner joins, so an item with no dictionary row for
-        // its title or no ItemType row returns null. Structure is a left join, so items without a
+        // its title in the current language or no ItemType row returns null. Structure is a left join, so items without a
         // structure still match.
         _item = (from i in JsonDb.db.Item
                  join dicTitle in JsonDb.db.Dictionary
@@ -289,11 +289,11 @@ public class DataLayer
                  on i.Id equals str.ItemId
                  into structureGroup
                  from str in structureGroup.DefaultIfEmpty()
-                 where i.Id == (int)Id
+                 where i.Id == (int)Id && dicTitle.LanguageId == _languageId
                  select new Item
                  {
                      // Only the first joined row is kept. When several dictionary rows share the
-                     // title keyword, the first one supplies Title. TotalLifeTime and
+                     // title keyword and language, the first one supplies Title. TotalLifeTime and
                      // CurrentLifeTime both start from LifeTime, so the item starts at full life.
                      Id = (ItemId)Converter.ToInt32(i.Id),
                      Title = dicTitle.Value,
