@@ -124,8 +124,8 @@ public class FlyCam : MonoBehaviour
         targetPos = transform.position;
 
         // Euler angeları tekrar yerleştirme
-        rotationX += InputListener.instance.Look.x * cameraSensitivity * Time.deltaTime;
-        rotationY += InputListener.instance.Look.y * cameraSensitivity * Time.deltaTime;
+        rotationX = InputListener.instance.Look.x * cameraSensitivity * Time.deltaTime;
+        rotationY = InputListener.instance.Look.y * cameraSensitivity * Time.deltaTime;
         rotationY = Mathf.Clamp(rotationY, -90, 90);
 
         transform.localRotation = Quaternion.AngleAxis(rotationX, Vector3.up);
