@@ -20,7 +20,10 @@ public class GrassEditor : MonoBehaviour
 
     void OnEnable()
     {
-        CreateBackup();
+        if (BackupMap0 == null || BackupMap1 == null)
+        {
+            CreateBackup();
+        }
 
         map0 = terrain.terrainData.GetDetailLayer(0, 0, terrain.terrainData.detailWidth, terrain.terrainData.detailHeight, 0);
         map1 = terrain.terrainData.GetDetailLayer(0, 0, terrain.terrainData.detailWidth, terrain.terrainData.detailHeight, 1);
