@@ -104,9 +104,13 @@ public class InputListener : MonoBehaviour
 
     private void Awake()
     {
-        // Destroy only removes this component at the end of the frame, so the rest of Awake still
-        // runs here, and OnEnable below still assigns instance.
-        if (instance != null) Destroy(this);
+        // Destroy only removes this component at the end of the frame, so a duplicate returns here
+        // and OnEnable below skips it.
+        if (instance != null && instance != this)
+        {
+            Destroy(this);
+            return;
+        }
         Init();
         // Subscribe to the event to refresh instructions when input mode changes
         OnInputModeChangedEvent.AddListener(RefreshInstractions);
@@ -117,7 +121,8 @@ public class InputListener : MonoBehaviour
 
     private void OnEnable()
     {
-        // Assigned on every enable, so the most recently enabled listener becomes the instance.
+        // Assigned on enable unless another live listener already holds the instance.
+        if (instance != null && instance != this) return;
         instance = this;
         // Runs before Init here and relies on Awake having created inputActions, because the
         // no-saved-data path into ResetBindingOverrides reads inputActions.asset without calling
