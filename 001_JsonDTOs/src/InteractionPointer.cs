@@ -93,7 +93,7 @@ public class InteractionPointer : MonoBehaviour
         // With checkVisibility set, a hidden pointer (alpha 0) never reports a match.
         if (checkVisibility && pointerPanel.alpha == 0) { return false; }
         if (info == null) { return false; }
-        return info.Button.Equals(input.name);
+        return info.Button.ToString().Equals(input.name);
     }
     private void ShowAll()
     {
