@@ -73,6 +73,20 @@ public class ItemsTests
     }
 
     [Fact]
+    public void WithNoEmptySlotAPileFillsTheStacksThatHaveRoomForIt()
+    {
+        // No slot is empty; the two stacks of wood have room for 3 and 7 of the pile's 10.
+        var slots = Enumerable.Repeat(Slot(ItemId.BasicStoneAxe), 22).Append(Slot(ItemId.Wood, 17)).Append(Slot(ItemId.Wood, 13));
+        ContinueAt(new Vector3(-0.5f, 1, 19.2f), 0, slots.ToArray());
+        TestGame.Wait(0.6f);
+
+        Tap("<Keyboard>/e", 1.5f);
+
+        Assert.Equal(40, Inventory.instance.GetTotalAmountOf(ItemId.Wood));
+        Assert.Null(Island.Find("WoodPile"));
+    }
+
+    [Fact]
     public void TakingAnOwnersItemIsStealing()
     {
         ContinueAt(new Vector3(4.2f, 1, 0), 90);

@@ -128,6 +128,11 @@ public class Inventory : MonoBehaviour
     /// </summary>
     public void UseItem(Item item)
     {
+        if (item == null)
+        {
+            return;
+        }
+
         for (int i = 0; i < Items.Count; i++)
         {
             if (Items[i].Id == item.Id && Items[i].GuidId == item.GuidId)
@@ -616,13 +621,13 @@ public class Inventory : MonoBehaviour
                             }
                             else
                             {
-                                // Without an empty slot for the rest, this stack is left alone and
+                                // Without room elsewhere for the rest, this stack is left alone and
                                 // the next matching stack is tried.
-                                if (HasAvailableSlots())
+                                if (HasAvailableSlots() || GetAvaibleCapacityOfItem(newItem.Id, newItem.MaxPerSlot) >= newItem.Amount)
                                 {
                                     newItem.Amount -= _avaibleCapacity;
                                     Items[i - 1].Amount = Items[i - 1].MaxPerSlot;
-                                    QuestManager.instance.Find(newItem.Id, newItem.Amount);
+                                    QuestManager.instance.Find(newItem.Id, _avaibleCapacity);
                                     return AddItemRecursive(newItem.Id, newItem.Amount);
                                 }
                             }
