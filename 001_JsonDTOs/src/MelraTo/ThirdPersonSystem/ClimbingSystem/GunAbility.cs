@@ -194,7 +194,7 @@ namespace MelraTo.ThirdPersonSystem.ClimbingSystem
             }
 
 
-            if (Player.instance.isGunAiming)
+            if (Player.instance.isGunAiming && gun != null)
             {
                 Debug.DrawLine(gun.transform.position, gun.transform.position + gun.transform.forward * gun.GetRange(), Color.blue);
 
