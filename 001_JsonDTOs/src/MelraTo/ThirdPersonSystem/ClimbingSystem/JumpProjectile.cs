@@ -325,6 +325,7 @@ namespace MelraTo.ThirdPersonSystem.ClimbingSystem
         // Return a new launch data with foundSolution false when not find a ledge
         private LaunchData GetLaunchData()
         {
+            GrabPosition = transform.position;
             // Verify if ledges inside jump predict range
             if(FoundLedgeToGrab(out var ledges))
             {
