@@ -111,7 +111,7 @@ namespace MelraTo.ThirdPersonSystem.ClimbingSystem
                 TrajectoryManager.instance.HideLine();
             }
 
-            if (InputListener.instance.attackButton.IsPressedDown)
+            if (InputListener.instance.attackButton.IsPressedDown && spear != null)
             {
                 Throw();
             }
