@@ -5,7 +5,6 @@ using UnityEngine;
 /// </summary>
 [DisallowMultipleComponent]
 [RequireComponent(typeof(Light))]
-[RequireComponent(typeof(AnimationCurve))]
 public class Moon : MonoBehaviour
 {
     public AnimationCurve intensityCurve;
