@@ -160,7 +160,7 @@ public class MyFloater : MonoBehaviour
         {
             // Right × forward is a downward vector in Unity: on flat water it points along
             // (0,-1,0). That is why the rotation below maps -up onto the normal.
-            _normal = Vector3.Cross(horizontalWaterHeightPos - position, verticalWaterHeightPos - position);
+            _normal = Vector3.Cross(horizontalWaterHeightPos - centralWaterHeightPos, verticalWaterHeightPos - centralWaterHeightPos);
 
             transform.rotation = Quaternion.Slerp(
                 rotation,
