@@ -31,10 +31,13 @@ public class NavigationPoint : MonoBehaviour
         questObjective = objectiveItem;
         lastCheckedForQuests = System.DateTime.UtcNow;
         lastCheckedTrackingQuestId = PlayerData.instance.TrackingQuestId;
-        minDist = objectiveItem.IconVisibleMin;
-        maxDist = objectiveItem.IconVisibleMax;
+        if (objectiveItem != null)
+        {
+            minDist = objectiveItem.IconVisibleMin;
+            maxDist = objectiveItem.IconVisibleMax;
 
-        showDistanceAlways = objectiveItem.ShowDistanceAlways;
+            showDistanceAlways = objectiveItem.ShowDistanceAlways;
+        }
     }
 
     public bool IsQuestPointer()
