@@ -521,14 +521,20 @@ public class NpcBehaviour : MonoBehaviour
                                 break;
 
                             case BehaviourType.Moving:
-                                // destination is the current waypoint position. After the last
-                                // waypoint the action ends; otherwise the next waypoint is taken
-                                // and walked to at once.
+                                // destination is the current waypoint position, or the avoidance
+                                // point while one is set; reaching that point only clears it.
+                                // After the last waypoint the action ends; otherwise the next
+                                // waypoint is taken and walked to at once.
                                 if (position.CheckDistance(destination, currentArrivingDist))
                                 {
+                                    bool reachedAvoidancePoint = avoidancePoint != Vector3.zero;
                                     avoidancePoint = Vector3.zero;
                                     localAvoidanceObstacle = false;
-                                    if (activeAction.waypoints.Count() == waypointIndex + 1)
+                                    if (reachedAvoidancePoint)
+                                    {
+                                        GoTo(activeAction.waypoints[waypointIndex], activeAction.isRunning);
+                                    }
+                                    else if (activeAction.waypoints.Count() == waypointIndex + 1)
                                     {
                                         targetSpeed = 0;
 
@@ -581,7 +587,7 @@ public class NpcBehaviour : MonoBehaviour
                                         }
                                         else
                                         {
-                                            StartCoroutine(WaitForNextAction(activeAction.animationTime));
+                                            animateCoroutine = StartCoroutine(WaitForNextAction(activeAction.animationTime));
                                         }
                                     }
                                     Animate(activeAction.animationType);
@@ -1039,6 +1045,7 @@ public class NpcBehaviour : MonoBehaviour
             else
                 _selectedTraverseAnim = _mover.endToStartAnim;
 
+            _endPos = _isStartToEnd ? _offMeshLink.endTransform.position : _offMeshLink.startTransform.position;
             transform.rotation = Quaternion.LookRotation(_endPos - position, Vector3.up);
 
             // The first profile whose animationType matches the selected traverse animation
@@ -1119,6 +1126,11 @@ public class NpcBehaviour : MonoBehaviour
         if (isWaiting && activeAction.actionType == BehaviourType.Animating)
         {
             isWaiting = false;
+            if (animateCoroutine != null)
+            {
+                StopCoroutine(animateCoroutine);
+                animateCoroutine = null;
+            }
             referances.animator.SetBool(activeBehaviour.behaviourActions[actionIndex].animationType.ToString(), false);
             EmptyHand();
         }
