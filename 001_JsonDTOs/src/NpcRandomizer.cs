@@ -107,8 +107,8 @@ public class NpcRandomizer : MonoBehaviour
             }
 
             // A mesh-only reroll stays within the current set so the existing material still fits;
-            // this needs selectedMesh from an earlier call.
-            if (mesh && !material)
+            // this applies only when an earlier call set selectedMesh.
+            if (mesh && !material && selectedMesh != null)
             {
                 suitableMeshes = suitableMeshes.Where(x => x.setName == selectedMesh.setName).ToList();
             }
