@@ -580,7 +580,7 @@ public partial class Player : MonoBehaviour
 
         // && binds tighter than ||, so any positive totalCraftedAmount returns true on its own.
         // The nearby-object check applies only to structure items.
-        if (Cache.GetItem(itemId).ItemType == ItemType.Structure && GetNearObjectByIds(_requestingItemIdList) != null || totalCraftedAmount > 0)
+        if ((itemId != ItemId.None ? Cache.GetItem(itemId).ItemType : (ItemType)itemTypeId) == ItemType.Structure && GetNearObjectByIds(_requestingItemIdList) != null || totalCraftedAmount > 0)
         {
             return true;
         }
