@@ -120,6 +120,10 @@ public class PlayerQuestHelper : MonoBehaviour
 
     void ResetAll()
     {
+        for (int i = trackListId.Count - 1; i >= 0; i--)
+        {
+            DeactivateHighlighter(trackListId[i]);
+        }
         insideList.Clear();
         insideListPrev.Clear();
         outsideList.Clear();
