@@ -819,7 +819,7 @@ public class PlayerShipController : MonoBehaviour
         windFactor = GetWindFactor();
         refs.itemBase.item.SpecialInfo = $"{Common.Helper.Translate(Common.Keyword.Sails)}: {(int)(windFactor * 100f)}%";
 
-        sailsRotationTarget = Mathf.Clamp(sailsRotationTarget + sailInputPerc * sailRotationSpeed, sailRotationLimits.x, sailRotationLimits.y);
+        sailsRotationTarget = Mathf.Clamp(sailsRotationTarget + sailInputPerc * sailRotationSpeed, Mathf.Min(sailRotationLimits.x, sailRotationLimits.y), Mathf.Max(sailRotationLimits.x, sailRotationLimits.y));
         // Smooths toward the target over about half a second.
         currentSailsRotation = Mathf.SmoothDamp(currentSailsRotation, sailsRotationTarget, ref _newSailRotationVel, .5f);
         foreach (Transform mast in refs.rotatingMastList)
