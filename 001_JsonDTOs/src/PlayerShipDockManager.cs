@@ -89,10 +89,10 @@ public class PlayerShipDockManager : MonoBehaviour
             // so IsDockFound is false.
             if (Player.instance.drivingVehicleType.Equals(VehicleType.Ship))
             {
-                // Both sides write the same target fields, so when both find a dock the left pose
-                // is kept.
-                isRightDockFound = FindColliders(true);
+                // Both sides write the same target fields, so the right side is scanned only when
+                // the left finds no dock, and the left pose is kept.
                 isLeftDockFound = FindColliders(false);
+                isRightDockFound = !isLeftDockFound && FindColliders(true);
             }
             else
             {
