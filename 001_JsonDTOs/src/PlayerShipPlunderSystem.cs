@@ -61,7 +61,7 @@ public class PlayerShipPlunderSystem : MonoBehaviour
     {
         if (Player.instance.isPlundering)
         {
-            yield return null;
+            yield break;
         }
 
         Player.instance.isPlundering = true;
@@ -131,7 +131,7 @@ public class PlayerShipPlunderSystem : MonoBehaviour
         // 1, 0, 1, 0. The wrap check runs before indexing.
         _enemyIndex = 0;
         _crew = PlayerShipsManager.instance.GetActiveCrewMembers();
-        for (int i = 0; i < _crew.Count; i++)
+        for (int i = 0; i < _crew.Count && enemyShip.crewAndCaptain.Count > 0; i++)
         {
             if(_crew[i].IsCrewAbleToFight())
             {
