@@ -190,7 +190,7 @@ public class Raft : MonoBehaviour
             controlChangeWaitTime = 1;
             if (!Player.instance.WalkHere(drivingLocation.position, 0.3f))
             {
-                walkingTime += Time.fixedDeltaTime;
+                walkingTime += Time.deltaTime;
                 if (Helper.GetDistance(drivingLocation.position, Player.instance.position) > 5 || walkingTime > 3 || info.isDisabled)
                 {
                     walkingTime = 0;
