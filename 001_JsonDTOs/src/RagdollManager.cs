@@ -30,11 +30,22 @@ public class RagdollManager : MonoBehaviour
     public void Activate()
     {
         Change(true);
-        StartCoroutine(FreezeAll(5));
+        if (freezeRoutine != null)
+        {
+            StopCoroutine(freezeRoutine);
+        }
+        freezeRoutine = StartCoroutine(FreezeAll(5));
     }
+
+    private Coroutine freezeRoutine;
 
     public void Deactivate()
     {
+        if (freezeRoutine != null)
+        {
+            StopCoroutine(freezeRoutine);
+            freezeRoutine = null;
+        }
         Change(false);
     }
 
