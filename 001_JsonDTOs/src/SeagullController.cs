@@ -157,7 +157,7 @@ public class SeagullController : MonoBehaviour
                     // Roll eases toward 0 or 360, whichever is nearer, so 350 levels via 360 and
                     // 10 levels via 0.
                     trans.rotation = Quaternion.Euler(
-                        Mathf.Lerp(_rotEulerAngles.x, 0f, landingSpeed * Time.deltaTime),
+                        Mathf.Lerp(_rotEulerAngles.x, _rotEulerAngles.x > 180f ? 360 : 0, landingSpeed * Time.deltaTime),
                         _rotEulerAngles.y,
                         Mathf.Lerp(_rotEulerAngles.z, _rotEulerAngles.z > 180f ? 360 : 0, landingSpeed * Time.deltaTime));
 
