@@ -752,8 +752,9 @@ public class SharkBehaviour : MonoBehaviour
         SetBitingRaft(false);
         SetRaftBitePointFound(false);
         SetDestination(GetClosestRoutePoint());
-        // The reposition coroutine may still be running. It leaves its pinning loop on its next
-        // frame once isBitingRaft is false.
+        // The reposition coroutine may still be running, so it is stopped here before the handle
+        // is cleared.
+        if (repositionCoroutine != null) StopCoroutine(repositionCoroutine);
         repositionCoroutine = null;
 
         foundRaft?.ResetWaitTimeForNewSharkAttack();
