@@ -49,6 +49,7 @@ public class ShipRepairPoint : MonoBehaviour
     {
         raft = _raft;
         SetActive(true);
+        StopAllCoroutines();
     }
 
     /// <summary>
