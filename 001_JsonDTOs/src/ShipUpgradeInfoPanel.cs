@@ -88,6 +88,14 @@ public class ShipUpgradeInfoPanel : MonoBehaviour
                         }
                     }
                 }
+                else
+                {
+                    benefitText.SetText("");
+                    for (int a = 0; a < requiredItems.Count; a++)
+                    {
+                        requiredItems[a].gameObject.SetActive(false);
+                    }
+                }
             }
         }
 
