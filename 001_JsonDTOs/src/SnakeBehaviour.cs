@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Snake AI runs on a coroutine, not Update. The range flags are nested, so an inner flag is
-/// refreshed only while the outer one holds; otherwise it keeps its last value.
+/// refreshed only while the outer one holds; otherwise it keeps its last value, except the
+/// attack flag, which is cleared whenever the notify flag is refreshed to false.
 /// </summary>
 public class SnakeBehaviour : MonoBehaviour
 {
@@ -132,8 +133,7 @@ public class SnakeBehaviour : MonoBehaviour
                     // Otherwise the value from OnEnable or the last refresh is used.
                     position = transform.position;
                     isPlayerInNotifyRange = Common.Helper.CheckDistance(playerPosition, position, notifyRange);
-                    if (isPlayerInNotifyRange)
-                        isPlayerInAttackRange = Common.Helper.CheckDistance(playerPosition, position, attackRange);
+                    isPlayerInAttackRange = isPlayerInNotifyRange && Common.Helper.CheckDistance(playerPosition, position, attackRange);
                 }
             }
 
