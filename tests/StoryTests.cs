@@ -185,6 +185,41 @@ public class StoryTests
     }
 
     [Fact]
+    public void TheTemplesSymbolsLeftOnTheFloorAfterAFailNoLongerCountAsHung()
+    {
+        // The last two hung the wrong way round.
+        var held = new[] { ItemId.TempleSymbolLion, ItemId.TempleSymbolRunner, ItemId.TempleSymbolMonster, ItemId.TempleSymbolWorrior };
+        ContinueAt(Temple + new Vector3(-3, 0, -4.4f), 0, p => { }, held);
+        foreach (var symbol in held)
+        {
+            Tap("<Keyboard>/e");
+            Tap("<Keyboard>/period");
+            Walk("<Keyboard>/d", 0.5f);
+        }
+        Tap("<Keyboard>/e", 6);
+        Assert.Contains("TempleFailedTimeline Playing", TestGame.Show("Island_Zone01/Temple"));
+
+        // Only the last two are picked up from the floor, each in hand as it is taken, and hung right; the
+        // first two still lie there.
+        Walk("<Keyboard>/a", 1);
+        Tap("<Keyboard>/e", 1.5f);
+        Walk("<Keyboard>/d", 0.5f);
+        Tap("<Keyboard>/e", 1.5f);
+        Tap("<Keyboard>/comma");
+        Tap("<Keyboard>/e");
+        Tap("<Keyboard>/period");
+        Walk("<Keyboard>/a", 0.5f);
+        Tap("<Keyboard>/e");
+        Walk("<Keyboard>/d", 1);
+        Tap("<Keyboard>/e");
+
+        Assert.Equal(0, Inventory.instance.GetTotalAmountOf(ItemId.TempleSymbolWorrior));
+        Assert.Equal(0, Inventory.instance.GetTotalAmountOf(ItemId.TempleSymbolMonster));
+        Assert.DoesNotContain("TempleSucceedTimeline Playing", TestGame.Show("Island_Zone01/Temple"));
+        Assert.False(Find("Island_Zone01/Temple/Lever").GetComponent<InteractionInfo>().isDisabled);
+    }
+
+    [Fact]
     public void TheCursedFountainOpensToThePlayerWhoPicksUpTheMedallion()
     {
         ContinueAt(Realm + new Vector3(2, 0, -1.5f), 180, p => { });

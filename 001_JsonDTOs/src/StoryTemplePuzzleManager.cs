@@ -144,6 +144,8 @@ public class StoryTemplePuzzleManager : MonoBehaviour
                 wallNailTransforms[i].GetComponent<ItemBase>().hidenForPointer = false;
                 // The true argument also finds the icon when its object is inactive.
                 wallNailTransforms[i].GetComponentInChildren<CustomNavIcon>(true).enabled = true;
+
+                placedObjects[i] = null;
             }
         }
         director.Play(timelineFailed, DirectorWrapMode.Hold);
