@@ -60,7 +60,7 @@ public class TabManager : MonoBehaviour
     {
         if(currentTabIdx < tabItems.Count - 1)
         {
-            tabItems[currentTabIdx + 1].tabButton.OnPointerClick(null);
+            tabItems[currentTabIdx + 1].tabButton.OnPointerClick(new PointerEventData(EventSystem.current));
         }
     }
 
@@ -68,7 +68,7 @@ public class TabManager : MonoBehaviour
     {
         if (currentTabIdx > 0)
         {
-            tabItems[currentTabIdx-1].tabButton.OnPointerClick(null);
+            tabItems[currentTabIdx-1].tabButton.OnPointerClick(new PointerEventData(EventSystem.current));
         }
     }
 
