@@ -76,7 +76,7 @@ public class TrajectoryManager : MonoBehaviour
 
         if (trajectorType.Equals(TrajectorType.Spear))
         {
-            flightDuration = (2 * startingVelocity.y) / Physics.gravity.y;
+            flightDuration = Mathf.Abs((2 * startingVelocity.y) / Physics.gravity.y);
 
             // Each step is at least 0.01 s.
             timeBetweenPoints = flightDuration / maxPositionCount;
