@@ -51,11 +51,11 @@ public class ZoneNotifyManager : MonoBehaviour
         // With openSpeed 1 and closeSpeed 3, closing takes a third of the opening time.
         if (timeLeft > 0f)
         {
-            timeLeft -= Time.fixedDeltaTime;
+            timeLeft -= Time.unscaledDeltaTime;
 
             if (maskPerc < 1f)
             {
-                maskPerc = Mathf.Clamp(maskPerc + (Time.fixedDeltaTime * openSpeed), 0, 1);
+                maskPerc = Mathf.Clamp(maskPerc + (Time.unscaledDeltaTime * openSpeed), 0, 1);
                 maskTrans.sizeDelta = new Vector2(maskMaxSize * maskPerc, maskTrans.sizeDelta.y);
             }
         }
@@ -64,7 +64,7 @@ public class ZoneNotifyManager : MonoBehaviour
             timeLeft = 0;
             if (maskPerc > 0f)
             {
-                maskPerc = Mathf.Clamp(maskPerc - (Time.fixedDeltaTime * closeSpeed), 0, 1);
+                maskPerc = Mathf.Clamp(maskPerc - (Time.unscaledDeltaTime * closeSpeed), 0, 1);
                 maskTrans.sizeDelta = new Vector2(maskMaxSize * maskPerc, maskTrans.sizeDelta.y);
             }
         }
