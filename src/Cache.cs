@@ -59,7 +59,7 @@ public class Cache
   private static List<ItemData> _ShipUpgradeRequirementList;
   private static List<ItemData> _requiredItems;
   private static ItemId _itemId;
-  private static Item _itemResult = (Item) null;
+  private static Item _itemResult = null;
   private static string result = "";
 
   /// <summary>
@@ -172,7 +172,7 @@ public class Cache
   /// </summary>
   public static Item GetItem(ItemId id)
   {
-    Cache._itemResult = (Item) null;
+    Cache._itemResult = null;
     if (!Cache.ItemDic.TryGetValue(id, out Cache._itemResult))
     {
       Cache._itemResult = DataLayer.GetItem(id);
@@ -187,7 +187,7 @@ public class Cache
   /// </summary>
   public static void SetItemCache(ItemId id, Item newCacheData)
   {
-    Cache._itemResult = (Item) null;
+    Cache._itemResult = null;
     if (!Cache.ItemDic.TryGetValue(id, out Cache._itemResult))
     {
       Cache._itemResult = DataLayer.GetItem(id);
@@ -199,7 +199,7 @@ public class Cache
 
   public static List<ItemData> GetRequiredItemsFor(ItemId itemId)
   {
-    Cache._requiredItems = (List<ItemData>) null;
+    Cache._requiredItems = null;
     if (!Cache.RequiredItemsForDic.TryGetValue(itemId, out Cache._requiredItems))
     {
       Cache._requiredItems = DataLayer.GetRequiredItemsFor(itemId);
@@ -212,7 +212,7 @@ public class Cache
 
   public static List<DropItemModel> GetDropItems(ItemId itemId)
   {
-    Cache._dropItems = (List<DropItemModel>) null;
+    Cache._dropItems = null;
     if (!Cache.DropItemsDic.TryGetValue(itemId, out Cache._dropItems))
     {
       Cache._dropItems = DataLayer.GetDropItems(itemId);
@@ -225,7 +225,7 @@ public class Cache
 
   public static List<ItemId> GetAllItemIdsByType(ItemType itemTypeId)
   {
-    Cache._itemIdList = (List<ItemId>) null;
+    Cache._itemIdList = null;
     if (!Cache.TypeOfItemIdsDic.TryGetValue(itemTypeId, out Cache._itemIdList))
     {
       Cache._itemIdList = DataLayer.GetTheseTypeOfItemIds(itemTypeId);
@@ -236,7 +236,7 @@ public class Cache
 
   public static List<CraftListModel> GetAvaibleCraftItems(int level)
   {
-    Cache._avaibleCraftItems = (List<CraftListModel>) null;
+    Cache._avaibleCraftItems = null;
     if (!Cache.CraftItemDics.TryGetValue(level, out Cache._avaibleCraftItems))
     {
       Cache._avaibleCraftItems = DataLayer.GetAvaibleCraftItems(level);
@@ -261,7 +261,7 @@ public class Cache
 
   public static QuestItem GetQuest(QuestId Id)
   {
-    Cache._questItem = (QuestItem) null;
+    Cache._questItem = null;
     if (!Cache.QuestItemDics.TryGetValue(Id, out Cache._questItem))
     {
       Cache._questItem = DataLayer.GetQuest(Id);
@@ -272,7 +272,7 @@ public class Cache
 
   public static List<QuestItem> GetQuests(NpcId Id)
   {
-    Cache._QuestItemList = (List<QuestItem>) null;
+    Cache._QuestItemList = null;
     if (!Cache.QuestItemListDics.TryGetValue(Id, out Cache._QuestItemList))
     {
       Cache._QuestItemList = DataLayer.GetQuests(Id);
@@ -283,7 +283,7 @@ public class Cache
 
   public static List<QuestRewardItem> GetQuestRewards(QuestId Id)
   {
-    Cache._QuestRewardItemList = (List<QuestRewardItem>) null;
+    Cache._QuestRewardItemList = null;
     if (!Cache.QuestRewardItemDics.TryGetValue(Id, out Cache._QuestRewardItemList))
     {
       Cache._QuestRewardItemList = DataLayer.GetQuestRewards(Id);
@@ -294,7 +294,7 @@ public class Cache
 
   public static List<QuestObjectiveItem> GetObjectives(QuestId Id)
   {
-    Cache._QuestObjectiveItemList = (List<QuestObjectiveItem>) null;
+    Cache._QuestObjectiveItemList = null;
     if (!Cache.QuestObjectiveItemDics.TryGetValue(Id, out Cache._QuestObjectiveItemList))
     {
       Cache._QuestObjectiveItemList = DataLayer.GetObjectives(Id);
@@ -311,13 +311,13 @@ public class Cache
   {
     Cache._QuestObjectiveItemList2 = new List<QuestObjectiveItem>();
     foreach (QuestId Id in Ids)
-      Cache._QuestObjectiveItemList2.AddRange((IEnumerable<QuestObjectiveItem>) Cache.GetObjectives(Id));
+      Cache._QuestObjectiveItemList2.AddRange(Cache.GetObjectives(Id));
     return Cache._QuestObjectiveItemList2;
   }
 
   public static SkillItem GetSkillItem(SkillId Id)
   {
-    Cache._skillItem = (SkillItem) null;
+    Cache._skillItem = null;
     if (!Cache.SkillItemDics.TryGetValue(Id, out Cache._skillItem))
     {
       Cache._skillItem = DataLayer.GetSkillItem(Id);
@@ -328,7 +328,7 @@ public class Cache
 
   public static List<SkillItem> GetParentSkills(SkillId Id)
   {
-    Cache._skillItemList = (List<SkillItem>) null;
+    Cache._skillItemList = null;
     if (!Cache.SkillParentItemsDics.TryGetValue(Id, out Cache._skillItemList))
     {
       Cache._skillItemList = DataLayer.GetParentSkills(Id);
@@ -339,7 +339,7 @@ public class Cache
 
   public static ZoneItem GetZoneItem(ZoneId Id)
   {
-    Cache._ZoneItem = (ZoneItem) null;
+    Cache._ZoneItem = null;
     if (!Cache.ZoneItemDics.TryGetValue(Id, out Cache._ZoneItem))
     {
       Cache._ZoneItem = DataLayer.GetZone(Id);
@@ -357,7 +357,7 @@ public class Cache
 
   public static NpcItem GetNpcItem(NpcId Id)
   {
-    Cache._npcItem = (NpcItem) null;
+    Cache._npcItem = null;
     if (!Cache.NpcItemDics.TryGetValue(Id, out Cache._npcItem))
     {
       Cache._npcItem = DataLayer.GetNpcItem(Id);
@@ -385,7 +385,7 @@ public class Cache
   /// </summary>
   public static List<Level> GetLevel(int LevelId = 0)
   {
-    Cache._levelList = (List<Level>) null;
+    Cache._levelList = null;
     if (!Cache.LevelsDic.TryGetValue(LevelId, out Cache._levelList))
     {
       Cache._levelList = DataLayer.GetLevel(LevelId);
@@ -396,7 +396,7 @@ public class Cache
 
   public static List<ShipUpgradeItem> GetShipUpgradeItems(ItemId _shipItemId)
   {
-    Cache._upgradeItemList = (List<ShipUpgradeItem>) null;
+    Cache._upgradeItemList = null;
     if (!Cache.ShipUpgradeItemsDics.TryGetValue(_shipItemId, out Cache._upgradeItemList))
     {
       Cache._upgradeItemList = DataLayer.GetShipUpgrades(_shipItemId);
@@ -415,7 +415,7 @@ public class Cache
     // only a minimum width, so larger values make the string longer. Each part's GetHashCode is
     // the int itself.
     Cache._int = Converter.ToInt32(((int) _shipItem).GetHashCode().ToString("000") + ((int) _type).GetHashCode().ToString("00") + _level.ToString("00"));
-    Cache._ShipUpgradeRequirementList = (List<ItemData>) null;
+    Cache._ShipUpgradeRequirementList = null;
     if (!Cache.ShipUpgradeRequirementListDic.TryGetValue(Cache._int, out Cache._ShipUpgradeRequirementList))
     {
       Cache._ShipUpgradeRequirementList = DataLayer.GetShipUpgradeRequirements(_shipItem, _type, _level);

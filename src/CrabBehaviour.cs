@@ -116,7 +116,7 @@ public class CrabBehaviour : MonoBehaviour
             randomDirection = UnityEngine.Random.insideUnitSphere * movementRadius;
             randomDirection += startPosition;
 
-            NavMesh.SamplePosition(randomDirection, out navHit, (float)movementRadius, -1);
+            NavMesh.SamplePosition(randomDirection, out navHit, movementRadius, -1);
             destination = navHit.position;
 
             newDirection = (destination - transform.position).normalized;

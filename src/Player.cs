@@ -897,7 +897,7 @@ public partial class Player : MonoBehaviour
                 _rotationSpeed *= 2;
             // Dividing by timeScale keeps the turn rate in real time. At 0.5 the speed is 10, or
             // 20 in combat.
-            _rotationSpeed *= 1 / (float)Time.timeScale;
+            _rotationSpeed *= 1 / Time.timeScale;
             transform.rotation = Quaternion.Lerp(transform.rotation, targetRotation, _rotationSpeed * Time.deltaTime);
             // Exact Euler equality is rare, so the max duration check usually ends the turn.
             // Aiming or movement input cancels it.

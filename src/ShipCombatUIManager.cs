@@ -70,7 +70,7 @@ public class ShipCombatUIManager : MonoBehaviour
             timeLeft -= Time.deltaTime;
         }
         // Alpha moves by up to one unit per second, so a full fade takes about a second.
-        canvas.alpha += (float)Time.deltaTime * (timeLeft > 0 ? 1 : -1);
+        canvas.alpha += Time.deltaTime * (timeLeft > 0 ? 1 : -1);
     }
 
     /// <summary>
