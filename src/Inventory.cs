@@ -639,8 +639,7 @@ public class Inventory : MonoBehaviour
                 // then 10, then 5 through recursion.
                 if (newItem.Amount <= newItem.MaxPerSlot)
                 {
-                    var _returnIndex = AddItemToFirstEmptySlot(newItem);
-                    return _returnIndex;
+                    return AddItemToFirstEmptySlot(newItem);
                 }
                 else
                 {
@@ -661,8 +660,7 @@ public class Inventory : MonoBehaviour
 
     private int AddItemRecursive(ItemId id, int amount)
     {
-        var newItem = new Item(id, amount);
-        return AddItemRecursive(newItem);
+        return AddItemRecursive(new Item(id, amount));
     }
 
     public bool HasAnyItemInSubInventory()

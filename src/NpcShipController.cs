@@ -826,8 +826,7 @@ public class NpcShipController : MonoBehaviour
         Vector3 velocityY = Vector3.up * Mathf.Sqrt(-2 * Physics.gravity.y * firstYLen);
         Vector3 velocityXZLocal = velocityXZ / time;
         Vector3 velocityYLocal = velocityY * -Mathf.Sign(Physics.gravity.y);
-        var result = velocityXZLocal + velocityYLocal;
-        return result;
+        return velocityXZLocal + velocityYLocal;
     }
 
     #endregion Generals
