@@ -244,7 +244,7 @@ public class ActiveQuestTracker : MonoBehaviour
 
                 for (int i = 0; i < _itemBases.Length; i++)
                 {
-                    if ((int)_itemBases[i].itemId == 36)
+                    if (_itemBases[i].itemId == ItemId.Raft)
                     {
                         Debug.Log(_itemBases[i].transform.name);
                     }

@@ -44,7 +44,7 @@ public class CrabBehaviour : MonoBehaviour
 
     private void OnEnable()
     {
-        if(!isLoaded && NavMesh.SamplePosition(transform.position, out navHit, 50, -1))
+        if(!isLoaded && NavMesh.SamplePosition(transform.position, out navHit, 50, NavMesh.AllAreas))
         {
             transform.position = navHit.position;
             isLoaded = true;
@@ -116,7 +116,7 @@ public class CrabBehaviour : MonoBehaviour
             randomDirection = UnityEngine.Random.insideUnitSphere * movementRadius;
             randomDirection += startPosition;
 
-            NavMesh.SamplePosition(randomDirection, out navHit, movementRadius, -1);
+            NavMesh.SamplePosition(randomDirection, out navHit, movementRadius, NavMesh.AllAreas);
             destination = navHit.position;
 
             newDirection = (destination - transform.position).normalized;

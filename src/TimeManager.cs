@@ -121,7 +121,7 @@ public class TimeManager : MonoBehaviour
         // the night speed applies outside dayTimeHours.
         HourOfDay += (Time.fixedDeltaTime / 86400f) * 1000f * Time.timeScale * (isNight ? NightTimeSpeed : DayTimeSpeed);
 
-        if (HourOfDay >= 24)
+        if (HourOfDay >= HoursPerDay)
         {
             // Wraps to 0 and drops any overshoot past 24.
             HourOfDay = 0;

@@ -40,7 +40,7 @@ namespace StandIn
 
         public static Vector2 Value(string path) => values.TryGetValue(Normalize(path), out var v) ? v : Vector2.zero;
 
-        public static bool IsPressed(string path) => Value(path).magnitude > 0.5f;
+        public static bool IsPressed(string path) => Value(path).magnitude > UnityEngine.InputSystem.InputRuntime.PressPoint;
 
         public static bool WasPressedThisFrame(string path) => pressedFrame.TryGetValue(Normalize(path), out var f) && f == Time.frameCount;
 

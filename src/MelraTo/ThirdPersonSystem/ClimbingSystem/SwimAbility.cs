@@ -308,7 +308,7 @@ namespace MelraTo.ThirdPersonSystem.ClimbingSystem
             // itself.
             if (Player.instance.isDamaging)
             {
-                if (m_AnimatorManager.HasFinishedAnimation(Damaged, 0))
+                if (m_AnimatorManager.HasFinishedAnimation(Damaged, Keys.Animator.Player.Layers.Base))
                 {
                     Player.instance.isDamaging = false;
                 }
