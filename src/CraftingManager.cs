@@ -405,7 +405,7 @@ public class CraftingManager : MonoBehaviour
         else
         {
             Item _input = new Item(selectedItem.ParentItemId, 1);
-            GameObject _model = Instantiate(_input.Model, Player.instance.ActiveZoneManager.islandManager.transform); ;
+            GameObject _model = Instantiate(_input.Model, Player.instance.ActiveZoneManager.islandManager.transform);
             _model.GetComponent<ItemBase>().item = _input;
             BuildingPlacer.instance.model = _model;
             PanelsManager.instance.HidePanels();

@@ -71,7 +71,7 @@ public class JsonDb
         QuestObjectiveType      = LoadData<List<QuestObjectiveTypeDTO>>(nameof(QuestObjectiveType));
         QuestReward             = LoadData<List<QuestRewardDTO>>(nameof(QuestReward));
         ShipUpgrade             = LoadData<List<ShipUpgradeDTO>>(nameof(ShipUpgrade));
-        ShipUpgradeRequirement  = LoadData<List<ShipUpgradeRequirementDTO>>(nameof(ShipUpgradeRequirement)); ;
+        ShipUpgradeRequirement  = LoadData<List<ShipUpgradeRequirementDTO>>(nameof(ShipUpgradeRequirement));
         ShipUpgradeType         = LoadData<List<ShipUpgradeTypeDTO>>(nameof(ShipUpgradeType));
         Skill                   = LoadData<List<SkillDTO>>(nameof(Skill));
         SkillTree               = LoadData<List<SkillTreeDTO>>(nameof(SkillTree));

@@ -32,7 +32,7 @@ public class KeyHandler : MonoBehaviour
         instance = this;
         // Device changes arrive from the Input System callback. They do not depend on Update,
         // pause or photo mode.
-        InputSystem.onDeviceChange += (device, change) => OnDeviceChange(device, change); ;
+        InputSystem.onDeviceChange += (device, change) => OnDeviceChange(device, change);
     }
     private void Update()
     {

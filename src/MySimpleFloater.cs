@@ -24,7 +24,7 @@ public class MySimpleFloater : MonoBehaviour
         _position = _tempPos = transform.position;
 
         _SampleCenteral.Init(_tempPos);
-        _tempPos.y = _SampleCenteral.GetSampleHeight() + OceanRenderer.Instance.SeaLevel + heightOffset; ;
+        _tempPos.y = _SampleCenteral.GetSampleHeight() + OceanRenderer.Instance.SeaLevel + heightOffset;
 
         // Smooth time in seconds; smaller values stick closer to the water.
         _position.y = Mathf.SmoothDamp(_position.y, _tempPos.y, ref _floatingHeightVelocity, floatingHeightSensitivity);

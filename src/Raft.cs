@@ -563,7 +563,7 @@ public class Raft : MonoBehaviour
     /// </summary>
     private bool CheckForward(out Vector3 _sensorPos)
     {
-        _sensorPos = (forward * forwardSensorOffset.z) + (up * forwardSensorOffset.y) + (right * forwardSensorOffset.x) + position; ;
+        _sensorPos = (forward * forwardSensorOffset.z) + (up * forwardSensorOffset.y) + (right * forwardSensorOffset.x) + position;
         _colliders = Physics.OverlapBox(_sensorPos, forwardSensorHalfExtents, rotation, obstaclesLayers);
         return _colliders.Length == 0;
     }
