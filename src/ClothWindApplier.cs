@@ -19,7 +19,7 @@ public class ClothWindApplier : MonoBehaviour
     {
         if (gameObject.activeSelf && enabled)
         {
-            _localWind = GetWindAngle();
+            _localWind = GetWindDirection();
             // Scales the wind's unit direction per axis. Forward (0, 0, 1) with factor (5, 0, 5)
             // gives acceleration (0, 0, 5).
             cloth.externalAcceleration = new Vector3(_localWind.x * forceFactor.x, _localWind.y * forceFactor.y, _localWind.z * forceFactor.z);
@@ -28,5 +28,5 @@ public class ClothWindApplier : MonoBehaviour
     /// <summary>
     /// The debug reference transform overrides the global wind when enabled.
     /// </summary>
-    Vector3 GetWindAngle() => (useWindReferance) ? windReferance.forward : WindManager.instance.GetWindDirection();
+    Vector3 GetWindDirection() => (useWindReferance) ? windReferance.forward : WindManager.instance.GetWindDirection();
 }

@@ -631,7 +631,7 @@ public class NpcShipController : MonoBehaviour
         {
             if (cannonItems[i].side == _sideOfPlayer)
             {
-                cannonItems[i].Fire(GetCannonRotationToPlayerShip(cannonItems[i].GetFirePosition()), 1, firePower);
+                cannonItems[i].Fire(GetLaunchVelocityToPlayerShip(cannonItems[i].GetFirePosition()), 1, firePower);
             }
         }
     }
@@ -796,10 +796,9 @@ public class NpcShipController : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns a launch velocity vector, not a rotation. It is passed as the first argument to
-    /// CannonItem.Fire.
+    /// Returns a launch velocity vector. It is passed as the first argument to CannonItem.Fire.
     /// </summary>
-    private Vector3 GetCannonRotationToPlayerShip(Vector3 cannonBallPos)
+    private Vector3 GetLaunchVelocityToPlayerShip(Vector3 cannonBallPos)
     {
         var targetPosition = GetRandomTargetHitPoint();
         // The apex is raised above the target by 7% of the straight-line distance, so longer shots

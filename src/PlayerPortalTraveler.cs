@@ -23,17 +23,17 @@ public class PlayerPortalTraveler : MonoBehaviour
 
         BlackScreenManager.instance.afterEvent = new UnityEngine.Events.UnityEvent();
         // afterEvent is replaced, not added to, so listeners from an earlier use are dropped and
-        // DoJob runs once per fade.
-        BlackScreenManager.instance.afterEvent.AddListener(() => { DoJob(); }); // add new event after showing blackScreen
+        // Travel runs once per fade.
+        BlackScreenManager.instance.afterEvent.AddListener(() => { Travel(); }); // add new event after showing blackScreen
 
         BlackScreenManager.instance.Show(0f, 0.5f);
-        // Gravity stays off during the fade and is turned back on in DoJob after the move.
+        // Gravity stays off during the fade and is turned back on in Travel after the move.
         Player.instance.rb.useGravity = false;
 
         QuestManager.instance.Use(Common.ItemId.CursedGate);
     }
 
-    void DoJob()
+    void Travel()
     {
         // Null leaves the sunlight unchanged.
         if (modiftDayLight != Common.OnOffNull.Null)

@@ -233,9 +233,7 @@ public class SS_CondintionalActivator : MonoBehaviour
             case ConditionType.PlayerAcceptedQuest:
                 return CheckQuestComparison(comparisonType, questId);
             case ConditionType.PlayerHasThatItem:
-                // The ItemId argument selects the item overload of CheckQuestComparison by
-                // parameter type.
-                return CheckQuestComparison(comparisonType, itemId);
+                return CheckItemComparison(comparisonType, itemId);
             default:
                 return false;
         }
@@ -245,7 +243,7 @@ public class SS_CondintionalActivator : MonoBehaviour
     /// IsSmallerAndEqualThan means none in inventory and IsGreaterAndEqualThan at least one;
     /// IsGreater is always false.
     /// </summary>
-    bool CheckQuestComparison(ComparisonType _comparisonType, Common.ItemId _comparisonItemId)
+    bool CheckItemComparison(ComparisonType _comparisonType, Common.ItemId _comparisonItemId)
     {
         switch (_comparisonType)
         {

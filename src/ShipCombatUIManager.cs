@@ -26,7 +26,7 @@ public class ShipCombatUIManager : MonoBehaviour
     private int cannonBallAmountPrev = 0;
     private float timeLeft;
     private float leftCannonWaitTimePercPrev;
-    private float rightCannonBarRectTransPrev;
+    private float rightCannonWaitTimePercPrev;
     Vector3 _vector3;
 
     private void OnEnable()
@@ -47,9 +47,9 @@ public class ShipCombatUIManager : MonoBehaviour
             _vector3.x = leftCannonWaitTimePerc;
             leftCannonBarRectTrans.localScale = _vector3;
         }
-        if (rightCannonWaitTimePerc != rightCannonBarRectTransPrev)
+        if (rightCannonWaitTimePerc != rightCannonWaitTimePercPrev)
         {
-            rightCannonBarRectTransPrev = rightCannonWaitTimePerc;
+            rightCannonWaitTimePercPrev = rightCannonWaitTimePerc;
             _vector3 = rightCannonBarRectTrans.localScale;
             _vector3.x = rightCannonWaitTimePerc;
             rightCannonBarRectTrans.localScale = _vector3;
