@@ -621,15 +621,12 @@ public class Inventory : MonoBehaviour
                             }
                             else
                             {
-                                // Without room elsewhere for the rest, this stack is left alone and
-                                // the next matching stack is tried.
-                                if (HasAvailableSlots() || GetAvaibleCapacityOfItem(newItem.Id, newItem.MaxPerSlot) >= newItem.Amount)
-                                {
-                                    newItem.Amount -= _avaibleCapacity;
-                                    Items[i - 1].Amount = Items[i - 1].MaxPerSlot;
-                                    QuestManager.instance.Find(newItem.Id, _avaibleCapacity);
-                                    return AddItemRecursive(newItem.Id, newItem.Amount);
-                                }
+                                // The whole amount fits (checked above), so the rest has room in
+                                // the other stacks or empty slots: this stack is filled first.
+                                newItem.Amount -= _avaibleCapacity;
+                                Items[i - 1].Amount = Items[i - 1].MaxPerSlot;
+                                QuestManager.instance.Find(newItem.Id, _avaibleCapacity);
+                                return AddItemRecursive(newItem.Id, newItem.Amount);
                             }
                         }
                     }
@@ -722,11 +719,6 @@ public class Inventory : MonoBehaviour
         }
 
         return 0;
-    }
-
-    private bool HasAvailableSlots(int slotNumber = 1)
-    {
-        return GetEmptySlotNumber() >= slotNumber;
     }
 
     private void UpdateCanvasAlpha()
