@@ -1034,7 +1034,6 @@ public class NpcBehaviour : MonoBehaviour
             isTraversing = true;
 
             _startPos = referances.agent.transform.position;
-            _endPos = _offMeshLink.endTransform.position;
             _mover = _offMeshLink.GetComponent<NpcNavMeshLinkMover>();
 
             // Direction is chosen by which link end is nearer, so one link can serve both ways
