@@ -3,12 +3,12 @@ using UnityEngine;
 public class JailAreaTrigger : MonoBehaviour
 {
     /// <summary>
-    /// This repeats every physics step while the player's collider is inside. The slot lock and inventory hide
-    /// are refreshed, so they lapse shortly after exit.
+    /// This repeats every physics step while the player's collider is inside. The slot lock and
+    /// inventory hide are refreshed, so they lapse shortly after exit.
     /// </summary>
     private void OnTriggerStay(Collider other)
     {
-        if (other.GetComponentInParent<Player>() != Player.instance) return;
+        if (!other.CompareTag("Player")) return;
         Player.instance.isInTheJail = true;
         Player.instance.EmptyHand(true, true, true);
         Player.instance.LockSlot(0.25f);
@@ -17,7 +17,7 @@ public class JailAreaTrigger : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        if (other.GetComponentInParent<Player>() != Player.instance) return;
+        if (!other.CompareTag("Player")) return;
         Player.instance.isInTheJail = false;
         Player.instance.GetLastSelectedSlot();
     }
