@@ -278,8 +278,8 @@ public class DataLayer
         _languageId = (int)SettingsManager.instance.gameSetting.language;
 
         // The Dictionary and ItemType joins are inner joins, so an item with no dictionary row for
-        // its title in the current language or no ItemType row returns null. Structure is a left join, so items without a
-        // structure still match.
+        // its title in the current language or no ItemType row returns null. Structure is a left
+        // join, so items without a structure still match.
         _item = (from i in JsonDb.db.Item
                  join dicTitle in JsonDb.db.Dictionary
                        on i.TitleKeywordId equals dicTitle.KeywordId
