@@ -67,7 +67,7 @@ public class CraftRequirementsPanelManager : MonoBehaviour
         }
         else if (_craftingItem.RequiredItemTypeId > 0)
         {
-            itemNeedText.SetText($"{Keyword.Need.Translate()} : {Cache.GetItem(_craftingItem.RequiredItemId).TitleKeywordId.Translate()}");
+            itemNeedText.SetText($"{Keyword.Need.Translate()} : {Cache.GetItem(Cache.GetAllItemIdsByType((ItemType)Converter.ToInt32(_craftingItem.RequiredItemTypeId))[0]).ItemTypeKeywordId.Translate()}");
             return;
         }
 

@@ -207,6 +207,11 @@ public class ItemsTests
         Tap("<Mouse>/leftButton");
         Assert.Contains("requirements", TestGame.Show("Canvas/HUD/SubTitleManager"));
         Assert.Equal(0, Inventory.instance.GetTotalAmountOf(ItemId.BasicStoneKnife));
+
+        // A recipe that needs a kind of tool, and no one tool, names the kind.
+        var requirements = Object.FindObjectsOfType<CraftRequirementsPanelManager>(true)[0];
+        requirements.ShowPanel(new CraftListModel { ParentItemId = ItemId.Wood, RequiredItemTypeId = (int)ItemType.Tool }, new List<CraftListModel>());
+        Assert.Equal("Need : Tool", requirements.transform.Find("Need").GetComponent<TMPro.TextMeshProUGUI>().text);
     }
 
     [Fact]
